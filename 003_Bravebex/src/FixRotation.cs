@@ -1,0 +1,24 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class FixRotation : MonoBehaviour {
+    public Vector3 m_Rotation;
+
+	// Use this for initialization
+    void Awake()
+    {
+        // Also applied at Awake and Start so it is in place before the first frame.
+        Update();
+	}
+	
+    void Start()
+    {
+        Update();
+    }
+    
+    // Update is called once per frame
+	void Update ()
+    {
+        transform.rotation = Quaternion.Euler(m_Rotation);
+	}
+}

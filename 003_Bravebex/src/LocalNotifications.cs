@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LocalNotifications : MonoBehaviour
+{
+    public DynamicTextAsset m_TextData;
+}

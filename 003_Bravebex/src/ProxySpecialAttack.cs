@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ProxySpecialAttack : SpecialAttack {
+
+	void OnDeSpawn()
+	{
+		// Every despawn reports the special attack complete with true.
+		m_Caster.OnSpecialAttackComplete(true);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Identifies a UI control for StoryManager.FindControl by name and subidx.
+/// </summary>
+[System.Serializable]
+public class StoryControlItem
+{
+	public string name;
+	public int subidx;
+}
