@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using Newtonsoft.Json;
 
+[JsonObject(MemberSerialization.Fields)]
 public class VersionBuilder
 {
     public int version;
@@ -29,6 +30,7 @@ public class VersionBuilder
         AddPackageFile(package, fv);
     }
 
+	[JsonObject(MemberSerialization.Fields)]
 	public class Package
 	{
 		int mType;

@@ -296,7 +296,7 @@ public class AccountLobbyPage : BasePage
         }
     }
   
-    public void SyncAllData(IOperation op) {
+    public void SyncAllData(IOperation op = null) {
         if (op != null && op.Result.HasError) {
             MessageboxManage.Instance.Hide();
             string showTitle = GetLoginError(isBinding ? ELoginFailReason.BindTouristFail : ELoginFailReason.NoBindTouristFail);
@@ -357,7 +357,7 @@ public class AccountLobbyPage : BasePage
 
         // Players who have not yet opened the first field are sent straight into the guided battle
         // instead of the main menu.
-        if (BattleUtilities.GetFieldEnterState(m_FirstBattleFieldID) == EFieldEnterState.eOpened) {
+        if (BattleUtilities.GetFieldEnterState(m_FirstBattleFieldID) == EEnterable.Completed) {
             StartCoroutine(LoadMainUI());
         } else {
             // upload log

@@ -119,7 +119,7 @@ public class ActivityDetailCtrl : BasePage
         getAwardOp.Execute();
         // On failure, HandleCommonException is passed this same callback so the result can be
         // handled again.
-        WaitOperation(getAwardOp, GetAwardSuccess, AutoRetry: true);
+        WaitOperation(getAwardOp, GetAwardSuccess, true);
     }
 
     public void FuncGotoStore()

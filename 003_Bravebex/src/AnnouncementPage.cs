@@ -38,7 +38,7 @@ public class AnnouncementPage : BasePage
         m_MailAttached = null;
         foreach (MailData mail in MailHub.Ins.MailList)
         {
-            if (mail.State == MailData.EMailState.UnRead && mail.Type == MailType.Announcement)
+            if (mail.State == MailState.UnRead && mail.Type == MailType.Announcement)
             {
                 m_MailAttached = mail;
                 break;

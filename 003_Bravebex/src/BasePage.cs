@@ -56,6 +56,8 @@ public class BasePage : QsElementContainer
         public float FloatParam;
         public string StringParam;
         public UnityEngine.Object ObjectParam;
+        // Opens a reward page showing any count of rewards (LotteryRewardPage's draw type 2).
+        public static readonly PageEvent INVOKER_GOTO_NEXT = new PageEvent(2);
 
         public PageEvent()
         {

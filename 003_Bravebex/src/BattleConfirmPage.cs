@@ -1,4 +1,3 @@
-using IxvaZo.Common;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using IxvaZo;
-using IxvaZo.Common;
 using FendaTix;
 using UnityEngine;
-using IxvaZo.FendaTixAssistant;
 
 public class BattleDetailPage : BasePage
 {

@@ -1,5 +1,4 @@
 using IxvaZo;
-using IxvaZo.Common;
 using FendaTix;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using IxvaZo;
-using IxvaZo.Common;
 using FendaTix;
 
 /// <summary>
@@ -75,7 +74,7 @@ public class BattleSelectPage : TabbedPage
             foreach (int chapterId in blc.Dependencies)
             {
                 BattleField cm = ModelHub.Ins.GetModel<BattleField>(chapterId);
-                if (BattleUtilities.GetFieldEnterState(cm.ProtoID) != EEnterable.Enterable)
+                if (BattleUtilities.GetFieldEnterState(cm.ProtoID) != EEnterable.Completed)
                 {
                     ShowTips(string.Format(m_UnlockHardModeTip, cm.Name), false);
                     return false;

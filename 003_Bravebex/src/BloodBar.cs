@@ -126,7 +126,7 @@ public class BloodBar : MonoBehaviour
 
 		if(m_Portrait != null)
 		{
-			m_Portrait.spriteName = Bravebex.IxvaZo.Player.Ins.PortraitSpriteName;
+			m_Portrait.spriteName = IxvaZo.Player.Ins.PortraitSpriteName;
 		}
 		
 		// 更新主界面Mob立绘和名字

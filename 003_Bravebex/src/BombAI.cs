@@ -115,7 +115,7 @@ public class BombAI : SimpleAI
                 {
                     EnterFlyState();
                 }
-                if (m_State == State.eIdle)
+                if (m_State == State.eMove)
                 {
                     m_State = State.eGetPushingBack;
                 }

@@ -61,7 +61,7 @@ public class ChangeAccountPage : BasePage
 
     public void DoChangeAccount()
     {
-        if (m_ToBeChangePlatform != Platform.NONE)
+        if (m_ToBeChangePlatform != Platform.Unknown)
         {
             ChannelSDKManage.Instance.LoginWithOtherSDK(m_ToBeChangePlatform);
         }else{

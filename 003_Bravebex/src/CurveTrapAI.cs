@@ -122,7 +122,7 @@ public class CurveTrapAI : TrapAI
 
                     // With road explosion on, the clamp is skipped, so falling below RoadHeight is
                     // what triggers the blast.
-                    if (hitTestResult != BaseAttack.HitTestResult.None ||
+                    if (hitTestResult != EHitResult.eNoHit ||
                        (m_IsBoomReachRoad && transform.position.y < SceneManager.Instance.m_SceneLevel.RoadHeight))
                     {
                         SpawnHitEffect();

@@ -1,4 +1,3 @@
-using EditorHelper;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using IxvaZo;
-using Debuger = Debuger;
 
 public class ErrorUI : MonoBehaviour
 {
@@ -24,7 +23,7 @@ public class ErrorUI : MonoBehaviour
         // Resizes freely first to measure the wrapped text, then fixes narrow results at 440 wide
         // with shrinking.
         m_Label.overflowMethod = UILabel.Overflow.ResizeFreely;
-        m_Label.text = Op.Result.Description.BreakLine(50);
+        m_Label.text = Utilities.BreakLine(Op.Result.Description, 50);
         m_Label.ProcessText();
         if (m_Label.width < 440)
         {

@@ -63,7 +63,7 @@ public class EscapeBossAI : BossAI {
         {
             m_bEscaping = true;
             m_EscapeStartTime = Time.time;
-            SceneManager.Instance.NewBackgroundSound(null);
+            SceneManager.Instance.NewBackgroundSound(null, 0);
             UIInterface.Instance.HideMobBlood(this);
             // Double animation speed makes the timed-out retreat read as a hurried run.
             animator.speed = 2.0f;

@@ -4,7 +4,6 @@
 /// </summary>
 using IxvaZo;
 using FendaTix;
-using RuntimeCommonData;
 using UnityEngine;
 
 public class FirstEventNodeLogger 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Vectrosity;
 using FendaTix;
 using IxvaZo;
-using QsRes;
 
 /// <summary>
 /// Gem picker for one slot of the hero shown in UIActorCtrl; the static fields carry the slot and

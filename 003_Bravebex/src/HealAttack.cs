@@ -65,7 +65,7 @@ public class HealAttack : SpecialAttack {
 			}
 			// Heals once per cast and completes the special attack at once.
 			m_HitTested = true;
-			m_Caster.OnSpecialAttackComplete(false);
+			((SpecialAI)m_Caster).OnSpecialAttackComplete(false);
 		}
 		base.OnUpdate();
 	}

@@ -139,7 +139,7 @@ public class HomePage : BasePage
 		for (i = 0; i < max; i++)
 		{
 			MailData md = MailHub.Ins.MailList[i];
-			if (md.State == MailState.Unopened)
+			if (md.State == MailState.UnRead)
 			{
 				isPending = true;
 				break;
@@ -157,7 +157,7 @@ public class HomePage : BasePage
 		for (i = 0; i < max; i++)
 		{
 			MailData md = MailHub.Ins.MailList[i];
-			if (md.State == MailState.Unopened && md.Type == MailType.Announcement)
+			if (md.State == MailState.UnRead && md.Type == MailType.Announcement)
 			{
 				// An unopened announcement opens its popup and returns, so broadcasts are skipped
 				// for that frame.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuger = Debuger;
 
 /// <summary>
 /// Blocking overlay that waits on a custom condition or a network operation, then hides itself and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using RuntimeCommonData;
 
 [System.Serializable]
 public class IndirectReference

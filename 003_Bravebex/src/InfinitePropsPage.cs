@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Vectrosity;
-using Gameplay;
 using IxvaZo;
 using FendaTix;
 using Random = UnityEngine.Random;

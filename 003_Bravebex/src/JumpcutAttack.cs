@@ -37,7 +37,7 @@ public class JumpcutAttack : SpecialAttack {
 		if(m_FirstOffGround && m_Caster.IsGrounded())
 		{
 			RootCamera.Instance().Shake(m_HitCameraShake.x, m_HitCameraShake.y, m_HitCameraShake.z);
-			m_Caster.OnSpecialAttackComplete(false);
+			((SpecialAI)m_Caster).OnSpecialAttackComplete(false);
 			m_FirstOffGround = false;
 		}
 	}

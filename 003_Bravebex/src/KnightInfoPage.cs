@@ -3,8 +3,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using QsType = FendaTix.QsType;
-using KnightStar = FendaTix.KnightStar;
 using System;
 
 /// <summary>

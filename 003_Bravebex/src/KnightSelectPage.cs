@@ -241,7 +241,7 @@ public class KnightSelectPage : BasePage
 		{
 			// Any knight other than proto 20001 can be chosen only once battle field 101010 is
 			// open; otherwise a tip naming that field is shown.
-			if (CurrentKnight.ProtoID != 20001 && IxvaZo.BattleUtilities.GetFieldEnterState(101010) != IxvaZo.EFieldEnterState.Opened)
+			if (CurrentKnight.ProtoID != 20001 && IxvaZo.BattleUtilities.GetFieldEnterState(101010) != IxvaZo.EEnterable.Completed)
 			{
 				FendaTix.BattleField field = FendaTix.ModelHub.Ins.GetModel<FendaTix.BattleField>(101010);
 				TipsBox.Show(string.Format(MSG_TIP_UNLOCK, field.Name));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using IxvaZo;
 using FendaTix;
 using UnityEngine;
+using PageEvent = BasePage.PageEvent;
 
 public class LackTipBox : MonoBehaviour
 {

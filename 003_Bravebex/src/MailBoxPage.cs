@@ -147,7 +147,7 @@ public class MailBoxPage : TabbedPage
 
         foreach (MailData md in MailHub.Ins.SystemMails)
         {
-            if (md.State == MailState.NotRead)
+            if (md.State == MailState.UnRead)
             {
                 hasSystemNew = true;
             }
@@ -157,7 +157,7 @@ public class MailBoxPage : TabbedPage
         hasSystemNew = false;
         foreach (MailData md in MailHub.Ins.PlayerMails)
         {
-            if (md.State == MailState.NotRead)
+            if (md.State == MailState.UnRead)
             {
                 hasSystemNew = true;
             }

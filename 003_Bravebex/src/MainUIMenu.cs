@@ -1,6 +1,5 @@
 using UnityEngine;
 using IxvaZo;
-using QsUtilities;
 
 public class MainUIMenu : BaseMenu 
 {

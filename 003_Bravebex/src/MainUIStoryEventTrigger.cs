@@ -200,7 +200,7 @@ public class MainUIStoryEventTrigger : MonoBehaviour
 		for (int i = 0; i < MailHub.Ins.MailList.Count; i++)
 		{
 			MailData item = MailHub.Ins.MailList[i];
-			if (item.State == MailData.EMailState.Unsent &&
+			if (item.State == MailState.UnRead &&
 				item.Type == MailType.Announcement)
 			{
 				return true;

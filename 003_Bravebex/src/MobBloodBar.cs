@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using IxvaZo;
+using Bravebex.BattleSystem.Model;
 
 /// <summary>
 /// Boss bar for mobs: shows the highest-priority live mob once it comes within its show position.

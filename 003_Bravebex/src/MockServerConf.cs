@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using FendaTix;
 using DataSim;
 using IxvaZo;
-using PreSys;
-using MiniJSON;
 
 /// <summary>
 /// Scene component that configures the mock server, loads the lottery tables and performs a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Qscore;
 using IxvaZo;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Qscore;
 using IxvaZo;
-using QsGame;
 
 
 

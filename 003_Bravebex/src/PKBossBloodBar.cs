@@ -34,7 +34,7 @@ public class PKBossBloodBar : MonoBehaviour
     public class PKBossInfo
     {
         public BattleData m_BattleData = null;
-        public BloodBarParams m_BloodBarParams = null;
+        public BloodBarParams m_BloodBarParams;
         public BuffPool m_Buffers;
     }
 

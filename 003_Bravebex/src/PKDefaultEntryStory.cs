@@ -1,7 +1,5 @@
 using Bravebex.BattleSystem.Model;
 using UnityEngine;
-using Battle.PkData;
-using Logic;
 
 /// <summary>
 /// Intro cutscene of a PvP battle. It moves the host and camera by hand while the scene's global

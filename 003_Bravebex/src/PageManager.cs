@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using QsGame;
-using Qscore;
 using IxvaZo;
 using FendaTix;
 using System;
@@ -304,7 +302,7 @@ public class PageManager : PageStack
     /// <summary>
     /// Each navigation override tells the global effect control after the base stack changes.
     /// </summary>
-    public override void PushTo(BasePage Page, BasePage.PageEvent Parameter)
+    public override void PushTo(BasePage Page, BasePage.PageEvent Parameter = null)
     {
         base.PushTo(Page, Parameter);
 
@@ -313,7 +311,7 @@ public class PageManager : PageStack
             m_GlobalUIEffectCtrl.OnPageChanged();
         }
     }
-    public override void PopUp(BasePage Page, BasePage.PageEvent Parameter)
+    public override void PopUp(BasePage Page, BasePage.PageEvent Parameter = null)
     {
         base.PopUp(Page, Parameter);
 
@@ -322,7 +320,7 @@ public class PageManager : PageStack
             m_GlobalUIEffectCtrl.OnPageChanged();
         }
     }
-    public override void SwitchTo(BasePage Page, BasePage.PageEvent Parameter)
+    public override void SwitchTo(BasePage Page, BasePage.PageEvent Parameter = null)
     {
         base.SwitchTo(Page, Parameter);
 
@@ -331,7 +329,7 @@ public class PageManager : PageStack
             m_GlobalUIEffectCtrl.OnPageChanged();
         }
     }
-    public override void GoBack(BasePage.PageEvent Parameter)
+    public override void GoBack(BasePage.PageEvent Parameter = null)
     {
         base.GoBack(Parameter);
 
@@ -450,15 +448,15 @@ public class PageManager : PageStack
             switch (op.Result.iCode)
             {
                 case 10001:
-                    LackTipBox.Ins.m_PageManager = PageStack.FrontPage.PageManager;
+                    LackTipBox.Ins.m_PageManager = FrontPage.PageManager;
                     LackTipBox.Ins.Show(LackTipBox.LackType.LACK_OF_COIN);
                     break;
                 case 10002:
-                    LackTipBox.Ins.m_PageManager = PageStack.FrontPage.PageManager;
+                    LackTipBox.Ins.m_PageManager = FrontPage.PageManager;
 					LackTipBox.Ins.ShowLackOfDiamond();
                     break;
                 case 10004:
-                    LackTipBox.Ins.m_PageManager = PageStack.FrontPage.PageManager;
+                    LackTipBox.Ins.m_PageManager = FrontPage.PageManager;
                     LackTipBox.Ins.Show(LackTipBox.LackType.LACK_OF_KEY);
                     break;
                 default:

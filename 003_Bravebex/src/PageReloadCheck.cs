@@ -1,5 +1,4 @@
 using UnityEngine;
-using QsGame;
 using IxvaZo;
 
 public class PageReloadCheck : MonoBehaviour {

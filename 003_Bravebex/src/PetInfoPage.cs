@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using FendaTix;
-using QsUtilities;
 using IxvaZo;
 
 public class PetInfoPage : BasePage 

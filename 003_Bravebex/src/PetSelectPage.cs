@@ -1,5 +1,4 @@
 using UnityEngine;
-using QsUtilities;
 using IxvaZo;
 using FendaTix;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using sydavan.tstd.lib.resourceManager;
 
 /// <summary>
 /// Loads the banned-word list once and answers substring checks against it.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using IxvaZo;
 using FendaTix;
-using QsUI;
 
 /// <summary>
 /// Global state: Prop Bag

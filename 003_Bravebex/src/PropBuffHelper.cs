@@ -1,20 +1,6 @@
 using System.Collections.Generic;
 using System;
 
-/// <summary>
-/// 使用类型
-/// </summary>
-public enum PropBuffUseType
-{
-    /// <summary>
-    /// These values are used as array indices, so they must stay contiguous from 0. eCount must
-    /// stay last, because it sizes the lists.
-    /// </summary>
-    eFirst      = 0,   //0000
-    eNext       = 1,    //0001
-    eCount,
-}
-
 [Serializable]
 public class PropBuffItem
 {

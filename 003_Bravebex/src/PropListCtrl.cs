@@ -1,5 +1,4 @@
 using IxvaZo;
-using IxvaZo.OpImpl;
 using FendaTix;
 using System.Collections.Generic;
 using UnityEngine;

@@ -5,6 +5,6 @@ public class ProxySpecialAttack : SpecialAttack {
 	void OnDeSpawn()
 	{
 		// Every despawn reports the special attack complete with true.
-		m_Caster.OnSpecialAttackComplete(true);
+		((SpecialAI)m_Caster).OnSpecialAttackComplete(true);
 	}
 }

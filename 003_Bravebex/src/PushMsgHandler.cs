@@ -20,7 +20,7 @@ public class PushMsgHandler
 		IxvaZo.QsError error = new IxvaZo.QsError();
 		switch (eventType)
 		{
-			case PushMsgPack.ForceReLoginType.ReConnect:
+			case PushMsgPack.ForceReLoginType.BanAccount:
 				{
 					error.SetError(21);
 				}

@@ -91,7 +91,7 @@ public class RestrictButton : MonoBehaviour
 
     private bool CanActivate()
     {
-        if ( IxvaZo.BattleUtilities.GetFieldEnterState( m_MinCompleteLevelFieldID ) == IxvaZo.BattleUtilities.EFieldEnterState.Ok )
+        if ( IxvaZo.BattleUtilities.GetFieldEnterState( m_MinCompleteLevelFieldID ) == IxvaZo.EEnterable.Completed )
         {
             return true;
         }

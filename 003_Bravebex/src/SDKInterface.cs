@@ -1,5 +1,4 @@
 using UnityEngine;
-using Qs.Tools;
 
 public enum Platform : int
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using qs;
 using IxvaZo;
 
 [AddComponentMenu("")]
@@ -240,7 +239,7 @@ public class SceneManager : MonoBehaviour
 
 	void OnCountDownComplete()
 	{
-		UIInterface.Instance.ShowTimesUp();
+		UIInterface.Instance.ShowTimesUp(false);
 	}
 
 	// singleton Instance

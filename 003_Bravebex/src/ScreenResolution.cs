@@ -1,5 +1,4 @@
 using UnityEngine;
-using qs;
 using IxvaZo;
 
 public class ScreenResolution : MonoBehaviour

@@ -136,7 +136,7 @@ public class SignGiftPage : BasePage
 		}		
 	}
 
-	public override void Refresh(PageEvent p)
+	public override void Refresh(PageEvent p = null)
 	{
 		base.Refresh(p);
 		

@@ -274,7 +274,7 @@ public class SpecialAI : SimpleAI
 
 			// A unit that cannot fly and is in the air, or a target out of range, cancels the
 			// cast. It returns to NormalMove, which selects again on the next move update.
-			if ((m_FlyMode == EAirAbility.eCanNotFly && m_Grounded == false) ||
+			if ((m_FlyMode == FlyMode.eNone && m_Grounded == false) ||
 				specialAttack.InRange(this) == false)
 			{
 				complexState = ComplexState.eNormalMove;

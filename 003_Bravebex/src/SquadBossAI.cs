@@ -59,7 +59,7 @@ public class SquadBossAI : BossAI
 
 
 		// Start push from somewhere.
-		if (complexState != ComplexState.eRepelEscape && m_State == State.eMoving)
+		if (complexState != ComplexState.eRepelEscape && m_State == State.eMove)
 		{
 			if (transform.position.x < m_PushStartPosition)
 			{

@@ -100,6 +100,7 @@ public enum SceneMode
     eEquipTraining,     //装备特训模式
     eInfnite,                   //无限战
     ePvpInfnite,        //pvp无限战
+    eFinite,            //有限关卡
 }
 
 public enum QsType
@@ -134,6 +135,8 @@ public enum QsType
 
     PKArena = 29,
     All = 30,
+    KnightLevel = 31,
+    KnightStarLevel = 32,
 }
 
 //先随机，再兑换

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Qs.Operation;
 using IxvaZo;
 using FendaTix;
-using QsConfig;
 
 /// <summary>
 /// End-of-run summary for infinite mode: submits prop usage, then uploads the run, then lists

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
-using Qs.Tools;
-using Qs.ResTools;
 
 public class SystemConfig
 {

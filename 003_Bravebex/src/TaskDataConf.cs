@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QsLogic;
+using QsLogic = IxvaZo;
 using IxvaZo;
 
 public class TaskDataConf : MonoBehaviour

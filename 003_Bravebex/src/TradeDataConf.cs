@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using QsLogic;
+using QsLogic = IxvaZo;
 
 
 public class TradeDataConf : MonoBehaviour

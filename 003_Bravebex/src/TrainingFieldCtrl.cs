@@ -115,7 +115,7 @@ public class TrainingFieldCtrl : MonoBehaviour
 			// Names only the first dependency that is not yet enterable.
 			foreach(int i in m_BattleAttached.Dependencies)
 			{
-				if(IxvaZo.BattleUtilities.GetFieldEnterState(i) != IxvaZo.EEnterable.Enterable)
+				if(IxvaZo.BattleUtilities.GetFieldEnterState(i) != IxvaZo.EEnterable.Completed)
 				{
 					FendaTix.BattleField bf = FendaTix.ModelHub.Ins.GetModel<FendaTix.BattleField>(i);
 					m_HoldPage.ShowTips(string.Format(m_UnlockTrainModeTip, bf.Name), false);

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using IxvaZo;
 using FendaTix;
-using LevelControlEffects = CinematicEffectsTypeList.LevelControlEffects;
 using SlidState = SimpleGesture.SlidState;
 
 /// <summary>

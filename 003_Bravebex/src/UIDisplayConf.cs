@@ -12,7 +12,7 @@ public class UIDisplayConf : MonoBehaviour
 	public string[] PortraitNames;
 	private void Awake()
     {
-		Bravebex.IxvaZo.Player.Ins.TouristPortraitTex = m_TouristPortrait;
+		IxvaZo.Player.Ins.TouristPortraitTex = m_TouristPortrait;
 
 		UIDisplayData.Ins.m_PropNameColor = m_PropNameColor;
 		UIDisplayData.Ins.m_TouristPortrait = m_TouristPortrait;

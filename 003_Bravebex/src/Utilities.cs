@@ -138,7 +138,7 @@ public class Utilities
         return name.Replace(" (Optimized)", string.Empty);
     }
 
-	public static float CalcuateLayerDelta(float layer_speed_factor, float obj_speed_factor)
+	public static float CalcuateLayerDelta(float layer_speed_factor, float obj_speed_factor = 0f)
 	{
 		return CalcuateLayerVelocity (layer_speed_factor, obj_speed_factor) * Time.deltaTime;
 	}

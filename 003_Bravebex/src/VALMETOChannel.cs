@@ -45,7 +45,7 @@ internal class VALMETOChannel : ChannelInterface
 
     public IOperation GetLoginOperation()
     {
-        Player.LoginAsVALMETO result = new Player.LoginAsVALMETO(GHWSDKCallback.Ins.m_LoginResult.token, GHWSDKCallback.Ins.m_LoginResult.userId);
+        Player.LoginAsGHW result = new Player.LoginAsGHW(GHWSDKCallback.Ins.m_LoginResult.token, GHWSDKCallback.Ins.m_LoginResult.userId);
         return result;
     }
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Qs.Core.Data;
-using Qs.Core.Archive;
+using Player = IxvaZo.Player;
 
 /// <summary>
 /// Pages VIP levels 1 to 10. VipPages and m_ModelList are indexed by level minus one, so both need

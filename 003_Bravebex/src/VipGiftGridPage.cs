@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Qs.Core.Data;
-using Qs.Core.Archive;
+using Player = IxvaZo.Player;
 
 public class VipGiftGridPage : BasePage 
 {	

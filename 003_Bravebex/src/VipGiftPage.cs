@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Qs.Core.Data;
-using Qs.Core.Archive;
+using Player = IxvaZo.Player;
 
 public class VipGiftPage : BasePage 
 {	

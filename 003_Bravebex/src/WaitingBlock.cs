@@ -1,4 +1,3 @@
-using Qs.Core.Data;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,10 +1,7 @@
 using System;
 using IxvaZo;
 using FendaTix;
-using QsServer;
-using VPTimer;
 using UnityEngine;
-using QsGlobal;
 
 namespace DataSim
 {

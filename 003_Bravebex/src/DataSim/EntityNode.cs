@@ -1,6 +1,5 @@
 using IxvaZo;
 using FendaTix;
-using IxvaZo.GameConfig;
 
 namespace DataSim
 {

@@ -63,6 +63,8 @@ namespace DataSim
     {
         Player,
         Cheat,
-        Attack
+        Attack,
+        Stupid,
+        Normal
     }
 }

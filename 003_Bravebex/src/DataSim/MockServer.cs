@@ -568,7 +568,7 @@ namespace DataSim
 		{
 			get
 			{
-			    NetOperation.INetOperator netOperator =NetOperation.NetManager.Instance();
+			    INetOperator netOperator =NetManager.Instance();
 				return !netOperator.IsEnabled();
 			}
 		}
@@ -1001,7 +1001,7 @@ namespace DataSim
 		public bool GetTaskAchieved(int taskId)
 		{
 			TaskRecord rec = _TaskRecords[taskId];
-			if(IxvaZo.TaskHub.Ins.GetTaskById(taskId).TaskType == UnFinishType.Daily)
+			if(IxvaZo.TaskHub.Ins.GetTaskById(taskId).TaskType == IxvaZo.TaskData.ETaskType.DailyTask)
 			{
 				if(rec.LastTaskSyncDay != Day)
 				{

@@ -106,7 +106,7 @@ namespace DataSim
             Equip,
         }
         
-        public UpgradeAction(IPlayer player, UpgradeType t, int param)
+        public UpgradeAction(IPlayer player, UpgradeType t, int param = 0)
             : base(player)
         {
             _Type = t;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using FendaTix;
-using PreSys;
 
 namespace DataSim
 {

@@ -1,6 +1,5 @@
 using System;
 
-using qs;
 
 namespace FendaTix
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Debuger = FastDebug.Debuger4U;
-using QsNet;
 using IxvaZo;
 
 namespace IxvaZo

@@ -15,7 +15,7 @@ namespace IxvaZo
     /// An error made of eCode, with 0 meaning no error, plus an optional item code and parameter
     /// code, where -1 means not set.
     /// </summary>
-    public class QsError
+    public partial class QsError
     {
         public class ErrMsg
         {
@@ -67,6 +67,8 @@ namespace IxvaZo
         {
             SetError(ecode, icode, pcode);
         }
+
+        public QsError(int ecode, uint icode, uint pcode) : this(ecode, (int)icode, (int)pcode) { }
         #endregion
 
         #region Set/Get Error

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using DataSim;
-using EUtility;
-using pelveto.protobuf;
-using QsNet;
 using FendaTix;
 
 namespace IxvaZo {

@@ -1,6 +1,4 @@
-using pelveto.protobuf;
 using DataSim;
-using QsNet;
 using UnityEngine;
 using FendaTix;
 using IxvaZo;

@@ -421,7 +421,7 @@ namespace IxvaZo
                     }
                     // The slot and the equip must point at each other. On mismatch the slot is
                     // logged and skipped without flagging.
-                    if ((wed as IWearable).WearBy != ProtoID){
+                    if ((wed as IEquipData).WearBy != ProtoID){
                         Debug.LogError(string.Format("Knight({0} slot:{1})/Equip({2}:{3}) bidirectional reference not match", ProtoID, si, wed.ProtoID, wed.InsID));
                         continue;
                     }
@@ -664,6 +664,24 @@ namespace IxvaZo
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The effects are the talent modifiers of the current star level.
+        /// </summary>
+        public int GetEffectCnt()
+        {
+            return Model.GetModifiers(StarLevel).Length;
+        }
+
+        public string GetEffectName(int index)
+        {
+            return QsModID.getName(Model.GetModifiers(StarLevel)[index].ModId);
+        }
+
+        public string GetEffectValue(int index)
+        {
+            return Model.GetModifiers(StarLevel)[index].DebugDesc();
         }
 
         /// <summary>

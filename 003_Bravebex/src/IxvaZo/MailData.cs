@@ -135,7 +135,7 @@ namespace IxvaZo
 
                 if (m_Mail.State == MailState.Read)
                 {
-                    Result.SetError((int)ECode.Cond_Not_Satisfy, 9010, (int)EReason.MAIL_STATE_CONFLICT);
+                    Result.SetError((int)ECode.NO_QUALIFICATION, 9010, (int)EReason.MAIL_STATE_CONFLICT);
                     return false;
                 }
 
@@ -145,7 +145,7 @@ namespace IxvaZo
                     // holds 20 or more keys.
                     if (rewardId == (int)ItemId.Asset_Key && Player.Ins.Asset.Key.Number >= 20)
                     {
-                        Result.SetError((int)ECode.SuperLimit, (int)ItemId.Asset_Key, (int)EReason.OVER_KEY_NUM_LIMIT);
+                        Result.SetError((int)ECode.EXCEED_LIMIT, (int)ItemId.Asset_Key, (int)EReason.OVER_KEY_NUM_LIMIT);
                         b = false;
                         break;
                     }

@@ -179,7 +179,7 @@ namespace IxvaZo
         /// </summary>
         public class SyncData : QsSyncOperation
         {
-            public SyncData(bool checkData)
+            public SyncData(bool checkData = false)
                 : base(checkData)
             {
                 _ModID = 106;

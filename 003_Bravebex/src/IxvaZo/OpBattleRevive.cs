@@ -1,6 +1,5 @@
 using LitJson;
 using FendaTix;
-using SendMsgModel;
 
 namespace IxvaZo
 {

@@ -1,7 +1,6 @@
 using LitJson;
 using FendaTix;
 using System.Collections.Generic;
-using CircleRequestModel;
 
 namespace IxvaZo
 {

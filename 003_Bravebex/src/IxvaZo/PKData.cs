@@ -2,7 +2,6 @@ namespace IxvaZo
 {
     using System.Collections.Generic;
     using System.Linq;
-    using sydavan.tstd.lib.gameFramework;
     using DataSim;
 
     /// <summary>

@@ -347,6 +347,24 @@ namespace IxvaZo
                     return mod;
             }
         }
+
+        /// <summary>
+        /// The effects are the talent modifiers of the current star level.
+        /// </summary>
+        public int GetEffectCnt()
+        {
+            return Model.GetModifiers(StarLevel).Length;
+        }
+
+        public string GetEffectName(int index)
+        {
+            return QsModID.getName(Model.GetModifiers(StarLevel)[index].ModId);
+        }
+
+        public string GetEffectValue(int index)
+        {
+            return Model.GetModifiers(StarLevel)[index].DebugDesc();
+        }
         #endregion
 
         /// <summary>

@@ -506,7 +506,7 @@ namespace IxvaZo
 
             public override bool CanExecute()
             {
-                if (_OpState == QsNetOperation.OpState.Transfer)
+                if (_OpState == OpState.Transfer)
                 {
                     _ErrCode.SetError(QsNetError.EOperationInProcess);
                     return false;
@@ -576,7 +576,7 @@ namespace IxvaZo
             public override bool CanExecute()
             {
                 // 登录操作是唯一的，不允许和别的操作并发执行
-                if (_OpState == QsNetOperation.OpState.Transfer)
+                if (_OpState == OpState.Transfer)
                 {
                     _ErrCode.SetError(QsNetError.EOperationInProcess);
                     return false;

@@ -3,7 +3,6 @@ namespace IxvaZo
     using System.Collections.Generic;
     using System.Linq;
     using System;
-    using sydavan.tstd.lib.gameFramework;
 
     /// <summary>
     /// An item id and count pair, used for fees, tickets and rewards.
@@ -409,7 +408,7 @@ namespace IxvaZo
 
         public class SyncRecords : QsSyncOperation
         {
-            public SyncRecords(bool checkData) : base(checkData)
+            public SyncRecords(bool checkData = false) : base(checkData)
             {
                 _ModID = 117;
                 _ReqID = 25003;

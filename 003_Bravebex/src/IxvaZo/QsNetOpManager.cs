@@ -1,5 +1,4 @@
 using System;
-using Qscmd;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -245,7 +244,7 @@ namespace IxvaZo
             INetOperator op = NetManager.Instance();
             // A response pack is built only to read its eventID for the log message.
             Type type = op.GetPackType(_ModID, _RspID);
-            Qscmd.RspPack pack = Activator.CreateInstance(type) as Qscmd.RspPack;
+            RspPack pack = Activator.CreateInstance(type) as RspPack;
             // Unregisters before changing state, so a late response for this op is no longer
             // delivered.
             op.RemoveHandle(this);

@@ -1,6 +1,5 @@
 using System;
 
-using Debuger = FastDebug.Debuger4U;
 
 namespace IxvaZo
 {

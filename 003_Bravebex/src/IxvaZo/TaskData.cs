@@ -1,4 +1,4 @@
-using QsLogic;
+using QsLogic = IxvaZo;
 namespace IxvaZo
 {
     public class TaskData : SystemData
@@ -248,16 +248,16 @@ namespace IxvaZo
                 return true;
 
             }
-            protected override QsLogic.ReqPack PrepareRequest()
+            protected override ReqPack PrepareRequest()
             {
-                var req = (QsLogic.ReqTaskPack.ReqTaskReward)base.PrepareRequest();
+                var req = (ReqTaskPack.ReqTaskReward)base.PrepareRequest();
                 req.id = m_Task.QsID;
                 // The server tells the two lists apart by this flag, since daily and long-term ids
                 // are synced from separate bitsets.
                 req.isTask = m_Task.TaskType == TaskData.ETaskType.LongTermTask;
                 return req;
             }
-            protected override void ProcessResponse(QsLogic.RspPack pack)
+            protected override void ProcessResponse(RspPack pack)
             {
                 base.ProcessResponse(pack);
             }

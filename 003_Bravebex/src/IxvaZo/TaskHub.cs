@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using QsLogic;
+using QsLogic = IxvaZo;
 using UnityEngine;
 
 namespace IxvaZo
@@ -318,10 +318,10 @@ namespace IxvaZo
                 _ReqID = (ushort)ActivityPack.eSyncData;
                 _RspID = (ushort)ActivityPack.eSyncDataRsp;
             }
-            protected override void ProcessResponse(QsLogic.RspPack pack)
+            protected override void ProcessResponse(RspPack pack)
             {
                 base.ProcessResponse(pack);
-                var del = (QsLogic.RspTaskPack.RspTaskSyncData)pack;
+                var del = (RspTaskPack.RspTaskSyncData)pack;
                 int idL = int.MaxValue;
                 int idD = int.MaxValue;
                 for (int i = 0; i < TaskHub.Ins.LongTermTasks.Count; ++i)

@@ -1,5 +1,5 @@
 using FendaTix;
-using QsLogic;
+using QsLogic = IxvaZo;
 using UnityEngine;
 
 namespace IxvaZo
@@ -154,7 +154,7 @@ namespace IxvaZo
             }
             protected override ReqPack PrepareRequest()
             {
-                var req = (QsLogic.ReqMallPack.ReqBuyItem)base.PrepareRequest();
+                var req = (ReqMallPack.ReqBuyItem)base.PrepareRequest();
                 req.tradingID = _Trade.QsID;
                 return req;
             }

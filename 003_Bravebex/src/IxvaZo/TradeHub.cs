@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using QsLogic;
+using QsLogic = IxvaZo;
 
 
 namespace IxvaZo
@@ -108,10 +108,10 @@ namespace IxvaZo
                 _ReqID = (ushort)MallPack.eSyncData;
                 _RspID = (ushort)MallPack.eSyncDataRsp;
             }
-            protected override void ProcessResponse(QsLogic.RspPack pack)
+            protected override void ProcessResponse(RspPack pack)
             {
                 base.ProcessResponse(pack);
-                var del = (QsLogic.RspMallPack.RspSyncData)pack;
+                var del = (RspMallPack.RspSyncData)pack;
                 foreach (var t in del.Trades) {
                     // Every id from the server must be loaded locally, or v is null here.
                     var v = TradeHub.Ins.GetById(t.Id);

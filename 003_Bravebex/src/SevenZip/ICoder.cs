@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace SevenZip
 {
 	/// <summary>
@@ -9,4 +11,22 @@ namespace SevenZip
 	};
 
 	public delegate void ProgressCallBack(float progress);
+
+	public interface ISetCoderProperties
+	{
+		/// <summary>
+		/// The two arrays are parallel: each property id pairs with the value at the same index.
+		/// </summary>
+		void SetCoderProperties(CoderPropID[] propIDs, object[] properties);
+	};
+
+	public interface IWriteCoderProperties
+	{
+		void WriteCoderProperties(Stream outStream);
+	}
+
+	public interface ISetDecoderProperties
+	{
+		void SetDecoderProperties(byte[] properties);
+	}
 }

@@ -7,7 +7,7 @@ namespace SimpleJson
     using System.CodeDom.Compiler;
 #if SIMPLE_JSON_DYNAMIC
     using System.Dynamic;
-    using SimpleJson.Reflection;
+    using global::SimpleJson.Reflection;
 #endif
 
     [GeneratedCode("simple-json", "1.0.0")]

@@ -12,6 +12,7 @@ namespace Bravebex.BattleSystem.Controller
         public enum HostCharacterSkillStatus
         { 
             HCS_NONE = 0x0000,
+            HCS_RUN = HCS_NONE,
             HCS_SWEEP = 0x0002,
             HCS_BREAK = 0x0004,
             HCS_SMALLJET = 0x0008,
@@ -32,7 +33,7 @@ namespace Bravebex.BattleSystem.Controller
 
         protected static HostInfo preHostInfo;
         static HostInfo curHostInfo;
-        static GradeType lastParryGradeType = GradeType.GT_NONE;
+        static GradeType lastParryGradeType = GradeType.None;
         /// <summary>
         /// The previous host info is saved before it is overwritten, so one step of history
         /// remains.

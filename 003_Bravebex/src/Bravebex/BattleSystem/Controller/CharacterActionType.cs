@@ -1,6 +1,5 @@
 using UnityEngine;
 using Bravebex.BattleSystem.Model;
-using Bravebex.BattleSystem.Algorithm;
 using Bravebex.BattleSystem.Data;
 
 namespace Bravebex.BattleSystem.Controller

@@ -20,6 +20,35 @@ namespace Bravebex.BattleSystem.Controller
             this.chrCondition = chrCondition;
             this.animator = chrCondition.owner.skillValueObject.animator;
         }
+
+        public ChrAnimationController(BaseCondition chrCondition)
+        {
+            InitAnimator(chrCondition != null ? chrCondition.Model : null);
+        }
+
+        /// <summary>
+        /// Used to init the controller attribute ! Must be call before calling animator method
+        /// </summary>
+        /// <param name="obj">hold reference game Object</param>
+        private void InitAnimator(GameObject obj)
+        {
+            if (obj != null)
+            {
+                animator = obj.GetComponentInChildren<Animator>();
+            }
+
+            // Asserts when the condition or its model is null, or when no Animator exists in the
+            // model's children.
+            Debug.Assert(animator != null);
+        }
+
+        /// <summary>
+        /// Reports the failed call.
+        /// </summary>
+        protected void ReportFailedCall()
+        {
+            ATrace.Log("Components has no animator");
+        }
        
         public virtual void OnUpdate()
         {

@@ -4,14 +4,6 @@ using Bravebex.BattleSystem.Data;
 
 namespace Bravebex.BattleSystem.Controller
 {
-    public enum JumpState
-    {
-        eOnGround,
-        eFirstJump,
-        eFirstJumpOffGround,
-        eSecondJump
-    }
-
     /// <summary>
     /// Runs the character's own gravity, ground snapping and two-stage jump.
     /// </summary>

@@ -132,7 +132,7 @@ namespace Bravebex.BattleSystem.Controller {
 
 				//配合TimeFreeze，时间变为 0f，其他物体将不会执行更新，本角色只可以进行插入时间模型
 				animator.updateMode = AnimatorUpdateMode.UnscaledTime;
-				unscaleTime.Enable();
+				unscaleTime.Enable(true);
 				UIInterface.Instance.EnableGameUI(false);
 			}
 
@@ -315,7 +315,7 @@ namespace Bravebex.BattleSystem.Controller {
 		/// The current skill ID.
 		/// </summary>
 		public int currentSkillID = -1;
-		protected SoundFX m_SoundFX = null;
+		protected SoundFX m_SoundFX;
 		protected UnscaleTime unscaleTime = null;
 		protected ThornAttackMO m_ThornAttack = null;
 		protected SweepAttackMO currentAttack = null;

@@ -35,7 +35,7 @@ namespace Bravebex.BattleSystem.Model
             // The grade call may change m_GradeComboCount through ref, and that count then bounds
             // IsLastCombo.
             GradeType type = vo.IncreaseCriticalDamageRatio(m_CurrentCombo, ref m_GradeComboCount);
-            if( type != GradeType.Null)
+            if( type != GradeType.None)
             {
                 HostCharacter m_Owner = vo.m_Caster as HostCharacter;
                 m_Owner.m_GradeTips.Grade( type );

@@ -5,7 +5,6 @@ using Bravebex.BattleSystem.Data;
 using Bravebex.BattleSystem.Model.AI;
 using UnityEngine;
 
-using Bravebex.BattleSystem.Model.Actor;
 
 namespace Bravebex.BattleSystem.Model
 {

@@ -466,7 +466,7 @@ namespace Bravebex.BattleSystem.Model.AI
 					FadeCharacterOpacity fader = GetComponent<FadeCharacterOpacity>();
 					if (fader != null)
 					{
-						fader.Play();
+						fader.Play(0);
 					}
 				}
 				BattleInfoCtl.SetDead(1);				

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Bravebex.BattleSystem.Model.AI;
+using Bravebex.BattleSystem.Data;
 
 namespace Bravebex.BattleSystem.Model.BaseFsm
 {

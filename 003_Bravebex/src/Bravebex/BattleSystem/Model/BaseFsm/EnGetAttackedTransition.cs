@@ -15,7 +15,7 @@ namespace Bravebex.BattleSystem.Model.BaseFsm
 
         public override void Action(HostCharacter entity)
         {
-			if ((PKBossAIMO.Instance.GetAttackObject() != null) && (entity.curSkillStatus == HostCharacter.SkillStatus.EnDefense))
+			if ((PKBossAIMO.Instance.GetAttackObject() != null) && (entity.curSkillStatus == BattleInfoCtl.HostCharacterSkillStatus.HCS_NONE))
             {
                 mFinished = true;
             }

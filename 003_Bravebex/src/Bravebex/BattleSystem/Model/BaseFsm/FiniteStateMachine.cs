@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Bravebex.BattleSystem.Model.AI;
+using UnityEngine;
 
 
 namespace Bravebex.BattleSystem.Model.BaseFsm {
@@ -387,7 +389,7 @@ namespace Bravebex.BattleSystem.Model.BaseFsm {
         public override void Action(StateAIMO entity)
         {
             Controller.BattleInfoCtl.HostInfo info = Controller.BattleInfoCtl.GetHostInfo();
-            if (info.hcs != Controller.BattleInfoCtl.HostCombatState.HCS_IDLE)
+            if (info.hcs != Controller.BattleInfoCtl.HostCharacterSkillStatus.HCS_NONE)
             {
                 PKBossAIMO boss = entity as PKBossAIMO;
                 if (boss.attackerRecorder.IsBeingAttcked())
@@ -413,7 +415,7 @@ namespace Bravebex.BattleSystem.Model.BaseFsm {
             Controller.BattleInfoCtl.HostInfo info = Controller.BattleInfoCtl.GetHostInfo();
             // Either the host being idle or the boss no longer being hit is enough to leave the
             // state.
-            if (info.hcs == Controller.BattleInfoCtl.HostCombatState.HCS_IDLE)
+            if (info.hcs == Controller.BattleInfoCtl.HostCharacterSkillStatus.HCS_NONE)
             {
                 mFinished = true;
             }

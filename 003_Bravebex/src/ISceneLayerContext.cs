@@ -1,0 +1,15 @@
+/// <summary>
+/// What a scene layer may ask of the running level; SceneLayerContextObj answers it.
+/// </summary>
+public interface ISceneLayerContext
+{
+	float GetGlobalDistance();
+	float GetMinBlockWidth();
+	float GetLevelDistanceLength();
+	float GetLevelSpeedScale();
+	int GetLevelSeed();
+	int GetSimpleAISpawnCount();
+	int GetSimpleAIDeSpawnCount();
+	void SetCanInvokeLevelEndCB(SceneLayerContext.EventCanInvokeLevelEnd cb);
+	string GetServerInfo(out int port);
+}

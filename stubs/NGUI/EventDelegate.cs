@@ -1,0 +1,76 @@
+// Stand-in of the NGUI plug-in: EventDelegate, a callback that UI events and finished tweens run.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	// The form a scene sets in the inspector: a component and the name of one of its methods.
+	public MonoBehaviour target;
+	public string methodName;
+
+	[NonSerialized] Callback mCallback;
+
+	public EventDelegate() { }
+
+	public EventDelegate(Callback call) { mCallback = call; }
+
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		this.target = target;
+		this.methodName = methodName;
+	}
+
+	/// <summary>Runs the callback, or the named method of the target; false when there is neither.</summary>
+	public bool Execute()
+	{
+		if (mCallback != null)
+		{
+			mCallback();
+			return true;
+		}
+		if (target != null && !string.IsNullOrEmpty(methodName))
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				if (m != null)
+				{
+					m.Invoke(target, null);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Runs every delegate of the list in order.</summary>
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate del = list[i];
+			if (del != null) del.Execute();
+		}
+	}
+
+	// Two delegates are the same when they call the same method on the same object, so a list's
+	// Remove finds one built anew from the same method.
+	public override bool Equals(object obj)
+	{
+		EventDelegate other = obj as EventDelegate;
+		if (other == null) return false;
+		if (mCallback != null || other.mCallback != null) return Equals(mCallback, other.mCallback);
+		return target == other.target && methodName == other.methodName;
+	}
+
+	public override int GetHashCode()
+	{
+		return mCallback != null ? mCallback.GetHashCode() : (methodName ?? "").GetHashCode();
+	}
+}
