@@ -1,0 +1,149 @@
+// The scenes, as the game's scenes hold them: the project's own components with the inspector values
+// their code reads, text assets from the data files, and blank widgets where a scene holds art.
+using System.Collections.Generic;
+using UnityEngine;
+using static Program;
+
+static class Scenes
+{
+    // Prefabs (under "~", kept and never woken): the message box and the globals that MainEntry spawns.
+    static bool s_Made;
+    static void Prefabs()
+    {
+        if (s_Made) return;
+        s_Made = true;
+        var box = C<MessageBox>("~/MessageBox", "m_Text", "~/MessageBox/Text", "m_Title", "~/MessageBox/Title",
+            "m_Background", C<UISprite>("~/MessageBox/Background"), "m_YesButton", "~/MessageBox/Yes", "m_NoButton", "~/MessageBox/No", "m_OKButton", "~/MessageBox/OK");
+        Lbl("~/MessageBox/Text"); Lbl("~/MessageBox/Title");
+        Btn("~/MessageBox/Yes", box, "OnYesClicked"); Btn("~/MessageBox/No", box, "OnNoClicked"); Btn("~/MessageBox/OK", box, "OnOKClicked");
+        Set(box, "m_YesText", Lbl("~/MessageBox/Yes/Label", "Yes"), "m_NoText", Lbl("~/MessageBox/No/Label", "No"));
+        Lbl("~/MessageBox/OK/Label", "OK");
+
+        C<ScreenResolution>("~/Globals");
+        C<TipsBox>("~/Globals/TipsBox", "m_TipsItemPrefab", Lbl("~/Globals/TipsBox/Item"),
+            "m_SpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)), "m_AlphaCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
+        C<FloatingTips>("~/Globals/FloatingTips", "m_Container", "~/Globals/FloatingTips/Container",
+            "m_Label", Lbl("~/Globals/FloatingTips/Container/Label"), "m_Frame", C<UISprite>("~/Globals/FloatingTips/Container/Frame"));
+        C<SoundManager>("~/Globals/SoundManager");
+
+        // The config prefab that SyncBundles instantiates: every table reader with its table.
+        const string T = "Tables/";
+        C<BattleDataConf>("~/Configs/Battle", "m_BattleModeCsv", T + "BattleMode.csv", "m_BattleChapterCsv", T + "BattleChapter.csv", "m_BattleFieldCsv", T + "BattleField.csv");
+        C<ComPropModelConf>("~/Configs/ComProp", "m_PropsText", T + "ComPropModel.csv");
+        var knight = new KnightModelConf.KnightLocalData();
+        Set(knight, "LevelTable", T + "KnightLevel_20001.csv", "StarTable", T + "KnightStar_20001.csv");
+        C<KnightModelConf>("~/Configs/Knight", "BaseInfo", T + "KnightModel.csv", "conf", new[] { knight });
+        C<PetModelConf>("~/Configs/Pet", "BaseInfo", T + "PetModel.csv", "conf", new PetModelConf.PetLocalData[0]);
+        C<EquipModelConf>("~/Configs/Equip", "m_EquipText", T + "EquipModel.csv", "m_EquipLevelText", T + "EquipLevel.csv");
+        C<GemModelConf>("~/Configs/Gem", "m_PropsText", T + "GemModel.csv");
+        C<EndlessPropModelConf>("~/Configs/EndlessProp", "m_PropsText", T + "EndlessPropModel.csv", "m_PropInfo", new List<PropBuffItem>());
+        C<PlayerOptionsConf>("~/Configs/PlayerOptions", "m_OptionsCsv", T + "PlayerOptions.csv");
+        C<VipLevelInfoConf>("~/Configs/Vip", "m_OptionsCsv", T + "VipLevelInfo.csv");
+        C<TradeDataConf>("~/Configs/Trade", "DealTable", T + "TradeData.csv");
+        C<LotteryDataConf>("~/Configs/Lottery", "DealTable", T + "LotteryData.csv");
+        C<TaskDataConf>("~/Configs/Task", "m_Activities", T + "TaskActivities.csv", "m_Tasks", T + "Tasks.csv");
+        C<PvpDataConf>("~/Configs/Pvp", "PvpArenaCsv", T + "PvpArena.csv");
+        C<ActivityDataConf>("~/Configs/Activity", "m_ActivityCsv", T + "ActivityData.csv", "m_ActivityDescCSv", T + "ActivityMainDesc.csv");
+        C<FirstRewardDataConf>("~/Configs/FirstReward", "FirstRewardCsv", T + "FirstRewardData.csv");
+        C<BroadcastDataConf>("~/Configs/Broadcast", "m_ConfigCsv", T + "BroadcastData.csv");
+        C<ErrorMessageConf>("~/Configs/ErrorMessage", "m_ErrorMsgText", T + "ErrorMessage.csv");
+        C<ConceptsConf>("~/Configs/Concepts", "m_ConceptsCsv", T + "Concepts.csv");
+        C<NameDataConf>("~/Configs/NameData", "m_NameTextAsset", "Text/NameData.txt");
+        C<PingbiDataConf>("~/Configs/PingbiData", "m_PingbiTextAsset", "Text/PingbiData.txt");
+        C<SettingsDataConf>("~/Configs/Settings");
+        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new string[0]);
+
+        C<LoadingUI>("~/LoadingUI", "m_ProgressBar", C<UIProgressBar>("~/LoadingUI/Bar"), "m_Widget", C<UISprite>("~/LoadingUI/Background"),
+            "m_TipLabel", Lbl("~/LoadingUI/Tip"), "m_LevelTips", new[] { "", "", "" });
+    }
+
+    // MainEntry spawns the globals in every scene; the first scene's sequence starts with the message box.
+    static void Entry(bool first)
+    {
+        C<MainEntry>("MainEntry", "m_Sequence", first ? new object[] { "~/MessageBox", "~/Globals" } : new object[] { "~/Globals" });
+    }
+
+    public static void Start()
+    {
+        Prefabs();
+        Entry(true);
+        C<GameMetaConf>("Main", "m_ConfigFile", "GameMeta.txt");
+        C<ChannelInfoConf>("Main", "csv", "Tables/ChannelInfo.csv");
+        C<UISprite>("Main/Splash/Logo", "spriteName", "logo");
+        var item = new Intro.Item { go = Obj("Main/Splash"), showTime = 1f };
+        C<Intro>("Main", "m_Sequences", new List<Intro.Item> { item });
+    }
+
+    // A page manager with its containers under "UI Root/PageManager"; pages go under its Inactive container.
+    const string PM = "UI Root/PageManager", Pg = PM + "/Inactive/";
+    static PageManager Pages(string home, string menu)
+    {
+        Entry(false);
+        C<UIPanel>(PM + "/Dimmer");
+        C<WaitingBlock>("UI Root/WaitingBlock", "m_Dimmer", Off("UI Root/WaitingBlock/Dimmer"));
+        var pm = C<PageManager>(PM, "m_PanelActiveContainer", PM + "/Active", "m_PanelInactiveContainer", PM + "/Inactive",
+            "m_PopupDimmer", PM + "/Dimmer", "m_WaitingBlock", "UI Root/WaitingBlock", "m_InputBlocker", Off("UI Root/InputBlocker"),
+            "m_LoadingUI", "~/LoadingUI", "m_HomePage", Pg + home, "m_ErrorRetry", "重试", "m_ErrorReload", "重新登录");
+        if (menu != null) Set(pm, "m_MenuPage", Pg + menu);
+        C<QsNetOperationUpdater>("Net", "m_Pagemanager", pm);
+        return pm;
+    }
+
+    static T Page<T>(string name, params object[] fields) where T : BasePage
+    {
+        C<UIPanel>(Pg + name);
+        return C<T>(Pg + name, fields);
+    }
+
+    public static void Login()
+    {
+        Prefabs();
+        const string L = Pg + "AccountLobbyPage/";
+        var net = C<NetStartTest>("Net", "keyText", "Text/NetKey.txt", "isCompress", true, "compressPackSize", 1024);
+        Lbl(L + "Progress"); Lbl(L + "Version"); Off(L + "QQDimmer"); Obj(L + "ButtonsMSDK");
+        var lobby = Page<AccountLobbyPage>("AccountLobbyPage", "m_Network", net, "m_ProgressLabel", L + "Progress",
+            "m_ButtonsMSDK", L + "ButtonsMSDK", "m_ButtonsTouristOnly", L + "ButtonsTourist", "m_Text", "Text/LoginProgress.txt",
+            "m_LoginErrorUtil", "Text/LoginError.txt", "m_VersionLabel", L + "Version", "m_QQDimmer", L + "QQDimmer", "m_FirstBattleFieldID", 101001);
+        Btn(L + "ButtonsTourist/Guest", lobby, "OnPlayWithTemporaryAccount");
+        Btn(L + "SignIn", lobby, "TryAutoLogin");
+
+        var reg = C<RegisterBox>(L + "RegisterBox", "m_lobbyPage", lobby, "m_UIInput", C<UIInput>(L + "RegisterBox/Input", "characterLimit", 12,
+            "label", Lbl(L + "RegisterBox/Input/Label")), "m_NameEmpty", "名字不能为空", "m_NameExists", "该名字已被使用",
+            "m_NamePingbi", "名字含有敏感词", "m_NameTooLong", "名字太长", "m_NameInvalid", "名字含有非法字符");
+        Btn(L + "RegisterBox/OK", reg, "OnOKClicked"); Btn(L + "RegisterBox/Random", reg, "OnRandomClicked");
+        Off(L + "RegisterBox");
+        var dis = C<DisclaimerBox>(L + "DisclaimerBox", "m_TextAsset", "Text/Disclaimer.txt", "m_LabelContent", Lbl(L + "DisclaimerBox/Content"),
+            "m_LabelTitle", Lbl(L + "DisclaimerBox/Title"), "m_LabelGroup", Lbl(L + "DisclaimerBox/Group"));
+        Off(L + "DisclaimerBox");
+        Set(lobby, "m_RegisterBox", reg, "m_DisclaimerBox", dis);
+
+        var ann = Page<SysAnnouncementPage>("SysAnnouncementPage", "m_ContentLabel", Lbl(Pg + "SysAnnouncementPage/Content"));
+        Btn(Pg + "SysAnnouncementPage/Next", ann, "OnButtonClicked");
+        Pages("AccountLobbyPage", null);
+
+        var sync = C<SyncBundles>("Prepare", "m_AccountLobbyPage", lobby, "m_ProgressLabel", Lbl("Prepare/Progress"),
+            "m_SubProgressLabel", Lbl("Prepare/SubProgress"), "m_Configs", "~/Configs", "m_OnSyncComplete", new EventDelegate(lobby, "PopUpAnnouncementPage"));
+        C<PrepareGame>("Prepare", "m_AccountLobbyPage", lobby, "m_ProgressLabel", "Prepare/Progress", "m_OnSyncComplete", new EventDelegate(sync, "StartDownload"));
+    }
+
+    public static void Redirect()
+    {
+        Prefabs();
+        Entry(false);
+        C<RedirectScene>("Redirect", "m_LoadingUI", "~/LoadingUI");
+    }
+
+    public static void MainUI()
+    {
+        Prefabs();
+        Page<HomePage>("HomePage");
+        Pages("HomePage", null);
+    }
+
+    public static void MainGame()
+    {
+        Prefabs();
+        Entry(false);
+        Lbl("MainGame/Placeholder", "MainGame (the fight is another issue)");
+    }
+}

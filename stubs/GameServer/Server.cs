@@ -1,0 +1,152 @@
+// Stands in for the game's bundle server and game server.
+// HTTP: the files under www/ (version.txt, announcements, bundles.txt), with {VERSION}, {HTTP}
+// and {TCP} filled in; POST /log is taken and dropped. TCP: the game's packet format, read with
+// the game's own decoder and written with its own encoder, answered by Game.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+    public class Server : IDisposable
+    {
+        readonly HttpListener http = new HttpListener();
+        readonly TcpListener tcp;
+        readonly string www, version;
+        readonly int httpPort, tcpPort;
+        public readonly Game Game = new Game();
+
+        public static Server Start(int httpPort, int tcpPort, string version, string www = null)
+        {
+            return new Server(httpPort, tcpPort, version, www ?? Path.Combine(AppContext.BaseDirectory, "www"));
+        }
+
+        Server(int httpPort, int tcpPort, string version, string www)
+        {
+            this.httpPort = httpPort; this.tcpPort = tcpPort; this.version = version; this.www = www;
+            http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
+            http.Start();
+            tcp = new TcpListener(IPAddress.Loopback, tcpPort);
+            tcp.Start();
+            Background(ServeHttp);
+            Background(AcceptTcp);
+        }
+
+        static void Background(ThreadStart run)
+        {
+            new Thread(run) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            http.Close();
+            tcp.Stop();
+        }
+
+        void ServeHttp()
+        {
+            while (http.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = http.GetContext(); } catch (Exception) { return; }
+                var req = ctx.Request;
+                var rsp = ctx.Response;
+                string file = Path.Combine(www, req.Url.AbsolutePath.TrimStart('/'));
+                byte[] body = new byte[0];
+                if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/log")
+                    rsp.StatusCode = 200;
+                else if (req.HttpMethod == "GET" && File.Exists(file))
+                    body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
+                        .Replace("{VERSION}", version)
+                        .Replace("{HTTP}", "127.0.0.1:" + httpPort)
+                        .Replace("{TCP}", "127.0.0.1:" + tcpPort));
+                else
+                    rsp.StatusCode = 404;
+                rsp.ContentType = "text/plain; charset=utf-8";
+                rsp.ContentLength64 = body.Length;
+                rsp.OutputStream.Write(body, 0, body.Length);
+                rsp.Close();
+            }
+        }
+
+        void AcceptTcp()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try { client = tcp.AcceptTcpClient(); } catch (Exception) { return; }
+                Background(() => Serve(client));
+            }
+        }
+
+        // One connection: bytes go into the game's cycle buffer, its decoder hands each whole pack
+        // to the connection, whose reply goes out through the game's C++-server encoder.
+        void Serve(TcpClient client)
+        {
+            var conn = new Connection(Game);
+            var decoder = new QsNewDecompress(conn);
+            var encoder = new QsJsonNewEncoder();
+            QsCycleBuffer received = QsCycleBuffer.Allocate(QsBaseNet.MAX_PACK_LEN * 2);
+            byte[] chunk = new byte[8192];
+            using (client)
+            using (NetworkStream stream = client.GetStream())
+            {
+                try
+                {
+                    int n;
+                    while ((n = stream.Read(chunk, 0, chunk.Length)) > 0)
+                    {
+                        received.WriteBytes(chunk, n);
+                        decoder.Decoder(received);
+                        foreach (QsEvent reply in conn.TakeReplies())
+                        {
+                            QsWriteBuffer sent = new QsWriteBuffer(1024);
+                            encoder.Encoder(reply, sent);
+                            byte[] bytes;
+                            sent.AccessBytes(out bytes);
+                            stream.Write(bytes, 0, bytes.Length);
+                        }
+                    }
+                }
+                catch (Exception e) { Console.WriteLine("connection closed: " + e.Message); } // e.g. a request before login
+            }
+        }
+
+        public static int Main(string[] args)
+        {
+            int httpPort = 18080, tcpPort = 18081;
+            string version = "1.0.0";
+            string returning = null, taken = "勇者";
+            int coins = 12345, diamonds = 678, keys = 15;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                string v = args[i + 1];
+                switch (args[i])
+                {
+                    case "--http": httpPort = int.Parse(v); break;
+                    case "--tcp": tcpPort = int.Parse(v); break;
+                    case "--version": version = v; break;
+                    case "--returning": returning = v; break;
+                    case "--taken": taken = v; break;
+                    case "--coins": coins = int.Parse(v); break;
+                    case "--diamonds": diamonds = int.Parse(v); break;
+                    case "--keys": keys = int.Parse(v); break;
+                    default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+                }
+            }
+            using (Server server = Start(httpPort, tcpPort, version))
+            {
+                server.Game.AddTaken(taken);
+                if (returning != null)
+                    server.Game.AddReturning(returning, coins, diamonds, keys);
+                Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
+                    + (returning != null ? ", returning player " + returning : ""));
+                Thread.Sleep(Timeout.Infinite);
+            }
+            return 0;
+        }
+    }
+}
