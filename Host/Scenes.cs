@@ -20,8 +20,9 @@ static class Scenes
         Lbl("~/MessageBox/OK/Label", "OK");
 
         C<ScreenResolution>("~/Globals");
-        C<TipsBox>("~/Globals/TipsBox", "m_TipsItemPrefab", Lbl("~/Globals/TipsBox/Item"),
+        C<TipsBox>("~/Globals/TipsBox", "m_TipsItemPrefab", Lbl("~/TipsItem"), "m_LifeTime", 3f,
             "m_SpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)), "m_AlphaCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
+        C<UISprite>("~/TipsItem/Bg"); // TipsBox sizes the item's first child, its background
         C<FloatingTips>("~/Globals/FloatingTips", "m_Container", "~/Globals/FloatingTips/Container",
             "m_Label", Lbl("~/Globals/FloatingTips/Container/Label"), "m_Frame", C<UISprite>("~/Globals/FloatingTips/Container/Frame"));
         C<SoundManager>("~/Globals/SoundManager");
@@ -51,7 +52,7 @@ static class Scenes
         C<NameDataConf>("~/Configs/NameData", "m_NameTextAsset", "Text/NameData.txt");
         C<PingbiDataConf>("~/Configs/PingbiData", "m_PingbiTextAsset", "Text/PingbiData.txt");
         C<SettingsDataConf>("~/Configs/Settings");
-        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new string[0]);
+        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new[] { "portrait0" });
 
         C<LoadingUI>("~/LoadingUI", "m_ProgressBar", C<UIProgressBar>("~/LoadingUI/Bar"), "m_Widget", C<UISprite>("~/LoadingUI/Background"),
             "m_TipLabel", Lbl("~/LoadingUI/Tip"), "m_LevelTips", new[] { "", "", "" });
@@ -133,11 +134,28 @@ static class Scenes
         C<RedirectScene>("Redirect", "m_LoadingUI", "~/LoadingUI");
     }
 
+    // A page button: NGUI button, its art and its label, opening m_RedirectTo as the inspector says.
+    static RedirectButton Go(string path, RedirectButton.Mode mode = RedirectButton.Mode.Push)
+    {
+        C<UIButton>(path); C<UISprite>(path); Lbl(path + "/Label", path.Substring(path.LastIndexOf('/') + 1));
+        return C<RedirectButton>(path, "m_Direction", mode);
+    }
+
     public static void MainUI()
     {
         Prefabs();
-        Page<HomePage>("HomePage");
-        Pages("HomePage", null);
+        const string H = Pg + "HomePage/", M = Pg + "MainUIMenu/", B = H + "Broadcast/";
+        var home = Page<HomePage>("HomePage", "m_BroadcastBar", Off(H + "Broadcast"), "m_BroadcastLabel", Lbl(B + "Label"),
+            "m_BroadcastFade", B + "Label", "m_BroadcastTweener", B + "Label", "m_BroadcastBg", C<UISprite>(B + "Bg"),
+            "m_KnightName", Lbl(H + "Name"), "m_Ability", Lbl(H + "Ability"), "m_FinalScoreGain", Lbl(H + "ScoreGain"),
+            "m_FinalCoinGain", Lbl(H + "CoinGain"), "m_PortraitTexture", H + "Portrait", "m_PortraitSprite", H + "Portrait/Frame",
+            "m_EndlessEffect", H + "EndlessEffect", "m_BattleEffect", H + "BattleEffect", "vipSprite", H + "Vip");
+        foreach (var b in new[] { "KnightSelect", "PetSelect", "Props", "Task", "Training", "Lottery", "SignIn", "Setting", "Mail", "Activity", "BattleFinite", "BattleInfinite" })
+            Set(home, "m_" + b, Go(H + b));
+        Page<MainUIMenu>("MainUIMenu", "m_MenuContent", M + "Content", "m_ButtonKey", Go(M + "Content/Key"), "m_ButtonCoin", Go(M + "Content/Coin"),
+            "m_ButtonDiamond", Go(M + "Content/Diamond"), "m_LabelKey", M + "Content/Key/Label", "m_LabelMaxKey", Lbl(M + "Content/Key/Max"),
+            "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));
+        Pages("HomePage", "MainUIMenu");
     }
 
     public static void MainGame()
