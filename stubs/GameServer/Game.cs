@@ -145,6 +145,9 @@ namespace GameServer
             PlayerState p = player;
             switch (req.GetPackCmd())
             {
+                case PackDefine.REQ_APPSTORE_PAY: // a receipt is never confirmed: nothing is paid
+                    rsp.state = IxvaZo.QsError.DataConflict;
+                    break;
                 case PackDefine.REQ_USER_LOGIN:
                 {
                     var login = (ReqLoginPack.ReqUserLogin)req;
