@@ -30,7 +30,6 @@ public class CombineResultPage : BasePage
     public void SetCombineInfo(CombineInfo info)
     {
         m_Info = info;
-        Dirty = true;
     }
 
     public override void OnEnter(PageEvent p)

@@ -3,7 +3,8 @@ using IxvaZo;
 
 /// <summary>
 /// One equipment slot of KnightInfoPage: the worn equipment's sprite, frame and level, or the
-/// empty slot, with the selection mark. The page sets the fields, then calls Refresh.
+/// empty slot, with the selection mark. The page sets the fields, then calls Refresh. GemItemCtrl
+/// draws a gem slot the same way.
 /// </summary>
 public class EquipItemCtrl : MonoBehaviour
 {
@@ -34,10 +35,21 @@ public class EquipItemCtrl : MonoBehaviour
         m_SelectionGo.SetActive(IsSelected);
         m_EmptyGo.SetActive(EquipState == AttachState.eEmpty);
 
-        EquipData equip = EquipState == AttachState.eAttached ? Player.Ins.Asset.GetObject<EquipData>(ProtoId, InsId) : null;
-        m_EquipSprite.spriteName = equip != null ? equip.UISpriteName : string.Empty;
-        m_EquipFrame.spriteName = equip != null ? equip.UIFrameName : "Default";
+        int level = 0;
+        IGameProperty item = EquipState == AttachState.eAttached ? FindAttached(out level) : null;
+        m_EquipSprite.spriteName = item != null ? item.UISpriteName : string.Empty;
+        m_EquipFrame.spriteName = item != null ? item.UIFrameName : "Default";
+        m_LevelLabel.text = item != null ? "Lv" + level : string.Empty;
+    }
+
+    /// <summary>
+    /// The attached item and the level shown for it.
+    /// </summary>
+    protected virtual IGameProperty FindAttached(out int shownLevel)
+    {
+        EquipData equip = Player.Ins.Asset.GetObject<EquipData>(ProtoId, InsId);
         // Equip levels are stored from 0 and shown from 1, as in PropItemCtrl.
-        m_LevelLabel.text = equip != null ? "Lv" + (equip.Level + 1) : string.Empty;
+        shownLevel = equip != null ? equip.Level + 1 : 0;
+        return equip;
     }
 }

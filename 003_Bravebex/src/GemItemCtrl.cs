@@ -1,40 +1,15 @@
-using UnityEngine;
 using IxvaZo;
 
 /// <summary>
-/// One gem slot of KnightInfoPage: the set gem's sprite, frame and level, or the empty slot, with
-/// the selection mark. The page sets the fields, then calls Refresh.
+/// One gem slot of KnightInfoPage, drawn as an equipment slot (EquipItemCtrl): the set gem is
+/// found by its proto id alone, and its level is shown as stored.
 /// </summary>
-public class GemItemCtrl : MonoBehaviour
+public class GemItemCtrl : EquipItemCtrl
 {
-    public enum AttachState
+    protected override IGameProperty FindAttached(out int shownLevel)
     {
-        eEmpty,
-        eAttached,
-    }
-
-    public int m_SlotId;
-    public UISprite m_GemSprite;
-    public UISprite m_GemFrame;
-    public UILabel m_LevelLabel;
-    public GameObject m_SelectionGo;
-    public GameObject m_EmptyGo;
-
-    [HideInInspector]
-    public bool IsSelected;
-    [HideInInspector]
-    public int ProtoId;
-    [HideInInspector]
-    public AttachState EquipState;
-
-    public void Refresh()
-    {
-        m_SelectionGo.SetActive(IsSelected);
-        m_EmptyGo.SetActive(EquipState == AttachState.eEmpty);
-
-        GemData gem = EquipState == AttachState.eAttached ? Player.Ins.Asset.GetObject<GemData>(ProtoId) : null;
-        m_GemSprite.spriteName = gem != null ? gem.UISpriteName : string.Empty;
-        m_GemFrame.spriteName = gem != null ? gem.UIFrameName : "Default";
-        m_LevelLabel.text = gem != null ? "Lv" + gem.Level : string.Empty;
+        GemData gem = Player.Ins.Asset.GetObject<GemData>(ProtoId);
+        shownLevel = gem != null ? gem.Level : 0;
+        return gem;
     }
 }

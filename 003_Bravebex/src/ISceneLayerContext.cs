@@ -4,12 +4,8 @@
 public interface ISceneLayerContext
 {
 	float GetGlobalDistance();
-	float GetMinBlockWidth();
-	float GetLevelDistanceLength();
 	float GetLevelSpeedScale();
-	int GetLevelSeed();
 	int GetSimpleAISpawnCount();
 	int GetSimpleAIDeSpawnCount();
 	void SetCanInvokeLevelEndCB(SceneLayerContext.EventCanInvokeLevelEnd cb);
-	string GetServerInfo(out int port);
 }

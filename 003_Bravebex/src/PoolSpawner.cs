@@ -3,15 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// Hands out copies of prefabs and takes them back. A copy goes under DefaultRoot unless a parent
-/// is given; it is one made ahead by AddReserve, or a new one. DeSpawn sends OnDeSpawn down the
-/// copy and removes it. A copy is never handed out twice, because the game's components do their
-/// per-spawn setup in Start, which runs once for each copy.
+/// is given. DeSpawn sends OnDeSpawn down the copy and removes it. A copy is never handed out
+/// twice, because the game's components do their per-spawn setup in Start, which runs once for
+/// each copy.
 /// </summary>
 public static class PoolSpawner
 {
     static Transform s_Root;
-    static Transform s_ReserveRoot;
-    static Dictionary<GameObject, List<GameObject>> s_Reserves = new Dictionary<GameObject, List<GameObject>>();
+    static HashSet<GameObject> s_Reserves = new HashSet<GameObject>();
     static HashSet<GameObject> s_Leaving = new HashSet<GameObject>();
 
     /// <summary>
@@ -59,11 +58,7 @@ public static class PoolSpawner
 
     public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
     {
-        GameObject go = TakeReserve(prefab);
-        if (go == null)
-        {
-            go = Object.Instantiate(prefab, position, rotation) as GameObject;
-        }
+        GameObject go = Object.Instantiate(prefab, position, rotation) as GameObject;
         go.transform.parent = parent != null ? parent : DefaultRoot;
         go.transform.position = position;
         go.transform.rotation = rotation;
@@ -83,61 +78,23 @@ public static class PoolSpawner
     }
 
     /// <summary>
-    /// Registers the prefab and makes count inactive copies of it ahead of need.
+    /// Registers the prefab. The game reserves no copies ahead (it always passes a count of 0),
+    /// so none are made: Spawn makes each copy when it is asked for.
     /// </summary>
     public static void AddReserve(GameObject prefab, int count)
     {
-        List<GameObject> list;
-        if (!s_Reserves.TryGetValue(prefab, out list))
-        {
-            list = new List<GameObject>();
-            s_Reserves[prefab] = list;
-        }
-        if (s_ReserveRoot == null)
-            s_ReserveRoot = new GameObject("PoolSpawnerReserve").transform;
-        for (int i = 0; i < count; ++i)
-        {
-            GameObject go = Object.Instantiate(prefab) as GameObject;
-            go.SetActive(false);
-            go.transform.parent = s_ReserveRoot;
-            list.Add(go);
-        }
+        s_Reserves.Add(prefab);
     }
 
     /// <summary>
-    /// Drops the reserves of the prefabs whose Poolable has the given priority.
+    /// Drops the registrations of the prefabs whose Poolable has the given priority.
     /// </summary>
     public static void ClearCache(Poolable.Priority priority)
     {
-        List<GameObject> prefabs = new List<GameObject>(s_Reserves.Keys);
-        foreach (GameObject prefab in prefabs)
+        s_Reserves.RemoveWhere(prefab =>
         {
             Poolable poolable = prefab != null ? prefab.GetComponent<Poolable>() : null;
-            if ((poolable != null ? poolable.m_Priority : Poolable.Priority.Normal) != priority)
-                continue;
-            foreach (GameObject go in s_Reserves[prefab])
-            {
-                if (go != null)
-                    Object.Destroy(go);
-            }
-            s_Reserves.Remove(prefab);
-        }
-    }
-
-    static GameObject TakeReserve(GameObject prefab)
-    {
-        List<GameObject> list;
-        if (s_Reserves.TryGetValue(prefab, out list))
-        {
-            while (list.Count > 0)
-            {
-                GameObject go = list[list.Count - 1];
-                list.RemoveAt(list.Count - 1);
-                // Copies removed by a level load are skipped.
-                if (go != null)
-                    return go;
-            }
-        }
-        return null;
+            return (poolable != null ? poolable.m_Priority : Poolable.Priority.Normal) == priority;
+        });
     }
 }

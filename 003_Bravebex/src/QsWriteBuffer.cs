@@ -1,60 +1,40 @@
 /// <summary>
 /// 发送缓冲区
 /// Encoders append whole packets; the transport takes everything queued so far with AccessBytes,
-/// which empties the buffer, so a packet is sent once.
+/// so a packet is sent once. The bytes are kept in a QsCycleBuffer, which grows as needed.
 /// </summary>
 public class QsWriteBuffer
 {
-    byte[] buf;
-    int writeSize = 0;
-
-    private readonly object lockObject = new object();
+    readonly QsCycleBuffer buf;
 
     public QsWriteBuffer(int capacity)
     {
-        buf = new byte[capacity];
+        buf = QsCycleBuffer.Allocate(capacity);
     }
 
     // 获取待发送长度
     public int GetBufferLength()
     {
-        lock (lockObject)
-        {
-            return writeSize;
-        }
+        return buf.GetBufferLength();
     }
 
     public void ResetBuffer()
     {
-        lock (lockObject)
-        {
-            writeSize = 0;
-        }
+        buf.ResetBuffer();
     }
 
-    // 写入指定长度的字节; the buffer grows when a packet does not fit.
+    // 写入指定长度的字节
     public void WriteBytes(byte[] bytes, int length)
     {
-        lock (lockObject)
-        {
-            if (writeSize + length > buf.Length)
-            {
-                System.Array.Resize(ref buf, writeSize + length + buf.Length / 5);
-            }
-            System.Array.Copy(bytes, 0, buf, writeSize, length);
-            writeSize += length;
-        }
+        buf.WriteBytes(bytes, length);
     }
 
     // 取出全部待发送数据 (a new array of exactly the queued bytes)
     public bool AccessBytes(out byte[] bytes)
     {
-        lock (lockObject)
-        {
-            bytes = new byte[writeSize];
-            System.Array.Copy(buf, 0, bytes, 0, writeSize);
-            writeSize = 0;
-            return bytes.Length > 0;
-        }
+        bytes = new byte[buf.GetBufferLength()];
+        buf.ReadBytes(bytes, bytes.Length);
+        buf.CompactBuffer();
+        return bytes.Length > 0;
     }
 }

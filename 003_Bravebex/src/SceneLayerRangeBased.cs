@@ -52,7 +52,7 @@ public class SceneLayerRangeBased : MonoBehaviour
 			SceneBlock block = m_Blocks[m_Random.Next(m_Blocks.Length)];
 			GameObject inst = PoolSpawner.Spawn(block.gameObject, transform);
 			inst.transform.localPosition = new Vector3(m_FilledTo, block.transform.localPosition.y, block.transform.localPosition.z);
-			m_FilledTo += Mathf.Max(context.GetMinBlockWidth(), Utilities.GetSceneBlockWidth(block.gameObject));
+			m_FilledTo += Utilities.GetSceneBlockWidth(block.gameObject);
 			m_Placed.Add(inst);
 			m_PlacedEnds.Add(m_FilledTo);
 		}

@@ -15,18 +15,18 @@ namespace GameServer
     {
         readonly HttpListener http = new HttpListener();
         readonly TcpListener tcp;
-        readonly string www, version;
+        readonly string www = Path.Combine(AppContext.BaseDirectory, "www"), version;
         readonly int httpPort, tcpPort;
         public readonly Game Game = new Game();
 
-        public static Server Start(int httpPort, int tcpPort, string version, string www = null)
+        public static Server Start(int httpPort, int tcpPort, string version)
         {
-            return new Server(httpPort, tcpPort, version, www ?? Path.Combine(AppContext.BaseDirectory, "www"));
+            return new Server(httpPort, tcpPort, version);
         }
 
-        Server(int httpPort, int tcpPort, string version, string www)
+        Server(int httpPort, int tcpPort, string version)
         {
-            this.httpPort = httpPort; this.tcpPort = tcpPort; this.version = version; this.www = www;
+            this.httpPort = httpPort; this.tcpPort = tcpPort; this.version = version;
             http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
             http.Start();
             tcp = new TcpListener(IPAddress.Loopback, tcpPort);

@@ -9,7 +9,6 @@ public class InvBaseItem
 	public enum Slot { None, Weapon, Shield, Body, Shoulder, Bracers, Boots, Trinket }
 
 	public int id16;
-	public string name;
 	public Slot slot = Slot.None;
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
@@ -22,16 +21,13 @@ public class InvGameItem
 	public Quality quality = Quality.Sturdy;
 	public int itemLevel = 1;
 
-	int mBaseItemID;
 	InvBaseItem mBaseItem;
 
 	public InvGameItem(int id, InvBaseItem bi)
 	{
-		mBaseItemID = id;
 		mBaseItem = bi;
 	}
 
-	public int baseItemID { get { return mBaseItemID; } }
 	public InvBaseItem baseItem { get { return mBaseItem; } }
 }
 
@@ -65,8 +61,6 @@ public class InvDatabase : MonoBehaviour
 public class InvEquipment : MonoBehaviour
 {
 	InvGameItem[] mItems = new InvGameItem[System.Enum.GetValues(typeof(InvBaseItem.Slot)).Length];
-
-	public InvGameItem[] equippedItems { get { return mItems; } }
 
 	/// <summary>Puts the item in its slot and returns what was there before.</summary>
 	public InvGameItem Equip(InvGameItem item)

@@ -1,23 +1,8 @@
-// Stand-in of the NGUI plug-in: UIEventListener, delegates that the object's OnClick and OnPress
-// messages call.
+// Stand-in of the NGUI plug-in: UIEventListener. The game only adds it to objects and names its
+// VoidDelegate for its own click callbacks; nothing sets its delegates, so it holds none.
 using UnityEngine;
 
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
-
-	public VoidDelegate onClick;
-	public BoolDelegate onPress;
-
-	void OnClick() { if (onClick != null) onClick(gameObject); }
-
-	void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-
-	public static UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		if (listener == null) listener = go.AddComponent<UIEventListener>();
-		return listener;
-	}
 }

@@ -1,29 +1,20 @@
-// Stand-in of the NGUI plug-in: UIGrid, which lays its active children out in cells, row by row
-// (Horizontal) or column by column (Vertical), maxPerLine to a line (0: one line).
+// Stand-in of the NGUI plug-in: UIGrid, which lays its active children out in cells, row by row,
+// maxPerLine to a row (0: one row).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public int maxPerLine = 0;
 	public bool animateSmoothly = false;
-	public bool repositionNow = false;
 	// When set, the children are laid out in this order instead of the hierarchy's.
 	public System.Comparison<Transform> onCustomSort;
 
 	void Start()
 	{
 		Reposition();
-	}
-
-	void Update()
-	{
-		if (repositionNow) Reposition();
 	}
 
 	/// <summary>The active children, in layout order.</summary>
@@ -58,7 +49,6 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		repositionNow = false;
 		LayOut(GetChildList());
 	}
 
@@ -69,9 +59,7 @@ public class UIGrid : MonoBehaviour
 		foreach (Transform t in list)
 		{
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, z)
-				: new Vector3(cellWidth * y, -cellHeight * x, z);
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;

@@ -1,20 +1,14 @@
 // Stand-in of the NGUI plug-in: UITweener and the tweens the game uses (TweenPosition, TweenScale,
-// TweenAlpha). An enabled tweener waits delay seconds, then moves its value from `from` to `to` over
-// duration seconds, frame by frame; played once it stops at the end and runs onFinished and, by
-// message, eventReceiver's callWhenFinished.
+// TweenAlpha). An enabled tweener waits delay seconds, then moves its value evenly from `from` to `to`
+// over duration seconds of unscaled time, frame by frame; at the end it stops and runs onFinished and,
+// by message, eventReceiver's callWhenFinished.
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
-
-	public Method method = Method.Linear;
-	public Style style = Style.Once;
 	public float delay = 0f;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
 	public string callWhenFinished;
@@ -26,9 +20,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		float time = ignoreTimeScale ? Time.unscaledTime : Time.time;
-
+		float time = Time.unscaledTime;
 		if (!mStarted)
 		{
 			mStarted = true;
@@ -36,46 +28,18 @@ public abstract class UITweener : MonoBehaviour
 		}
 		if (time < mStartTime) return;
 
-		mFactor += (duration > 0f ? 1f / duration : 1000f) * mDirection * delta;
+		mFactor += (duration > 0f ? 1f / duration : 1000f) * mDirection * Time.unscaledDeltaTime;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-				mDirection = -mDirection;
-			}
-			else if (mFactor < 0f)
-			{
-				mFactor = -mFactor;
-				mFactor -= Mathf.Floor(mFactor);
-				mDirection = -mDirection;
-			}
-		}
-
-		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+		if (duration == 0f || mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor);
+			OnUpdate(mFactor);
 			enabled = false;
 			EventDelegate.Execute(new List<EventDelegate>(onFinished));
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 				eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
 		}
-		else Sample(mFactor);
-	}
-
-	void Sample(float factor)
-	{
-		float val = factor;
-		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
-		OnUpdate(val);
+		else OnUpdate(mFactor);
 	}
 
 	/// <summary>Sets the tweened value for a factor from 0 (from) to 1 (to).</summary>
@@ -96,7 +60,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mStarted = false;
 		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor);
+		OnUpdate(mFactor);
 	}
 
 	public void RemoveOnFinished(EventDelegate del)

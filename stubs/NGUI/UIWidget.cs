@@ -15,11 +15,10 @@ public class UIWidget : UIRect
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
 	public Color color = Color.white;
-	public Pivot pivot = Pivot.Center;
 	public int depth = 0;
 	public Vector4 drawRegion = new Vector4(0f, 0f, 1f, 1f);
 	public Vector4 border { get; set; }
-	public virtual Texture mainTexture { get; set; }
+	public Texture mainTexture { get; set; }
 
 	int mWidth = 100;
 	int mHeight = 100;
@@ -43,20 +42,19 @@ public class UIWidget : UIRect
 	public void MarkAsChanged() { }
 
 	/// <summary>Takes the size of the widget's texture, when it has one.</summary>
-	public virtual void MakePixelPerfect()
+	public void MakePixelPerfect()
 	{
 		Texture tex = mainTexture;
 		if (tex != null) SetDimensions(tex.width, tex.height);
 	}
 
-	/// <summary>Bottom-left, top-left, top-right, bottom-right, relative to the widget's own position.</summary>
+	/// <summary>Bottom-left, top-left, top-right, bottom-right, around the widget's own position (its pivot is the centre).</summary>
 	public Vector3[] localCorners
 	{
 		get
 		{
-			int p = (int)pivot;
-			float x0 = -(p % 3) * 0.5f * mWidth;
-			float y0 = -(1f - (p / 3) * 0.5f) * mHeight;
+			float x0 = -0.5f * mWidth;
+			float y0 = -0.5f * mHeight;
 			float x1 = x0 + mWidth;
 			float y1 = y0 + mHeight;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };

@@ -36,14 +36,13 @@ namespace UnityEngine
         static readonly List<AsyncOperation> s_Async = new List<AsyncOperation>();
         static bool s_QuitAsked;
         internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
-        internal static readonly List<string> SceneOrder = new List<string>();
         internal static int MainThread = Thread.CurrentThread.ManagedThreadId;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
         public static bool isEditor { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static string dataPath { get { return Folder(EngineHost.DataPath); } }
         public static string persistentDataPath { get { return Folder(EngineHost.PersistentDataPath); } }
@@ -58,7 +57,6 @@ namespace UnityEngine
         }
 
         public static string loadedLevelName { get; private set; } = "";
-        public static int loadedLevel { get { return SceneOrder.IndexOf(loadedLevelName); } }
 
         // The level is built at the start of the next frame: what is not kept is destroyed, then the host's builder runs.
         public static void LoadLevel(string name) { s_Pending = name; }

@@ -25,8 +25,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in EngineLoop.AllGameObjects())
-                    if (go.activeInHierarchy && go.tag == "MainCamera")
+                foreach (GameObject go in EngineLoop.ActiveGameObjects())
+                    if (go.tag == "MainCamera")
                     {
                         Camera c = go.GetComponent<Camera>();
                         if (c != null && c.enabled) return c;
@@ -42,9 +42,9 @@ namespace UnityEngine
             {
                 Camera m = main;
                 if (m != null) return m;
-                foreach (GameObject go in EngineLoop.AllGameObjects())
+                foreach (GameObject go in EngineLoop.ActiveGameObjects())
                 {
-                    Camera c = go.activeInHierarchy ? go.GetComponent<Camera>() : null;
+                    Camera c = go.GetComponent<Camera>();
                     if (c != null && c.enabled) return c;
                 }
                 return null;

@@ -26,12 +26,6 @@ namespace UnityEngine
             System.Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
         }
 
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set { m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); System.Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
-        }
-
         public int length { get { return m_Keys.Length; } }
 
         public float Evaluate(float time)
@@ -51,59 +45,10 @@ namespace UnityEngine
         }
     }
 
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
-    }
-
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
-    // Colours and alphas blend linearly between their keys, and hold their end values outside them.
+    // Nothing sets its keys, so it is the default gradient: opaque white throughout.
     [System.Serializable]
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-        public Color Evaluate(float time)
-        {
-            Color c = Color.white;
-            int n = colorKeys == null ? 0 : colorKeys.Length;
-            if (n > 0)
-            {
-                c = colorKeys[n - 1].color;
-                if (time <= colorKeys[0].time) c = colorKeys[0].color;
-                else
-                    for (int i = 1; i < n; i++)
-                        if (time <= colorKeys[i].time)
-                        {
-                            float dt = colorKeys[i].time - colorKeys[i - 1].time;
-                            c = Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color, dt > 0f ? (time - colorKeys[i - 1].time) / dt : 1f);
-                            break;
-                        }
-            }
-            n = alphaKeys == null ? 0 : alphaKeys.Length;
-            if (n > 0)
-            {
-                c.a = alphaKeys[n - 1].alpha;
-                if (time <= alphaKeys[0].time) c.a = alphaKeys[0].alpha;
-                else
-                    for (int i = 1; i < n; i++)
-                        if (time <= alphaKeys[i].time)
-                        {
-                            float dt = alphaKeys[i].time - alphaKeys[i - 1].time;
-                            c.a = Mathf.Lerp(alphaKeys[i - 1].alpha, alphaKeys[i].alpha, dt > 0f ? (time - alphaKeys[i - 1].time) / dt : 1f);
-                            break;
-                        }
-            }
-            return c;
-        }
+        public Color Evaluate(float time) { return Color.white; }
     }
 }

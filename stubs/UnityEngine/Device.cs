@@ -39,8 +39,7 @@ namespace UnityEngine
 
     public sealed class SystemInfo
     {
-        // The host may set another id, e.g. to act as another device.
-        public static string deviceUniqueIdentifier { get; set; } = MakeId();
+        public static string deviceUniqueIdentifier { get; } = MakeId();
         public static string deviceModel { get { return "PC"; } }
         public static DeviceType deviceType { get { return DeviceType.Desktop; } }
         public static string operatingSystem { get { return Environment.OSVersion.VersionString; } }

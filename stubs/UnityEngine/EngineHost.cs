@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.dll): EngineHost is an addition of the stand-in only.
-// The host program sets the data folders, registers the scene builders, prefabs and bundle assets,
+// The host program sets the data folders, registers the scene builders and prefabs,
 // and runs the frames. A builder that creates an object inactive, adds its components, sets their
 // fields and then activates it gets Awake after the fields are set, as a loaded scene does.
 using System;
@@ -16,26 +16,13 @@ namespace UnityEngine
         public static string PersistentDataPath = "Persistent";
         public static string TemporaryCachePath = Path.Combine(Path.GetTempPath(), "engine-standin-cache");
         public static string ResourcesPath = "Data/Resources";
-        public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static readonly List<string> OpenedURLs = new List<string>();
         public static bool Quitting { get; internal set; }
 
-        public static void RegisterScene(string name, Action build)
-        {
-            Application.Scenes[name] = build;
-            if (!Application.SceneOrder.Contains(name)) Application.SceneOrder.Add(name);
-        }
+        public static void RegisterScene(string name, Action build) { Application.Scenes[name] = build; }
 
         // Returned by Resources.Load(path); a GameObject prefab is best kept under an inactive, kept root.
         public static void RegisterResource(string path, Object asset) { Resources.Registered[path] = asset; }
-
-        // An asset named in the bundle that AssetBundle.CreateFromFile(path) or WWW(url).assetBundle gives.
-        public static void RegisterBundleAsset(string pathOrUrl, string assetName, Object asset)
-        {
-            AssetBundle b;
-            if (!AssetBundle.Registered.TryGetValue(pathOrUrl, out b)) AssetBundle.Registered[pathOrUrl] = b = new AssetBundle();
-            b.m_Assets[assetName] = asset;
-        }
 
         public static GameObject[] RootObjects()
         {

@@ -14,29 +14,29 @@ namespace UnityEngine
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static readonly List<Object> s_ToDestroy = new List<Object>();
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
-        class InvokeEntry { public MonoBehaviour Owner; public string Name; public float Due, Rate; }
+        class InvokeEntry { public MonoBehaviour Owner; public string Name; public float Due; }
 
         // ---- hierarchy ----
         internal static void Collect(GameObject go, List<GameObject> into, bool activeOnly)
         {
             if (go.m_Dead || (activeOnly && !go.activeInHierarchy)) return;
             into.Add(go);
-            foreach (var c in go.transform.m_Children.ToArray()) Collect(c.m_GameObject, into, activeOnly);
+            foreach (var c in go.transform.m_Children) Collect(c.m_GameObject, into, activeOnly);
         }
 
-        internal static List<GameObject> AllGameObjects()
+        internal static List<GameObject> ActiveGameObjects()
         {
             var list = new List<GameObject>();
-            foreach (var r in Roots.ToArray()) Collect(r.m_GameObject, list, false);
+            foreach (var r in Roots) Collect(r.m_GameObject, list, true);
             return list;
         }
 
         // ---- messages by name ----
         internal static MethodInfo FindMethod(Type type, string name, bool oneArgOk)
         {
-            string key = type.FullName + ":" + name + oneArgOk;
+            var key = (type, name, oneArgOk);
             MethodInfo found;
             if (s_Methods.TryGetValue(key, out found)) return found;
             for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -128,7 +128,7 @@ namespace UnityEngine
         static void CollectWasActive(GameObject go, List<GameObject> into)
         {
             into.Add(go);
-            foreach (var c in go.transform.m_Children.ToArray())
+            foreach (var c in go.transform.m_Children)
                 if (c.m_GameObject.m_ActiveSelf) CollectWasActive(c.m_GameObject, into);
         }
 
@@ -139,7 +139,7 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void QueueDestroy(Object obj) { if (!s_ToDestroy.Contains(obj)) s_ToDestroy.Add(obj); }
+        internal static void QueueDestroy(Object obj) { s_ToDestroy.Add(obj); }
 
         internal static void DestroyNow(Object obj)
         {
@@ -171,7 +171,6 @@ namespace UnityEngine
             if (mb != null)
             {
                 StopCoroutines(mb, null);
-                CancelInvoke(mb, null);
                 Disable(mb);
                 if (mb.m_Awoken) Call(mb, "OnDestroy");
             }
@@ -241,19 +240,9 @@ namespace UnityEngine
         }
 
         // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
         {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Name = name, Due = Time.time + time, Rate = rate });
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return s_Invokes.Exists(e => e.Owner == (object)owner && (name == null || e.Name == name));
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            s_Invokes.RemoveAll(e => e.Owner == (object)owner && (name == null || e.Name == name));
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Name = name, Due = Time.time + time });
         }
 
         static void RunInvokes()
@@ -261,8 +250,8 @@ namespace UnityEngine
             foreach (var e in s_Invokes.ToArray())
             {
                 if (e.Owner.m_Dead) { s_Invokes.Remove(e); continue; }
-                if (Time.time < e.Due || !s_Invokes.Contains(e)) continue;
-                if (e.Rate > 0f) e.Due += e.Rate; else s_Invokes.Remove(e);
+                if (Time.time < e.Due) continue;
+                s_Invokes.Remove(e);
                 var m = FindMethod(e.Owner.GetType(), e.Name, false);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Name + " couldn't be called.");
                 else Call(e.Owner, m, null);

@@ -154,27 +154,26 @@ namespace UnityEngine
             if (name == null) return null;
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
-            foreach (var root in EngineLoop.Roots.ToArray())
+            if (slash < 0)
             {
-                if (root.m_GameObject.m_Dead) continue;
-                if (slash >= 0)
-                {
-                    if (root.m_GameObject.m_Name != path.Substring(0, slash)) continue;
-                    var t = root.Find(path.Substring(slash + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
+                foreach (var go in EngineLoop.ActiveGameObjects())
+                    if (go.m_Name == name) return go;
+                return null;
             }
-            if (slash >= 0) return null;
-            foreach (var go in EngineLoop.AllGameObjects())
-                if (go.m_Name == name && go.activeInHierarchy) return go;
+            foreach (var root in EngineLoop.Roots)
+            {
+                if (root.m_GameObject.m_Dead || root.m_GameObject.m_Name != path.Substring(0, slash)) continue;
+                var t = root.Find(path.Substring(slash + 1));
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
             return null;
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var list = new List<GameObject>();
-            foreach (var go in EngineLoop.AllGameObjects())
-                if (go.tag == tag && go.activeInHierarchy) list.Add(go);
+            foreach (var go in EngineLoop.ActiveGameObjects())
+                if (go.tag == tag) list.Add(go);
             return list.ToArray();
         }
 

@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine: Input. Nothing is pressed and nothing touches unless the host sets it.
-using System.Collections.Generic;
+// Stand-in of the Unity engine: Input. Nothing is pressed and nothing touches.
 
 namespace UnityEngine
 {
@@ -14,35 +13,21 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 
     public sealed class Input
     {
-        private static Touch[] s_Touches = new Touch[0];
-        private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        private static readonly bool[] s_Mouse = new bool[3], s_MouseDown = new bool[3], s_MouseUp = new bool[3];
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
 
-        // The touches of this frame (the host sets them).
-        public static Touch[] touches
-        {
-            get { return (Touch[])s_Touches.Clone(); }
-            set { s_Touches = value ?? new Touch[0]; }
-        }
-        public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch GetTouch(int index) { return s_Touches[index]; }
+        public static Vector3 mousePosition { get; }
 
-        public static Vector3 mousePosition { get; set; }
-
-        // The host marks a key pressed in this frame, or clears it.
-        public static void SetKeyDown(KeyCode key, bool down) { if (down) s_KeysDown.Add(key); else s_KeysDown.Remove(key); }
-        public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-
-        // The host sets a mouse button's state in this frame: held, pressed this frame, released this frame.
-        public static void SetMouseButton(int button, bool held, bool down, bool up) { s_Mouse[button] = held; s_MouseDown[button] = down; s_MouseUp[button] = up; }
-        public static bool GetMouseButton(int button) { return s_Mouse[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_MouseDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return s_MouseUp[button]; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
     }
 }

@@ -81,12 +81,11 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var go in EngineLoop.AllGameObjects())
+            foreach (var go in EngineLoop.ActiveGameObjects())
             {
-                if (!go.activeInHierarchy) continue;
                 if (go is T) return (T)(Object)go;
-                foreach (var c in go.m_Components)
-                    if (c is T && !c.m_Dead) return (T)(Object)c;
+                var c = go.GetComponent<T>();
+                if (c != null) return c;
             }
             return null;
         }
@@ -123,7 +122,7 @@ namespace UnityEngine
                     map[c] = n;
                 }
             }
-            foreach (var pair in new List<KeyValuePair<object, object>>(map))
+            foreach (var pair in map)
             {
                 if (!(pair.Key is Component) || pair.Key is Transform) continue;
                 var sb = pair.Key as Behaviour; if (sb != null) ((Behaviour)pair.Value).m_Enabled = sb.m_Enabled;

@@ -38,13 +38,9 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { lock (s_Lock) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; } }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { float v; return float.TryParse(GetString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
 
         public static void SetString(string key, string value) { lock (s_Lock) { Values[key] = value ?? ""; Save(); } }
         public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void DeleteKey(string key) { lock (s_Lock) { Values.Remove(key); Save(); } }
 
         public static void Save()
         {

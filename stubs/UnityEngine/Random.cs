@@ -1,17 +1,10 @@
-// Stand-in of the Unity engine: Random, a seeded generator (set `seed` to repeat a sequence).
+// Stand-in of the Unity engine: Random, over one System.Random.
 namespace UnityEngine
 {
     public sealed class Random
     {
         private static readonly object s_Lock = new object();
-        private static int s_Seed = System.Environment.TickCount;
-        private static System.Random s_Rand = new System.Random(s_Seed);
-
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { lock (s_Lock) { s_Seed = value; s_Rand = new System.Random(value); } }
-        }
+        private static readonly System.Random s_Rand = new System.Random(System.Environment.TickCount);
 
         // min and max both included.
         public static float Range(float min, float max)

@@ -111,8 +111,7 @@ namespace UnityEngine
                 MeshFilter mf = GetComponent<MeshFilter>();
                 if (mf == null || mf.sharedMesh == null) return new Bounds(t.position, Vector3.zero);
                 Bounds local = mf.sharedMesh.bounds;
-                Matrix4x4 m = new Matrix4x4();
-                m.SetTRS(t.position, t.rotation, t.lossyScale);
+                Matrix4x4 m = t.localToWorldMatrix;
                 Vector3 c = local.center, e = local.extents;
                 Bounds b = new Bounds(m.MultiplyPoint3x4(c - e), Vector3.zero);
                 for (int i = 1; i < 8; i++)

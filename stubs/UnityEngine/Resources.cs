@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.dll): Resources (from a folder the host sets and
-// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (named assets, no file format).
+// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (none is ever found).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,8 +55,6 @@ namespace UnityEngine
 
         internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
 
-        public byte[] bytes { get { return m_Bytes; } }
-
         public string text
         {
             get
@@ -70,49 +68,22 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
 
+    // The host supplies no bundle, so none is found and none exists.
     public sealed class AssetBundle : Object
     {
-        internal static readonly Dictionary<string, AssetBundle> Registered = new Dictionary<string, AssetBundle>();
-        internal readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>();
-
         internal AssetBundle() { }
 
-        // The bundle the host registered for that path, or for its file name.
-        internal static AssetBundle Find(string pathOrUrl)
-        {
-            AssetBundle b;
-            if (pathOrUrl != null && (Registered.TryGetValue(pathOrUrl, out b) || Registered.TryGetValue(Path.GetFileName(pathOrUrl), out b)) && !b.m_Dead)
-                return b;
-            return null;
-        }
+        public static AssetBundle CreateFromFile(string path) { return null; }
 
-        public static AssetBundle CreateFromFile(string path) { return Find(path); }
-
-        public bool Contains(string name) { return m_Assets.ContainsKey(name); }
-
-        public Object Load(string name) { return Load(name, typeof(Object)); }
-
-        public Object Load(string name, Type type)
-        {
-            Object o;
-            if (!m_Assets.TryGetValue(name, out o)) return null;
-            var go = o as GameObject;
-            if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-            return type.IsInstanceOfType(o) ? o : null;
-        }
-
-        public AssetBundleRequest LoadAsync(string name, Type type)
-        {
-            return new AssetBundleRequest { m_Asset = Load(name, type), m_Done = true, m_Progress = 1f };
-        }
-
-        // The stand-in keeps the bundle registered, so it may be opened again; loaded assets stay alive either way.
+        public bool Contains(string name) { return false; }
+        public Object Load(string name) { return null; }
+        public Object Load(string name, Type type) { return null; }
+        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_Done = true, m_Progress = 1f }; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
-        internal Object m_Asset;
-        public Object asset { get { return m_Asset; } }
+        public Object asset { get { return null; } }
     }
 }

@@ -45,37 +45,31 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
 
+        // The world position, rotation and scale stay.
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            if (parent == m_Parent) return;
-            for (var p = parent; p != null; p = p.m_Parent) if (p == this) return;
-            Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
-            bool was = m_GameObject.activeInHierarchy;
-            if (m_Parent != null) m_Parent.m_Children.Remove(this); else EngineLoop.Roots.Remove(this);
-            m_Parent = parent;
-            if (parent != null) parent.m_Children.Add(this); else EngineLoop.Roots.Add(this);
-            if (worldPositionStays)
+            set
             {
+                if (value == m_Parent) return;
+                for (var p = value; p != null; p = p.m_Parent) if (p == this) return;
+                Vector3 pos = position, scale = lossyScale; Quaternion rot = rotation;
+                bool was = m_GameObject.activeInHierarchy;
+                if (m_Parent != null) m_Parent.m_Children.Remove(this); else EngineLoop.Roots.Remove(this);
+                m_Parent = value;
+                if (value != null) value.m_Children.Add(this); else EngineLoop.Roots.Add(this);
                 position = pos; rotation = rot;
-                var ps = parent == null ? new Vector3(1f, 1f, 1f) : parent.lossyScale;
+                var ps = value == null ? new Vector3(1f, 1f, 1f) : value.lossyScale;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                bool now = m_GameObject.activeInHierarchy;
+                if (now && !was) EngineLoop.Activate(m_GameObject);
+                else if (was && !now) EngineLoop.Deactivate(m_GameObject);
             }
-            bool now = m_GameObject.activeInHierarchy;
-            if (now && !was) EngineLoop.Activate(m_GameObject);
-            else if (was && !now) EngineLoop.Deactivate(m_GameObject);
         }
 
         public void DetachChildren()
         {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
+            foreach (var c in m_Children.ToArray()) c.parent = null;
         }
 
         // A name, or a path of names ("a/b/c") below this transform; inactive children too.
@@ -99,33 +93,24 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
 
-        public void Translate(Vector3 translation) { position = Add(position, Rotate(rotation, translation)); }
+        public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
         // ---- math helpers (stand-in only) ----
         Vector3 ToWorld(Vector3 p)
         {
-            var r = Add(Rotate(m_LocalRotation, Mul(m_LocalScale, p)), m_LocalPosition);
+            var r = m_LocalRotation * Mul(m_LocalScale, p) + m_LocalPosition;
             return m_Parent == null ? r : m_Parent.ToWorld(r);
         }
 
         Vector3 ToLocal(Vector3 w)
         {
             var p = m_Parent == null ? w : m_Parent.ToLocal(w);
-            p = Rotate(Inverse(m_LocalRotation), new Vector3(p.x - m_LocalPosition.x, p.y - m_LocalPosition.y, p.z - m_LocalPosition.z));
+            p = Inverse(m_LocalRotation) * (p - m_LocalPosition);
             return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
         }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
         static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        static Vector3 Add(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
-        static Vector3 Rotate(Quaternion q, Vector3 v)
-        {
-            // v' = v + 2w(u x v) + 2u x (u x v), u = (x, y, z)
-            float cx = q.y * v.z - q.z * v.y, cy = q.z * v.x - q.x * v.z, cz = q.x * v.y - q.y * v.x;
-            float dx = q.y * cz - q.z * cy, dy = q.z * cx - q.x * cz, dz = q.x * cy - q.y * cx;
-            return new Vector3(v.x + 2f * (q.w * cx + dx), v.y + 2f * (q.w * cy + dy), v.z + 2f * (q.w * cz + dz));
-        }
     }
 }

@@ -89,7 +89,8 @@ namespace UnityEngine
             }
         }
 
-        public AssetBundle assetBundle { get { Wait(); return AssetBundle.Find(m_Url); } }
+        // The host supplies no bundle.
+        public AssetBundle assetBundle { get { return null; } }
 
         public Texture2D texture
         {

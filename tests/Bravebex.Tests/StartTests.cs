@@ -23,7 +23,7 @@ public class StartTests
 
     static string Text(string path)
     {
-        var go = Program.Find(path);
+        var go = GameObject.Find(path);
         return go != null ? go.GetComponent<UILabel>().text : null;
     }
 
@@ -39,7 +39,7 @@ public class StartTests
             server.Game.AddReturning("老玩家", 12345, 678, 15);
             string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
             Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
-            const string Pm = "UI Root/PageManager/Active/", Next = Pm + "SysAnnouncementPage/Next", Menu = Pm + "MainUIMenu/Content/";
+            const string Pm = "UI Root/PageManager/Active/", Next = Pm + "SysAnnouncementPage/Next", SignIn = Pm + "AccountLobbyPage/SignIn", Menu = Pm + "MainUIMenu/Content/";
             bool announced = false, signedIn = false;
             var clock = Stopwatch.StartNew();
             double last = 0;
@@ -53,8 +53,8 @@ public class StartTests
                     GameMeta.BundleServer = GameMeta.SplitBundleServer = url;
                     GameMeta.HttpLogServer = url + "/log";
                 }
-                if (Program.Find(Next) != null) { announced = true; Program.Command("tap " + Next); }
-                else if (announced && !signedIn) signedIn = Program.Command("tap " + Pm + "AccountLobbyPage/SignIn") == 0;
+                if (GameObject.Find(Next) != null) { announced = true; Program.Command("tap " + Next); }
+                else if (announced && !signedIn && GameObject.Find(SignIn) != null) { signedIn = true; Program.Command("tap " + SignIn); }
                 Thread.Sleep(15);
             }
             NetManager.Instance().Shutdown();

@@ -11,8 +11,8 @@ namespace DataSim
     public class MockLotteryServer
     {
         /// <summary>
-        /// One candidate: item Id, Cnt of it, and its weight Prob. A drawn copy keeps OverrideId
-        /// and OverrideCnt at -1 (no conversion).
+        /// One candidate: item Id, Cnt of it, and its weight Prob. The mock converts nothing, so
+        /// OverrideId and OverrideCnt stay -1.
         /// </summary>
         public class SvLotteryCand
         {
@@ -71,21 +71,15 @@ namespace DataSim
                     total += cands[i].Prob;
                 }
                 float r = UnityEngine.Random.Range(0f, total);
-                SvLotteryCand picked = cands[cands.Count - 1];
                 for (int i = 0; i < cands.Count; i++)
                 {
                     r -= cands[i].Prob;
                     if (r < 0)
                     {
-                        picked = cands[i];
-                        break;
+                        return cands[i];
                     }
                 }
-                SvLotteryCand loot = new SvLotteryCand();
-                loot.Id = picked.Id;
-                loot.Prob = picked.Prob;
-                loot.Cnt = picked.Cnt;
-                return loot;
+                return cands[cands.Count - 1];
             }
         }
 

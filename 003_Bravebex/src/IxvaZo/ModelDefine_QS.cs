@@ -5,7 +5,7 @@ namespace IxvaZo
     /// </summary>
     public static class ModelDefine_QS
     {
-        public const int Module_BattleModule = 112;
+        public const int Module_BattleModule = PackDefine.BATTLE_MODULE;
 
         public const int Prop_Coin = QsGUID.Coin;
         public const int Prop_Diamond = QsGUID.Diamond;

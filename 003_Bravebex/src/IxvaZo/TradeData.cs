@@ -1,5 +1,4 @@
 using FendaTix;
-using QsLogic = IxvaZo;
 using UnityEngine;
 
 namespace IxvaZo
