@@ -275,8 +275,13 @@ namespace UnityEngine
             RunCoroutines(false);
             Each("LateUpdate");
             RunCoroutines(true);
-            foreach (var o in s_ToDestroy.ToArray()) DestroyNow(o);
-            s_ToDestroy.Clear();
+            // What an OnDestroy destroys goes in the same frame.
+            while (s_ToDestroy.Count > 0)
+            {
+                var batch = s_ToDestroy.ToArray();
+                s_ToDestroy.Clear();
+                foreach (var o in batch) DestroyNow(o);
+            }
             Behaviours.RemoveAll(b => b.m_Dead);
             Application.EndFrame();
         }
