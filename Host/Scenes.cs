@@ -93,12 +93,15 @@ static class Scenes
     static T Page<T>(string name, params object[] fields) where T : BasePage
     {
         C<UIPanel>(Pg + name);
-        return C<T>(Pg + name, fields);
+        return Fill(C<T>(Pg + name, fields));
     }
 
     public static void Login()
     {
         Prefabs();
+        // First, so PrepareGame starts before the lobby page: on a second pass (after a logout) it asks the lobby to log in on its own.
+        var sync = C<SyncBundles>("Prepare");
+        var prepare = C<PrepareGame>("Prepare");
         const string L = Pg + "AccountLobbyPage/";
         var net = C<NetStartTest>("Net", "keyText", "Text/NetKey.txt", "isCompress", true, "compressPackSize", 1024);
         Lbl(L + "Progress"); Lbl(L + "Version"); Off(L + "QQDimmer"); Obj(L + "ButtonsMSDK");
@@ -122,9 +125,9 @@ static class Scenes
         Btn(Pg + "SysAnnouncementPage/Next", ann, "OnButtonClicked");
         Pages("AccountLobbyPage", null);
 
-        var sync = C<SyncBundles>("Prepare", "m_AccountLobbyPage", lobby, "m_ProgressLabel", Lbl("Prepare/Progress"),
+        Set(sync, "m_AccountLobbyPage", lobby, "m_ProgressLabel", Lbl("Prepare/Progress"),
             "m_SubProgressLabel", Lbl("Prepare/SubProgress"), "m_Configs", "~/Configs", "m_OnSyncComplete", new EventDelegate(lobby, "PopUpAnnouncementPage"));
-        C<PrepareGame>("Prepare", "m_AccountLobbyPage", lobby, "m_ProgressLabel", "Prepare/Progress", "m_OnSyncComplete", new EventDelegate(sync, "StartDownload"));
+        Set(prepare, "m_AccountLobbyPage", lobby, "m_ProgressLabel", "Prepare/Progress", "m_OnSyncComplete", new EventDelegate(sync, "StartDownload"));
     }
 
     public static void Redirect()

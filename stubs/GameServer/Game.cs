@@ -11,7 +11,7 @@ using System.Reflection;
 namespace GameServer
 {
     // What the server keeps of a player, within the data tables' limits.
-    public class PlayerState
+    public partial class PlayerState
     {
         public int Id;
         public string OpenId;
@@ -22,7 +22,7 @@ namespace GameServer
         public Dictionary<int, int> Props = new Dictionary<int, int>();
     }
 
-    public class Game
+    public partial class Game
     {
         public const int FirstField = 101001, Knight = 20001;
         readonly List<PlayerState> players = new List<PlayerState>();
@@ -34,13 +34,14 @@ namespace GameServer
             lock (players) NewPlayer(null).Name = name;
         }
 
-        public void AddReturning(string name, int coins, int diamonds, int keys)
+        public PlayerState AddReturning(string name, int coins, int diamonds, int keys)
         {
             lock (players)
             {
                 returning = NewPlayer(null);
                 returning.Name = name; returning.Coins = coins; returning.Diamonds = diamonds; returning.Keys = keys;
                 returning.FieldStars[FirstField] = 3;
+                return returning;
             }
         }
 
@@ -76,9 +77,23 @@ namespace GameServer
         }
     }
 
-    // One TCP connection: the INetOperator the game's decoder reports packs to.
-    public class Connection : INetOperator
+    // Marks a method of Connection as the answer to the requests of these commands: it reads the
+    // request and fills the reply (whose state is Success unless it says otherwise).
+    [AttributeUsage(AttributeTargets.Method)]
+    public class AnswersAttribute : Attribute
     {
+        public readonly int[] Cmds;
+        public AnswersAttribute(params int[] cmds) { Cmds = cmds; }
+    }
+
+    // One TCP connection: the INetOperator the game's decoder reports packs to.
+    public partial class Connection : INetOperator
+    {
+        static readonly Dictionary<int, MethodInfo> s_Answers = typeof(Connection)
+            .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .SelectMany(m => m.GetCustomAttributes<AnswersAttribute>().SelectMany(a => a.Cmds).Select(c => new KeyValuePair<int, MethodInfo>(c, m)))
+            .ToDictionary(kv => kv.Key, kv => kv.Value);
+
         static readonly PackObjectMap map = MakeMap();
         readonly Game game;
         readonly List<QsEvent> replies = new List<QsEvent>();
@@ -228,6 +243,12 @@ namespace GameServer
                 }
                 case PackDefine.REQ_LOTTERY_INFO:
                     ((RspMallPack.RspLotteryInfo)rsp).time = 3600;
+                    break;
+                default:
+                    MethodInfo answer;
+                    if (s_Answers.TryGetValue(req.GetPackCmd(), out answer))
+                        try { answer.Invoke(this, new object[] { req, rsp }); }
+                        catch (TargetInvocationException e) { throw e.InnerException; }
                     break;
             }
         }

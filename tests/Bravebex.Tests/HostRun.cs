@@ -1,0 +1,104 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+
+// The host's scenes against the stand-in server, driven as a player drives them. One server and
+// one host serve the whole test run (the game's state is static, as in the app); each sign-in is a
+// new device, so the server binds it to the returning player that the test made.
+public static class HostRun
+{
+    public const string Pm = "UI Root/PageManager/Active/", Menu = Pm + "MainUIMenu/Content/";
+    static Server s_Server;
+    static string s_Url;
+    static bool s_SignedInOnce;
+
+    public static Game Game { get { Start(); return s_Server.Game; } }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    static string SourceFolder([CallerFilePath] string here = "") { return Path.GetDirectoryName(here); }
+
+    static void Start()
+    {
+        if (s_Server != null) return;
+        int http = FreePort(), tcp = FreePort();
+        s_Url = "http://127.0.0.1:" + http;
+        s_Server = Server.Start(http, tcp, "1.0.0");
+        string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
+        Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
+    }
+
+    // Runs frames until done() or the time is up; the settings file's server is moved to this one.
+    public static bool Until(Func<bool> done, double seconds = 30)
+    {
+        var clock = Stopwatch.StartNew();
+        double last = 0;
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            double now = clock.Elapsed.TotalSeconds;
+            EngineHost.Step((float)Math.Min(now - last, 0.1));
+            last = now;
+            if (GameMeta.BundleServer.Length > 0 && GameMeta.BundleServer != s_Url)
+            {
+                GameMeta.BundleServer = GameMeta.SplitBundleServer = s_Url;
+                GameMeta.HttpLogServer = s_Url + "/log";
+            }
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+
+    public static void Wait(double seconds) { Until(() => false, seconds); }
+
+    public static string Text(string path)
+    {
+        var go = Program.Find(path);
+        return go != null && go.GetComponent<UILabel>() != null ? go.GetComponent<UILabel>().text : null;
+    }
+
+    public static bool Shown(string path) { return Program.Find(path) != null; }
+
+    // Taps (or types into) what a player would, then lets a few frames run for the page to follow.
+    public static void Tap(string path)
+    {
+        if (!Shown(path)) throw new InvalidOperationException("nothing to tap at " + path);
+        Program.Command("tap " + path);
+        Wait(0.3);
+    }
+
+    public static void Type(string path, string text) { Program.Command("type " + path + " " + text); }
+
+    // Signs a returning player in on a new device and waits for the home page; setup shapes the
+    // player the server holds first.
+    public static PlayerState SignIn(string name = "老玩家", int coins = 12345, int diamonds = 678, int keys = 15, Action<PlayerState> setup = null)
+    {
+        PlayerState p = Game.AddReturning(name, coins, diamonds, keys);
+        if (setup != null) setup(p);
+        PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
+        const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
+        if (s_SignedInOnce) PageManager.ReLogin();
+        bool announced = false, tapped = false;
+        Until(() =>
+        {
+            if (Shown(Next)) { announced = true; Program.Command("tap " + Next); }
+            else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
+            return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
+        }, 60);
+        s_SignedInOnce = true;
+        return p;
+    }
+}
