@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using static Program;
 
-static class Scenes
+static partial class Scenes
 {
     // Prefabs (under "~", kept and never woken): the message box and the globals that MainEntry spawns.
     static bool s_Made;
