@@ -216,19 +216,6 @@ namespace GameServer
                     ((RspPropPack.RspPropSyncData)rsp).allProps = p.Props
                         .Select(kv => new RspPropPack.PropInfo { id = kv.Key, num = kv.Value }).ToArray();
                     break;
-                case PackDefine.REQ_TASK_SYNCDATA:
-                {
-                    var r = (RspTaskPack.RspTaskSyncData)rsp;
-                    r.allTasks = new sbyte[64]; r.allActivitys = new sbyte[64]; // one bit a task, none done
-                    break;
-                }
-                case PackDefine.REQ_SIGNIN_SYNCDATA:
-                {
-                    var r = (RspSignInPack.RspSignInSyncData)rsp;
-                    r.curMainLineGift = null;
-                    r.NextSyncTime = Now + 86400;
-                    break;
-                }
                 case PackDefine.REQ_BATTLE_SYNCDATA:
                     ((RspBattlePack.RspBattleSyncData)rsp).battles = p.FieldStars
                         .Select(kv => new RspBattlePack.BattleInfo { sceneID = kv.Key, starLv = kv.Value }).ToArray();
