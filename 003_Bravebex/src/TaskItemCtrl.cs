@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One task row of TaskPage: name, description, rewards and the claim button, shown once the task
-/// can be achieved. A claimed task leaves the page's list.
+/// can be achieved. A claimed task shows its rewards in TaskCompletePage and leaves the page's list
+/// when that page hides.
 /// </summary>
 public class TaskItemCtrl : MonoBehaviour
 {
@@ -51,6 +52,7 @@ public class TaskItemCtrl : MonoBehaviour
             m_TaskPage.HandleCommonException(op, OnCompleteTaskDone);
             return;
         }
-        m_TaskPage.OnTaskItemRemoved(this);
+        TaskCompletePage.Ins.SetParams(m_TaskAttached.RewardIds, m_TaskAttached.RewardCnts, new EventDelegate(() => m_TaskPage.OnTaskItemRemoved(this)));
+        m_TaskPage.PageManager.PopUp(TaskCompletePage.Ins);
     }
 }
