@@ -17,7 +17,6 @@ namespace GameServer
         public string OpenId;
         public string Name; // null until registered
         public int Coins = 500, Diamonds = 50, Keys = 10, MaxKeys = 20;
-        public int KnightLevel, KnightStar; // 0-based, as the client holds them
         public Dictionary<int, byte> FieldStars = new Dictionary<int, byte>();
         public Dictionary<int, int> Props = new Dictionary<int, int>();
     }
@@ -200,16 +199,6 @@ namespace GameServer
                 {
                     var r = (RspRolePack.RspRefreshKey)rsp;
                     r.curKey = (byte)p.Keys; r.keyTime = KeyTime(p);
-                    break;
-                }
-                case PackDefine.REQ_KNIGHT_SYNCDATA:
-                {
-                    var r = (RspKnightPack.RspKnightSyncData)rsp;
-                    r.listInfo = new[] { new RspKnightPack.KnightInfo {
-                        id = Game.Knight, level = p.KnightLevel + 1, starLv = (byte)(p.KnightStar + 1),
-                        embed = Enumerable.Repeat(-1, 4).ToArray(), // KnightModel.NumGemSlot, SlotEmptyId
-                        equipId = Enumerable.Repeat(-1, 5).ToArray(), equipInsId = Enumerable.Repeat(-1, 5).ToArray() } };
-                    r.activeId = Game.Knight;
                     break;
                 }
                 case PackDefine.REQ_PROP_SYNCDATA:

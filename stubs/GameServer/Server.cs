@@ -119,7 +119,7 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者";
+            string returning = null, taken = "勇者", props = "", cleared = "";
             int coins = 12345, diamonds = 678, keys = 15;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -134,6 +134,8 @@ namespace GameServer
                     case "--coins": coins = int.Parse(v); break;
                     case "--diamonds": diamonds = int.Parse(v); break;
                     case "--keys": keys = int.Parse(v); break;
+                    case "--props": props = v; break; // ID:COUNT,...
+                    case "--cleared": cleared = v; break; // field ids, cleared with three stars
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
@@ -141,7 +143,13 @@ namespace GameServer
             {
                 server.Game.AddTaken(taken);
                 if (returning != null)
-                    server.Game.AddReturning(returning, coins, diamonds, keys);
+                {
+                    PlayerState p = server.Game.AddReturning(returning, coins, diamonds, keys);
+                    foreach (string item in props.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        p.Props[int.Parse(item.Split(':')[0])] = int.Parse(item.Split(':')[1]);
+                    foreach (string field in cleared.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        p.FieldStars[int.Parse(field)] = 3;
+                }
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));
                 Thread.Sleep(Timeout.Infinite);
