@@ -12,6 +12,16 @@ public class EventDelegate
 	// The form a scene sets in the inspector: a component and the name of one of its methods.
 	public MonoBehaviour target;
 	public string methodName;
+	// The values the method takes, as the inspector sets them.
+	public Parameter[] parameters;
+
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public Parameter() { }
+		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+	}
 
 	[NonSerialized] Callback mCallback;
 
@@ -25,7 +35,7 @@ public class EventDelegate
 		this.methodName = methodName;
 	}
 
-	/// <summary>Runs the callback, or the named method of the target; false when there is neither.</summary>
+	/// <summary>Runs the callback, or the named method of the target with the parameters; false when there is neither.</summary>
 	public bool Execute()
 	{
 		if (mCallback != null)
@@ -35,15 +45,14 @@ public class EventDelegate
 		}
 		if (target != null && !string.IsNullOrEmpty(methodName))
 		{
+			object[] args = parameters == null ? new object[0] : Array.ConvertAll(parameters, p => (object)p.obj);
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null)
-				{
-					m.Invoke(target, null);
-					return true;
-				}
-			}
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (m.Name == methodName && m.GetParameters().Length == args.Length)
+					{
+						m.Invoke(target, args);
+						return true;
+					}
 		}
 		return false;
 	}
