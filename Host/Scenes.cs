@@ -1,6 +1,7 @@
 // The scenes, as the game's scenes hold them: the project's own components with the inspector values
 // their code reads, text assets from the data files, and blank widgets where a scene holds art.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using static Program;
 
@@ -23,7 +24,7 @@ static partial class Scenes
         C<TipsBox>("~/Globals/TipsBox", "m_TipsItemPrefab", Lbl("~/TipsItem"), "m_LifeTime", 3f,
             "m_SpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)), "m_AlphaCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
         C<UISprite>("~/TipsItem/Bg"); // TipsBox sizes the item's first child, its background
-        C<FloatingTips>("~/Globals/FloatingTips", "m_Container", "~/Globals/FloatingTips/Container",
+        C<FloatingTips>("~/Globals/FloatingTips", "m_Camera", C<Camera>("~/Globals/FloatingTips/Camera"), "m_Container", "~/Globals/FloatingTips/Container",
             "m_Label", Lbl("~/Globals/FloatingTips/Container/Label"), "m_Frame", C<UISprite>("~/Globals/FloatingTips/Container/Frame"));
         C<SoundManager>("~/Globals/SoundManager");
 
@@ -31,10 +32,7 @@ static partial class Scenes
         const string T = "Tables/";
         C<BattleDataConf>("~/Configs/Battle", "m_BattleModeCsv", T + "BattleMode.csv", "m_BattleChapterCsv", T + "BattleChapter.csv", "m_BattleFieldCsv", T + "BattleField.csv");
         C<ComPropModelConf>("~/Configs/ComProp", "m_PropsText", T + "ComPropModel.csv");
-        var knight = new KnightModelConf.KnightLocalData();
-        Set(knight, "LevelTable", T + "KnightLevel_20001.csv", "StarTable", T + "KnightStar_20001.csv");
-        C<KnightModelConf>("~/Configs/Knight", "BaseInfo", T + "KnightModel.csv", "conf", new[] { knight });
-        C<PetModelConf>("~/Configs/Pet", "BaseInfo", T + "PetModel.csv", "conf", new PetModelConf.PetLocalData[0]);
+        ActorConfigs(T);
         C<EquipModelConf>("~/Configs/Equip", "m_EquipText", T + "EquipModel.csv", "m_EquipLevelText", T + "EquipLevel.csv");
         C<GemModelConf>("~/Configs/Gem", "m_PropsText", T + "GemModel.csv");
         C<EndlessPropModelConf>("~/Configs/EndlessProp", "m_PropsText", T + "EndlessPropModel.csv", "m_PropInfo", new List<PropBuffItem>());
@@ -52,7 +50,7 @@ static partial class Scenes
         C<NameDataConf>("~/Configs/NameData", "m_NameTextAsset", "Text/NameData.txt");
         C<PingbiDataConf>("~/Configs/PingbiData", "m_PingbiTextAsset", "Text/PingbiData.txt");
         C<SettingsDataConf>("~/Configs/Settings");
-        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new[] { "portrait0" });
+        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", Enumerable.Range(0, 6).Select(grade => new UIDisplayData.PropNameColor()).ToArray(), "PortraitNames", new[] { "portrait0" });
 
         C<LoadingUI>("~/LoadingUI", "m_ProgressBar", C<UIProgressBar>("~/LoadingUI/Bar"), "m_Widget", C<UISprite>("~/LoadingUI/Background"),
             "m_TipLabel", Lbl("~/LoadingUI/Tip"), "m_LevelTips", new[] { "", "", "" });
@@ -158,6 +156,7 @@ static partial class Scenes
         Page<MainUIMenu>("MainUIMenu", "m_MenuContent", M + "Content", "m_ButtonKey", Go(M + "Content/Key"), "m_ButtonCoin", Go(M + "Content/Coin"),
             "m_ButtonDiamond", Go(M + "Content/Diamond"), "m_LabelKey", M + "Content/Key/Label", "m_LabelMaxKey", Lbl(M + "Content/Key/Max"),
             "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));
+        KnightPages(home);
         Pages("HomePage", "MainUIMenu");
     }
 
