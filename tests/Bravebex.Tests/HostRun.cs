@@ -98,6 +98,7 @@ public static class HostRun
             else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
             return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
         }, 60);
+        Wait(0.1); // the page manager takes a tap only some frames after its last command (the home page's push)
         s_SignedInOnce = true;
         return p;
     }
