@@ -49,7 +49,7 @@ static partial class Scenes
     static FuncButton Func(string path, MonoBehaviour target, string method)
     {
         Tap(path, target, method);
-        return C<FuncButton>(path, "m_NewEventNotify", C<UISprite>(path + "/New", "spriteName", "New"));
+        return C<FuncButton>(path, "m_NewEventNotify", New(path));
     }
 
     // n slots under path, each clicked with its index (a QsUIParam), as the inspector passes it.
@@ -118,20 +118,21 @@ static partial class Scenes
         Set(C<PageManager>(PM), "m_GlobalUIEffectCtrl", Fill(C<GlobalUIEffectCtrl>("UI Root/GlobalUIEffect", "m_PageManager", PM,
             "m_AbilityEffect", effect, "m_AbilityEffectText", "~/AbilityText")));
 
-        const string H = Pg + "HomePage/", K = Pg + "KnightSelectPage/", I = Pg + "KnightInfoPage/", D = I + "Details/", E = I + "Equips/", G = I + "Gems/", P = Pg + "PetInfoPage/";
+        const string K = Pg + "KnightSelectPage/", I = Pg + "KnightInfoPage/", D = I + "Details/", E = I + "Equips/", G = I + "Gems/", P = Pg + "PetInfoPage/";
         var knights = SelectPage<KnightSelectPage>("KnightSelectPage", State.KnightSelect);
         Set(knights, "MSG_TIP_UNLOCK", "通关{0}后解锁", "m_KnightCountText", "已拥有骑士 {0}");
         var pets = SelectPage<PetSelectPage>("PetSelectPage", State.PetSelect);
         Set(pets, "m_PetCountText", "已拥有宠物 {0}");
         Set(home, "m_CharState", State.Lobby);
-        Set(home.m_KnightSelect, "m_RedirectTo", knights, "m_NewEventNotify", C<UISprite>(H + "KnightSelect/New", "spriteName", "New"));
-        Set(home.m_PetSelect, "m_RedirectTo", pets, "m_NewEventNotify", C<UISprite>(H + "PetSelect/New", "spriteName", "New"));
+        Set(home.m_KnightSelect, "m_RedirectTo", knights);
+        Set(home.m_PetSelect, "m_RedirectTo", pets);
 
         // The knight's details with its tabs: details (level and star up, skills), equipment slots, gem slots.
         var info = Page<KnightInfoPage>("KnightInfoPage", "m_CharState", State.KnightInfo, "m_AbilityFormat", "战斗力 {0}", "m_MaxStarLevelFormat", "已满星",
             "m_MaxLevelTip", "已满级", "m_StarsBright", Paths(I + "StarBright", 4), "m_StarsDark", Paths(I + "StarDark", 4),
             "m_Tabs", new List<TabbedPage.PageTab> { Tab(D.TrimEnd('/')), Tab(E.TrimEnd('/')), Tab(G.TrimEnd('/')) },
             "m_Effects", new KnightInfoPage.Effects { m_KnightLevelUp = effect, m_AbilityBarFlash = effect, m_AbilityBarAnchor = Obj(I + "AbilityBarAnchor") },
+            "m_LevelEvent", New(I + "DetailsTab"), "m_EquipEvent", New(I + "EquipsTab"), "m_GemEvent", New(I + "GemsTab"),
             "m_NoEquipToPutOnTip", "没有可穿戴的装备", "m_EquipMaxLevelTip", "装备已满级", "m_NoGemToPutOnTip", "没有可镶嵌的宝石", "m_GemEquipLevelNotEnough", "等级不足");
         Under(info, D, "m_SoulStoneCount", "m_SoulStoneSprite", "m_SoulStoneSlider", "m_DamageLabel", "m_HealthLabel", "m_ScoreGainLabel", "m_CriAtkProbLabel",
             "m_CriAtkDamLabel", "m_NextDamageGo", "m_NextHealthGo", "m_NextScoreGainGo", "m_CharFullLevel", "m_CharNotFullLevel");
@@ -142,6 +143,7 @@ static partial class Scenes
         Tap(D + "SoulStonePick", info, "OnStarUpMaterialPick");
         var skills = C<KnightSkillCtrl>(D + "Skills");
         Set(skills, "m_SkillSprites", Slots<UISprite>(D + "Skills/Skill", 2, skills, "OnSkillClicked"), "m_SkillLabels", Paths(D + "Skills/Skill", 2).Select(s => s + "/Level").ToArray());
+        Set(info, "m_SkillSprites", skills.m_SkillSprites);
         var equips = Slots<EquipItemCtrl>(E + "Slot", 5, info, "OnEquipClicked");
         var gems = Slots<GemItemCtrl>(G + "Slot", 4, info, "OnGemClicked");
         foreach (EquipItemCtrl slot in equips.Concat<EquipItemCtrl>(gems)) Fill(slot).m_SlotId = slot.GetComponent<QsUIParam>().IntParam;

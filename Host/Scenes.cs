@@ -135,12 +135,14 @@ static partial class Scenes
         C<RedirectScene>("Redirect", "m_LoadingUI", "~/LoadingUI");
     }
 
-    // A page button: NGUI button, its art and its label, opening m_RedirectTo as the inspector says.
+    // A page button: NGUI button, its art, its label and its new-event badge, opening m_RedirectTo as the inspector says.
     static RedirectButton Go(string path, RedirectButton.Mode mode = RedirectButton.Mode.Push)
     {
         C<UIButton>(path); C<UISprite>(path); Lbl(path + "/Label", path.Substring(path.LastIndexOf('/') + 1));
-        return C<RedirectButton>(path, "m_Direction", mode);
+        return C<RedirectButton>(path, "m_Direction", mode, "m_NewEventNotify", New(path));
     }
+
+    static UISprite New(string path) { return C<UISprite>(path + "/New", "spriteName", "New"); }
 
     public static void MainUI()
     {
