@@ -90,7 +90,11 @@ public static class HostRun
         if (setup != null) setup(p);
         PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
         const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
-        if (s_SignedInOnce) PageManager.ReLogin();
+        if (s_SignedInOnce)
+        {
+            PageManager.ReLogin();
+            Until(() => !Shown(Pm + "HomePage/Name"), 10); // the last player's home page goes first
+        }
         bool announced = false, tapped = false;
         Until(() =>
         {
