@@ -194,6 +194,7 @@ namespace GameServer
                     r.curKey = (byte)p.Keys; r.maxKey = (byte)p.MaxKeys;
                     r.keyTime = KeyTime(p);
                     r.refreshTime = Now + 86400;
+                    r.totalPay = p.TotalPay; r.vipLevel = p.VipLevel; r.vipGift = p.VipGifts();
                     break;
                 }
                 case PackDefine.REQ_REFRESH_KEY:
@@ -241,9 +242,6 @@ namespace GameServer
                     p.FieldStars[up.SceneID] = (byte)Math.Max(old, Math.Max(1, (int)up.Stars));
                     break;
                 }
-                case PackDefine.REQ_LOTTERY_INFO:
-                    ((RspMallPack.RspLotteryInfo)rsp).time = 3600;
-                    break;
                 default:
                     MethodInfo answer;
                     if (s_Answers.TryGetValue(req.GetPackCmd(), out answer))

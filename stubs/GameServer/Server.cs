@@ -3,6 +3,7 @@
 // and {TCP} filled in; POST /log is taken and dropped. TCP: the game's packet format, read with
 // the game's own decoder and written with its own encoder, answered by Game.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -18,6 +19,7 @@ namespace GameServer
         readonly string www = Path.Combine(AppContext.BaseDirectory, "www"), version;
         readonly int httpPort, tcpPort;
         public readonly Game Game = new Game();
+        public string Flags = ""; // the flags line of version.txt (e.g. "DisableRecharge EnableExchange")
 
         public static Server Start(int httpPort, int tcpPort, string version)
         {
@@ -62,7 +64,8 @@ namespace GameServer
                     body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
                         .Replace("{VERSION}", version)
                         .Replace("{HTTP}", "127.0.0.1:" + httpPort)
-                        .Replace("{TCP}", "127.0.0.1:" + tcpPort));
+                        .Replace("{TCP}", "127.0.0.1:" + tcpPort)
+                        .Replace("{FLAGS}", Flags));
                 else
                     rsp.StatusCode = 404;
                 rsp.ContentType = "text/plain; charset=utf-8";
@@ -120,7 +123,9 @@ namespace GameServer
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
             string returning = null, taken = "勇者";
-            int coins = 12345, diamonds = 678, keys = 15;
+            int coins = 12345, diamonds = 678, keys = 15, vip = 0;
+            string flags = "";
+            var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string v = args[i + 1];
@@ -134,14 +139,19 @@ namespace GameServer
                     case "--coins": coins = int.Parse(v); break;
                     case "--diamonds": diamonds = int.Parse(v); break;
                     case "--keys": keys = int.Parse(v); break;
+                    case "--vip": vip = int.Parse(v); break;
+                    case "--flags": flags = v; break;
+                    case "--code": codes.Add(v); break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
             using (Server server = Start(httpPort, tcpPort, version))
             {
                 server.Game.AddTaken(taken);
+                server.Flags = flags;
+                foreach (string c in codes) server.Game.Codes[c.Split('=')[0]] = c.Substring(c.IndexOf('=') + 1);
                 if (returning != null)
-                    server.Game.AddReturning(returning, coins, diamonds, keys);
+                    server.Game.AddReturning(returning, coins, diamonds, keys).SetVip(vip);
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));
                 Thread.Sleep(Timeout.Infinite);
