@@ -24,7 +24,7 @@ static partial class Scenes
         var lottery = new StorePage.LotteryInfo { ItemPrefabs = new[] { Fill(C<LotteryStoreItemCtrl>("~/LotteryItem", "m_FreeDrawText", "免费",
             "m_FreeTicketText", "免费", "m_FreeTicketTimerFormat", "{0}后免费", "m_OutOfFreeTicketsToday", "今日免费次数已用完")) }, ItemContainer = C<UIGrid>(S + "Lottery/Grid") };
         var item = Fill(C<StoreItemCtrl>("~/StoreItem"));
-        Btn("~/StoreItem/Buy", item, "OnClickBuy");
+        if (Obj("~/StoreItem/Buy").GetComponent<UIButton>() == null) Btn("~/StoreItem/Buy", item, "OnClickBuy"); // the prefab stays from the scene's last build
         string[] tabs = { "Lottery", "Key", "Coin", "Diamond", "Item" };
         int[] stores = { 0, 50002, 50003, 50004, 50001 };
         var views = new StorePage.StoreInfo[4];

@@ -27,29 +27,39 @@ public class DataTests
     [Fact]
     public void KnightLevelUpPaysTheTableCostAndRefusesWhenCoinsAreShort()
     {
+        var kept = new List<IBaseModel>(ModelHub.Ins.GetAllModels()); // the host's tables, for the tests after this one
         ModelHub.Ins.Reset();
-        var coin = new MediumModel();
-        coin.Parse(BaseModel.EBaseProperty.ProtoID, "10001");
-        coin.Parse(BaseModel.EBaseProperty.DataType, "Currency");
-        coin.Parse(BaseModel.EBaseProperty.SingleTon, "1");
-        coin.NumberMax = 100000;
-        ModelHub.Ins.AddModel(coin);
-        ModelHub.Ins.AddModel(KnightModel.LoadFromCsv(KnightTable, new List<string> { LevelTable }, new List<string> { StarTable })[0]);
-        Player.Ins.Asset.Init();
-        KnightData knight = Player.Ins.Asset.GetObject<KnightData>(20001);
-        Assert.Equal(10001, knight.LevelUpCostId);
-        Assert.Equal(300, knight.LevelUpCostCnt);
+        try
+        {
+            var coin = new MediumModel();
+            coin.Parse(BaseModel.EBaseProperty.ProtoID, "10001");
+            coin.Parse(BaseModel.EBaseProperty.DataType, "Currency");
+            coin.Parse(BaseModel.EBaseProperty.SingleTon, "1");
+            coin.NumberMax = 100000;
+            ModelHub.Ins.AddModel(coin);
+            ModelHub.Ins.AddModel(KnightModel.LoadFromCsv(KnightTable, new List<string> { LevelTable }, new List<string> { StarTable })[0]);
+            Player.Ins.Asset.Init();
+            KnightData knight = Player.Ins.Asset.GetObject<KnightData>(20001);
+            Assert.Equal(10001, knight.LevelUpCostId);
+            Assert.Equal(300, knight.LevelUpCostCnt);
 
-        Player.Ins.Asset.Add(10001, 299);
-        QsError refused = knight.TryUpgrade(KnightLevelType.Normal);
-        Assert.Equal(eError.ErrNotEnough, refused.eCode);
-        Assert.Equal(10001, refused.iCode);
+            Player.Ins.Asset.Add(10001, 299);
+            QsError refused = knight.TryUpgrade(KnightLevelType.Normal);
+            Assert.Equal(eError.ErrNotEnough, refused.eCode);
+            Assert.Equal(10001, refused.iCode);
 
-        Player.Ins.Asset.Add(10001, 51);
-        Assert.True(knight.TryUpgrade(KnightLevelType.Normal).IsAllRight);
-        new ServerAcceptedUpgrade(knight).Accept();
-        Assert.Equal(1, knight.Level);
-        Assert.Equal(50, Player.Ins.Asset.Count(10001));
-        Assert.Equal(eError.ErrFullLevelLim, knight.TryUpgrade(KnightLevelType.Normal).eCode);
+            Player.Ins.Asset.Add(10001, 51);
+            Assert.True(knight.TryUpgrade(KnightLevelType.Normal).IsAllRight);
+            new ServerAcceptedUpgrade(knight).Accept();
+            Assert.Equal(1, knight.Level);
+            Assert.Equal(50, Player.Ins.Asset.Count(10001));
+            Assert.Equal(eError.ErrFullLevelLim, knight.TryUpgrade(KnightLevelType.Normal).eCode);
+        }
+        finally
+        {
+            ModelHub.Ins.Reset();
+            kept.ForEach(ModelHub.Ins.AddModel);
+            Player.Ins.Asset.Init();
+        }
     }
 }
