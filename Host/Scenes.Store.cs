@@ -71,6 +71,7 @@ static partial class Scenes
         Btn(V + "Prev", vip, "OnMovePreLevel"); Btn(V + "Next", vip, "OnMoveNextLevel"); Btn(V + "Recharge", vip, "FuncGotoStore");
         Go(V + "Back", RedirectButton.Mode.Return);
         Set(Go(S + "Vip"), "m_RedirectTo", vip, "m_RedirectEvent", new PageEvent(0));
+        VipGiftPages();
 
         // Gift codes: the settings page's exchange entry (shown when the server's flags allow it) opens the code page.
         var exchange = Page<ExchangePage>("ExchangePage", "m_InputName", C<UIInput>(E + "Input", "characterLimit", 8, "label", Lbl(E + "Input/Label")),
@@ -80,6 +81,23 @@ static partial class Scenes
             C<UIToggle>(Pg + "SystemSettingPage/" + b);
         Page<SystemSettingPage>("SystemSettingPage", "m_Exchange", Obj(Pg + "SystemSettingPage/Exchange"));
         Set(Go(Pg + "SystemSettingPage/Exchange"), "m_RedirectTo", exchange);
+    }
+
+    // The activity page's VIP gifts: a page a level (from the grid page prefab) to scroll through, and
+    // the older single-level detail with its arrows.
+    static void VipGiftPages()
+    {
+        const string G = Pg + "ActivityPage/VipGift/", D = Pg + "ActivityPage/VipDetail/", P = "~/VipGiftGrid/";
+        var grid = Fill(C<VipGiftGridPage>("~/VipGiftGrid", "m_ModelList", Gift(P + "Gift")));
+        if (Obj(P + "GetAward").GetComponent<UIButton>() == null)
+            Set(grid, "btn_Recharge", Btn(P + "Recharge", grid, "FuncGotoStore"), "btn_GetAward", Btn(P + "GetAward", grid, "FuncCheckBuyGift"));
+        C<UIPanel>(G + "Scroll", "depth", 1); C<SpringPanel>(G + "Scroll");
+        var gifts = Page<VipGiftPage>("ActivityPage/VipGift", "m_ScrollView", C<UIScrollView>(G + "Scroll"), "m_grid", C<UIGrid>(G + "Scroll/Grid", "cellWidth", 600f),
+            "m_VipGridPagePrefab", grid.gameObject);
+        Set(gifts, "btn_MoveLeft", Btn(G + "Left", gifts, "FuncMoveLeft"), "btn_MoveRight", Btn(G + "Right", gifts, "FuncMoveRight"));
+        var detail = Page<VipDetailCtrl>("ActivityPage/VipDetail", "m_ModelList", Gift(D + "Gift"));
+        Set(detail, "btn_Recharge", Btn(D + "Recharge", detail, "FuncGotoStore"), "btn_GetAward", Btn(D + "GetAward", detail, "FuncGetAward"),
+            "btn_MoveLeft", Btn(D + "Left", detail, "FuncMoveLeft"), "btn_MoveRight", Btn(D + "Right", detail, "FuncMoveRight"));
     }
 
     // A list of items (a VIP gift): a grid of item cells made from the cell prefab.

@@ -144,6 +144,28 @@ public class StoreTests
         Assert.False(Shown(Lack + "Title"));
     }
 
+    // The activity page's VIP gift grid buys the level's gift too; the older detail page's arrow then
+    // steps past the bought gift to the next one. (The activity page that holds them is another issue's:
+    // they are opened here through the page manager.)
+    [Fact]
+    public void TheActivityPagesGiftGridBuysAGiftAndTheDetailSkipsIt()
+    {
+        PlayerState p = SignIn("贵宾二", 12345, 678, 15, s => s.SetVip(2));
+        Idle(Menu + "Coin");
+        var root = Program.Find("UI Root/PageManager");
+        root.GetComponent<PageManager>().PushTo(root.GetComponentsInChildren<VipGiftPage>(true)[0], null);
+        Press(Pm + "VipGift/Scroll/Grid/VipGiftGrid(Clone)[0]/GetAward");
+        Press(Lack + "Yes");
+        Assert.True(Until(() => p.VipGiftsBought.Contains(1), 5));
+        Assert.Equal(648, p.Diamonds);
+
+        Press(Reward + "Back");
+        root.GetComponent<PageManager>().PushTo(root.GetComponentsInChildren<VipDetailCtrl>(true)[0], null);
+        Press(Pm + "VipDetail/Right");
+        Assert.True(Until(() => Text(Pm + "VipDetail/VipLevel") == "VIP2", 5));
+        Assert.True(Shown(Pm + "VipDetail/GetAward"));
+    }
+
     // The Lottery button opens the store's lottery tab: the due free ticket draws once for nothing,
     // then ten times for the table's price; what the page shows and the bag holds is the server's draw.
     [Fact]
