@@ -65,6 +65,22 @@ public class StoreTests
         Assert.True(Shown(BuyDiamonds));
     }
 
+    // Too few coins for a draw: the lack-of-coins tip offers the coin store's first trade, and its OK
+    // buys it.
+    [Fact]
+    public void TooFewCoinsOpenTheQuickBuyOfCoins()
+    {
+        PlayerState p = SignIn("缺金币", 5000, 678, 15);
+        Press(Pm + "HomePage/Lottery");
+        Press(Store + "Lottery/Grid/LotteryItem(Clone)[0]/TenButton");
+        Assert.Equal("金币不足", Text(Lack + "Title"));
+        Assert.Equal("10000", Text(Lack + "Message1/BuyCount"));
+        Press(Lack + "Yes");
+
+        Assert.True(Until(() => Text(Menu + "Coin/Label") == "15000", 5));
+        Assert.Equal(new[] { 15000, 658 }, new[] { p.Coins, p.Diamonds });
+    }
+
     // A trade paid in real money goes to the SDK stand-in, which answers unpaid: no diamonds.
     [Fact]
     public void ARechargeIsAnsweredUnpaidAndAddsNoDiamonds()
