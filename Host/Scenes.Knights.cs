@@ -100,17 +100,12 @@ static partial class Scenes
         // The knight display: the models, backgrounds and cameras the pages set by their CharState. Its
         // Start, which makes the models, comes before the page manager's, which enters the home page.
         Fill(C<UIActorCtrl>("Actors", "m_Lobby", "~/Background"));
-        // The UI camera, the containers the name cards find by tag, the lack tip and the global effects.
+        // The UI camera, the containers the name cards find by tag, and the global effects (the lack tip is the store's).
         Obj("UI Root/Camera").tag = "UICamera";
         C<SimpleGesture>("UI Root/Camera", "m_UICamera", C<UICamera>("UI Root/Camera"));
         C<Camera>("UI Root/Camera");
         Obj("UI Root/NameCards").tag = "NameCardContainer";
         Obj("UI Root/FloatUI").tag = "FloatUICamera";
-        const string L = "UI Root/LackTipBox/", B = L + "Body/";
-        var lack = Fill(C<LackTipBox>("UI Root/LackTipBox", "m_Body", Off(L + "Body"), "m_Title", Lbl(B + "Title"),
-            "m_Message1", B + "Message1", "m_Message2", B + "Message2", "m_Message3", B + "Message3"));
-        Under(lack, B, "m_BuyLeftTimes", "m_BuyCount", "m_CostCount", "m_BuyIcon", "m_CostIcon", "m_VipCost", "m_VipIcon");
-        Tap(B + "Yes", lack, "OnYes"); Tap(B + "Close", lack, "OnHide");
         var effect = C<Poolable>("~/Effect", "m_AutoDestroy", true);
         C<Poolable>("~/AbilityText", "m_AutoDestroy", true);
         C<AbilityChangeEffect>("~/AbilityText", "m_IncGo", "~/AbilityText/Inc", "m_DecGo", "~/AbilityText/Dec", "m_IncLabel", Lbl("~/AbilityText/Inc/Label"),

@@ -3,6 +3,7 @@
 // and {TCP} filled in; POST /log is taken and dropped. TCP: the game's packet format, read with
 // the game's own decoder and written with its own encoder, answered by Game.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -18,6 +19,7 @@ namespace GameServer
         readonly string www = Path.Combine(AppContext.BaseDirectory, "www"), version;
         readonly int httpPort, tcpPort;
         public readonly Game Game = new Game();
+        public string Flags = ""; // the flags line of version.txt (e.g. "DisableRecharge EnableExchange")
 
         public static Server Start(int httpPort, int tcpPort, string version)
         {
@@ -62,7 +64,8 @@ namespace GameServer
                     body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
                         .Replace("{VERSION}", version)
                         .Replace("{HTTP}", "127.0.0.1:" + httpPort)
-                        .Replace("{TCP}", "127.0.0.1:" + tcpPort));
+                        .Replace("{TCP}", "127.0.0.1:" + tcpPort)
+                        .Replace("{FLAGS}", Flags));
                 else
                     rsp.StatusCode = 404;
                 rsp.ContentType = "text/plain; charset=utf-8";
@@ -119,8 +122,9 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者", props = "", cleared = "";
-            int coins = 12345, diamonds = 678, keys = 15;
+            string returning = null, taken = "勇者", props = "", cleared = "", flags = "";
+            int coins = 12345, diamonds = 678, keys = 15, vip = 0;
+            var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string v = args[i + 1];
@@ -136,15 +140,21 @@ namespace GameServer
                     case "--keys": keys = int.Parse(v); break;
                     case "--props": props = v; break; // ID:COUNT,...
                     case "--cleared": cleared = v; break; // field ids, cleared with three stars
+                    case "--vip": vip = int.Parse(v); break;
+                    case "--flags": flags = v; break;
+                    case "--code": codes.Add(v); break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
             using (Server server = Start(httpPort, tcpPort, version))
             {
                 server.Game.AddTaken(taken);
+                server.Flags = flags;
+                foreach (string c in codes) server.Game.Codes[c.Split('=')[0]] = c.Substring(c.IndexOf('=') + 1);
                 if (returning != null)
                 {
                     PlayerState p = server.Game.AddReturning(returning, coins, diamonds, keys);
+                    p.SetVip(vip);
                     foreach (string item in props.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                         p.Props[int.Parse(item.Split(':')[0])] = int.Parse(item.Split(':')[1]);
                     foreach (string field in cleared.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))

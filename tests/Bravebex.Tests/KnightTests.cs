@@ -64,7 +64,7 @@ public class KnightTests
         Assert.Equal("Lv1/5", Text(I + "LevelLabel"));
         Assert.Equal("199", Text(Menu + "Coin/Label"));
         Assert.Equal(0, p.Knights[20001].Level);
-        Tap("UI Root/LackTipBox/Body/Close");
+        Tap("UI Root/LackTipBox/Body/No");
     }
 
     // Another knight can be made active only once field 101010 is cleared.
