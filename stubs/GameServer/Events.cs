@@ -9,26 +9,13 @@ namespace GameServer
 {
     public partial class PlayerState
     {
-        // Mail held for the player (Type: 0 announcement, 1 system, 2 friend); each goes once read.
-        public List<RspMailPack.MailInfo> Mails = new List<RspMailPack.MailInfo> {
-            Mail(1, 1, "系统", "登录奖励", "送上金币，祝冒险愉快。", 10001, 500),
-            Mail(2, 1, "系统", "补偿", "服务器维护补偿。", 10002, 20),
-            Mail(3, 0, "系统", "版本公告", "新的活动已经开放，快去看看吧。"),
-            Mail(4, 2, "好友", "好友的钥匙", "送你一把钥匙。", 10004, 1) };
+        public List<RspMailPack.MailInfo> Mails = new List<RspMailPack.MailInfo>(); // held for the player; each goes once read
         public Dictionary<int, int> TasksDone = new Dictionary<int, int>(); // task id -> day done
         public int SignInReceived, SignInDay = -1;                          // gifts taken, day of the last
         public int MainLineGift = 1, MainLineDay = -1;                      // next gift (a KaifuReward row), day of the last
         public Dictionary<int, int[]> ActivityProgress = new Dictionary<int, int[]> { { 1001, new[] { 1, 1 } } }; // reward activities: current, total
         public HashSet<int> ActivitiesClaimed = new HashSet<int>();
         public int FirstPay; // 0 never paid, 1 paid and the award due, 2 the award taken
-
-        static RspMailPack.MailInfo Mail(int id, byte type, string sender, string title, string content, params int[] attachment)
-        {
-            return new RspMailPack.MailInfo { Id = id, Type = type, SenderName = sender, Title = title, Content = content,
-                DeliverTime = Events.Now - 3600, DisposeTime = Events.Now + 7 * 86400,
-                AttachmentId = attachment.Length > 0 ? new[] { attachment[0] } : new int[0],
-                AttachmentCnt = attachment.Length > 0 ? new[] { attachment[1] } : new int[0] };
-        }
 
         // A reward as the client adds it: currencies to their counters, anything else to the props.
         public void AddReward(int id, int count)
@@ -44,6 +31,21 @@ namespace GameServer
     {
         public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
         public static int Today { get { return Now / 86400; } }
+
+        // The mail the server starts the returning player with (Type: 0 announcement, 1 system, 2 friend).
+        public static RspMailPack.MailInfo[] FirstMails()
+        {
+            return new[] { Mail(1, 1, "系统", "登录奖励", "送上金币，祝冒险愉快。", 10001, 500), Mail(2, 1, "系统", "补偿", "服务器维护补偿。", 10002, 20),
+                Mail(3, 0, "系统", "版本公告", "新的活动已经开放，快去看看吧。"), Mail(4, 2, "好友", "好友的钥匙", "送你一把钥匙。", 10004, 1) };
+        }
+
+        static RspMailPack.MailInfo Mail(int id, byte type, string sender, string title, string content, params int[] attachment)
+        {
+            return new RspMailPack.MailInfo { Id = id, Type = type, SenderName = sender, Title = title, Content = content,
+                DeliverTime = Now - 3600, DisposeTime = Now + 7 * 86400,
+                AttachmentId = attachment.Length > 0 ? new[] { attachment[0] } : new int[0],
+                AttachmentCnt = attachment.Length > 0 ? new[] { attachment[1] } : new int[0] };
+        }
 
         // The broadcasts every player's bar scrolls.
         public static readonly List<string> Broadcasts = new List<string> { "欢迎来到勇者的世界，每日签到领取好礼！" };

@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using IxvaZo;
 using Xunit;
@@ -9,13 +10,11 @@ public class EventTests
 {
     const string Box = Pm + "MailBoxPage/", Coins = Menu + "Coin/Label", Diamonds = Menu + "Diamond/Label";
 
-    // A returning player of that name (each test its own, so no earlier home page passes for its
-    // own), the announcement mail read unless asked for.
+    // A returning player of that name (each test its own) with the server's first mail, the
+    // announcement left out unless asked for.
     static PlayerState SignInAs(string name, bool announcement = false)
     {
-        var player = SignIn(name, 12345, 678, 15, p => p.Mails.RemoveAll(m => m.Type == 0 && !announcement));
-        Wait(0.5); // the home page takes its first update: the mail sync, and input again
-        return player;
+        return SignIn(name, 12345, 678, 15, p => p.Mails.AddRange(Events.FirstMails().Where(m => announcement || m.Type != 0)));
     }
 
     [Fact]
@@ -101,7 +100,7 @@ public class EventTests
         Tap(Pm + "ActivityPage/FirstRecharge/GetAward");
         Tap(Pm + "ActivityPage/Tabs/Reward");
         Tap(Pm + "ActivityPage/Reward/Grid/RewardActivityItem(Clone)/ButtonClaim");
-        Assert.True(Until(() => Text(Pm + "LotteryRewardPage/AnyAwardBlock/Grid/DrawItem(Clone)/LabelCount") == "50", 5));
+        Assert.True(Until(() => Text(Pm + "LotteryRewardPage/Any/Grid/RewardItem(Clone)/LabelCount") == "50", 5));
         Tap(Pm + "LotteryRewardPage/Back");
         Assert.True(Until(() => Text(Diamonds) == "728", 5));
         Assert.Contains(1001, p.ActivitiesClaimed);
@@ -126,7 +125,7 @@ public class EventTests
         var p = SignInAs("开服");
         Assert.Equal("今日可领", Text(Pm + "HomePage/KaiFuReward/Today"));
         Tap(Pm + "HomePage/KaiFuReward");
-        Assert.True(Until(() => Text(Pm + "LotteryRewardPage/AnyAwardBlock/Grid/DrawItem(Clone)[0]/LabelCount") == "1000", 5));
+        Assert.True(Until(() => Text(Pm + "LotteryRewardPage/Any/Grid/RewardItem(Clone)[0]/LabelCount") == "1000", 5));
         Assert.Equal(2, p.Props[21001]);
         Tap(Pm + "LotteryRewardPage/Back");
         Assert.True(Until(() => Text(Coins) == "13345" && Text(Pm + "HomePage/KaiFuReward/Tomorrow") == "明日可领", 5));

@@ -90,7 +90,11 @@ public static class HostRun
         if (setup != null) setup(p);
         PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
         const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
-        if (s_SignedInOnce) PageManager.ReLogin();
+        if (s_SignedInOnce)
+        {
+            PageManager.ReLogin();
+            Until(() => !Shown(Pm + "HomePage/Name"), 10); // the last player's home page goes first
+        }
         bool announced = false, tapped = false;
         Until(() =>
         {
@@ -98,6 +102,7 @@ public static class HostRun
             else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
             return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
         }, 60);
+        Wait(0.1); // the page manager takes a tap only some frames after its last command (the home page's push)
         s_SignedInOnce = true;
         return p;
     }
