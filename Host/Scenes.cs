@@ -158,6 +158,7 @@ static partial class Scenes
         Page<MainUIMenu>("MainUIMenu", "m_MenuContent", M + "Content", "m_ButtonKey", Go(M + "Content/Key"), "m_ButtonCoin", Go(M + "Content/Coin"),
             "m_ButtonDiamond", Go(M + "Content/Diamond"), "m_LabelKey", M + "Content/Key/Label", "m_LabelMaxKey", Lbl(M + "Content/Key/Max"),
             "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));
+        BattlePages();
         Pages("HomePage", "MainUIMenu");
     }
 

@@ -229,18 +229,6 @@ namespace GameServer
                     r.NextSyncTime = Now + 86400;
                     break;
                 }
-                case PackDefine.REQ_BATTLE_SYNCDATA:
-                    ((RspBattlePack.RspBattleSyncData)rsp).battles = p.FieldStars
-                        .Select(kv => new RspBattlePack.BattleInfo { sceneID = kv.Key, starLv = kv.Value }).ToArray();
-                    break;
-                case PackDefine.REQ_UPLOAD_GAMEDATA:
-                {
-                    var up = (ReqBattlePack.ReqUploadGameData)req;
-                    byte old;
-                    p.FieldStars.TryGetValue(up.SceneID, out old);
-                    p.FieldStars[up.SceneID] = (byte)Math.Max(old, Math.Max(1, (int)up.Stars));
-                    break;
-                }
                 case PackDefine.REQ_LOTTERY_INFO:
                     ((RspMallPack.RspLotteryInfo)rsp).time = 3600;
                     break;

@@ -15,6 +15,30 @@ public class EventDelegate
 
 	[NonSerialized] Callback mCallback;
 
+	// An argument the inspector gives the method: the object itself, or a field of it by name.
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+
+		public Parameter() { }
+		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+
+		public object value
+		{
+			get
+			{
+				if (obj == null || string.IsNullOrEmpty(field)) return obj;
+				FieldInfo f = obj.GetType().GetField(field);
+				return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(field).GetValue(obj, null);
+			}
+		}
+	}
+
+	// The method's arguments, one a parameter of the method.
+	public Parameter[] parameters = new Parameter[0];
+
 	public EventDelegate() { }
 
 	public EventDelegate(Callback call) { mCallback = call; }
@@ -25,7 +49,7 @@ public class EventDelegate
 		this.methodName = methodName;
 	}
 
-	/// <summary>Runs the callback, or the named method of the target; false when there is neither.</summary>
+	/// <summary>Runs the callback, or the named method of the target with its parameters; false when there is neither.</summary>
 	public bool Execute()
 	{
 		if (mCallback != null)
@@ -37,10 +61,10 @@ public class EventDelegate
 		{
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
-				MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					m.Invoke(target, null);
+					if (m.Name != methodName || m.GetParameters().Length != parameters.Length) continue;
+					m.Invoke(target, Array.ConvertAll(parameters, p => p.value));
 					return true;
 				}
 			}

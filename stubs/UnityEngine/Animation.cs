@@ -1,13 +1,42 @@
-// Stand-in of the Unity engine: Animator and the animation holders. They keep parameters, states and clips; nothing plays.
+// Stand-in of the Unity engine: Animator and the animation holders. The Animator plays the states of
+// a placeholder controller that the host builds (names, tags, clip lengths, transitions, clip events);
+// nothing is drawn or posed.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
-    public class AnimationClip : Object { }
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        // Stand-in only: the states and transitions of the placeholder controller.
+        public readonly List<State> states = new List<State>();
+        public readonly List<Transition> transitions = new List<Transition>();
+
+        // Stand-in only: a state of the placeholder controller that the host gives a prefab (the
+        // engine reads these from an asset): its name, tag, layer and clip; a looping clip starts over.
+        public class State
+        {
+            public string name, tag;
+            public int layer;
+            public bool loop;
+            public AnimationClip motion;
+        }
+
+        // Stand-in only: a transition between two states (from null: from any state) with its conditions.
+        public class Transition
+        {
+            public string from, to;
+            public string[] conditions = new string[0];
+        }
+    }
 
     public class AnimationClipPair
     {
@@ -58,20 +87,33 @@ namespace UnityEngine
     {
         private readonly string m_Name;
         private readonly string m_Tag;
+        private readonly float m_Time, m_Length;
 
-        internal AnimatorStateInfo(string name, string tag) { m_Name = name; m_Tag = tag; }
+        internal AnimatorStateInfo(string name, string tag, float time, float length) { m_Name = name; m_Tag = tag; m_Time = time; m_Length = length; }
 
         public bool IsName(string name) { return name == m_Name; }
         public bool IsTag(string tag) { return tag == m_Tag; }
+        public float length { get { return m_Length; } }
+        public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
     }
 
+    // Plays the states of its controller (an override controller plays its base controller's
+    // states with its clips swapped): each layer starts in its first state, moves on along the
+    // first transition whose conditions hold (a trigger is used up), and sends each event of the
+    // state's clip, at its time, to the components of its object, as the engine does.
     public class Animator : Behaviour
     {
+        internal static readonly List<Animator> s_All = new List<Animator>();
+
         private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         private Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private HashSet<string> m_Triggers = new HashSet<string>();
-        private Dictionary<int, string> m_States = new Dictionary<int, string>();
+        private Dictionary<int, RuntimeAnimatorController.State> m_States = new Dictionary<int, RuntimeAnimatorController.State>();
+        private Dictionary<int, float> m_Times = new Dictionary<int, float>();
+        private RuntimeAnimatorController m_Playing;
+
+        public Animator() { lock (s_All) s_All.Add(this); }
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
@@ -93,21 +135,146 @@ namespace UnityEngine
             m_Floats[name] = dampTime > 0f ? cur + (value - cur) * Mathf.Clamp01(deltaTime / dampTime) : value;
         }
 
-        // The state now playing on a layer (layer 0 when none is given); it has no tag.
-        public void Play(string stateName, int layer = -1) { m_States[layer < 0 ? 0 : layer] = stateName; }
+        RuntimeAnimatorController Base
+        {
+            get
+            {
+                var c = runtimeAnimatorController;
+                var o = c as AnimatorOverrideController;
+                return o != null ? o.runtimeAnimatorController : c;
+            }
+        }
+
+        AnimationClip Clip(RuntimeAnimatorController.State s)
+        {
+            var o = runtimeAnimatorController as AnimatorOverrideController;
+            return o != null && s.motion != null ? o[s.motion.name] ?? s.motion : s.motion;
+        }
+
+        // The state now playing on a layer (layer 0 when none is given).
+        public void Play(string stateName, int layer = -1)
+        {
+            Prepare();
+            var c = Base;
+            RuntimeAnimatorController.State s = c != null ? c.states.Find(x => x.name == stateName && (layer < 0 || x.layer == layer)) : null;
+            if (s == null) s = new RuntimeAnimatorController.State { name = stateName, layer = layer < 0 ? 0 : layer };
+            Enter(s.layer, s);
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string name;
-            m_States.TryGetValue(layerIndex, out name);
-            return new AnimatorStateInfo(name, null);
+            Prepare();
+            RuntimeAnimatorController.State s;
+            if (!m_States.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo(null, null, 0f, 0f);
+            var clip = Clip(s);
+            return new AnimatorStateInfo(s.name, s.tag, m_Times[layerIndex], clip != null ? clip.length : 0f);
         }
 
-        public void Update(float deltaTime) { }
+        // Each layer in its first state, when the controller is first played or changed.
+        void Prepare()
+        {
+            var c = Base;
+            if (c == m_Playing) return;
+            m_Playing = c;
+            m_States.Clear(); m_Times.Clear();
+            if (c == null) return;
+            foreach (var s in c.states)
+                if (!m_States.ContainsKey(s.layer)) Enter(s.layer, s);
+        }
+
+        void Enter(int layer, RuntimeAnimatorController.State s) { m_States[layer] = s; m_Times[layer] = 0f; }
+
+        // Plays deltaTime seconds (times speed) of every layer.
+        public void Update(float deltaTime)
+        {
+            Prepare();
+            if (m_Playing == null) return;
+            foreach (int layer in new List<int>(m_States.Keys))
+            {
+                if (m_Dead || !gameObject.activeInHierarchy) return;
+                Transit(layer);
+                Advance(layer, deltaTime * speed);
+            }
+        }
+
+        // Follows the first transition (from this state, then from any state) whose conditions hold.
+        void Transit(int layer)
+        {
+            RuntimeAnimatorController.State s = m_States[layer];
+            var clip = Clip(s);
+            bool ended = clip == null || m_Times[layer] >= clip.length;
+            foreach (var pass in new[] { s.name, null })
+                foreach (var t in m_Playing.transitions)
+                {
+                    if (t.from != pass || t.to == s.name && pass == null) continue;
+                    RuntimeAnimatorController.State to = m_Playing.states.Find(x => x.name == t.to && x.layer == layer);
+                    if (to == null || !Holds(t.conditions, ended)) continue;
+                    foreach (string c in t.conditions) m_Triggers.Remove(c);
+                    Enter(layer, to);
+                    return;
+                }
+        }
+
+        // Conditions: "end" (the clip has played through), "name" (a trigger set or a bool true),
+        // "!name" (a bool false), "name>v", "name<v", "name=v" (an int or a float).
+        bool Holds(string[] conditions, bool ended)
+        {
+            foreach (string c in conditions)
+            {
+                int op = c.IndexOfAny(new[] { '>', '<', '=' });
+                bool ok;
+                if (c == "end") ok = ended;
+                else if (op > 0)
+                {
+                    string n = c.Substring(0, op);
+                    float v = float.Parse(c.Substring(op + 1), System.Globalization.CultureInfo.InvariantCulture);
+                    float x = m_Ints.ContainsKey(n) ? GetInteger(n) : GetFloat(n);
+                    ok = c[op] == '>' ? x > v : c[op] == '<' ? x < v : x == v;
+                }
+                else if (c[0] == '!') ok = !GetBool(c.Substring(1));
+                else ok = m_Triggers.Contains(c) || GetBool(c);
+                if (!ok) return false;
+            }
+            return true;
+        }
+
+        // Moves the layer's time on, sending each event passed (a looping clip starts over).
+        void Advance(int layer, float dt)
+        {
+            RuntimeAnimatorController.State s = m_States[layer];
+            var clip = Clip(s);
+            if (clip == null) return;
+            float from = m_Times[layer], to = from + dt;
+            while (true)
+            {
+                float end = s.loop && clip.length > 0f ? Math.Min(to, clip.length) : to;
+                foreach (var e in clip.events)
+                    if (e.time >= from && e.time < end && !string.IsNullOrEmpty(e.functionName))
+                    {
+                        SendMessage(e.functionName, e, SendMessageOptions.RequireReceiver);
+                        if (m_Dead || !gameObject.activeInHierarchy || m_States[layer] != s) return;
+                    }
+                if (!s.loop || clip.length <= 0f || to < clip.length) break;
+                to -= clip.length; from = 0f;
+            }
+            m_Times[layer] = to;
+        }
+
+        // The engine's animation step of a frame, after the scripts' Update.
+        internal static void StepAll()
+        {
+            Animator[] all;
+            lock (s_All) { s_All.RemoveAll(a => a.m_Dead); all = s_All.ToArray(); }
+            foreach (var a in all)
+                if (!a.m_Dead && a.m_Enabled && a.m_GameObject != null && a.m_GameObject.activeInHierarchy)
+                    a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+        }
     }
 
     public class AnimationEvent
     {
+        public string functionName { get; set; } = "";
+        public float time { get; set; }
         public int intParameter { get; set; }
         public float floatParameter { get; set; }
         public string stringParameter { get; set; } = "";

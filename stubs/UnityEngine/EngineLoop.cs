@@ -273,6 +273,7 @@ namespace UnityEngine
             Each("Update");
             RunInvokes();
             RunCoroutines(false);
+            Animator.StepAll();
             Each("LateUpdate");
             RunCoroutines(true);
             // What an OnDestroy destroys goes in the same frame.
