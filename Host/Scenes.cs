@@ -161,11 +161,4 @@ static partial class Scenes
         BattlePages();
         Pages("HomePage", "MainUIMenu");
     }
-
-    public static void MainGame()
-    {
-        Prefabs();
-        Entry(false);
-        Lbl("MainGame/Placeholder", "MainGame (the fight is another issue)");
-    }
 }

@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A layer that spawns one of a check point's candidates under itself once the level distance
 /// reaches that check point. Check points are listed in ascending distance. It starts again when
-/// the distance goes back.
+/// the distance goes back, giving back to the pool what it spawned.
 /// </summary>
 public class SceneLayerDistanceBased : MonoBehaviour
 {
@@ -18,6 +19,7 @@ public class SceneLayerDistanceBased : MonoBehaviour
 
 	int m_Next;
 	float m_LastDistance;
+	List<GameObject> m_Spawned = new List<GameObject>();
 
 	void Update()
 	{
@@ -25,6 +27,11 @@ public class SceneLayerDistanceBased : MonoBehaviour
 		if (distance < m_LastDistance)
 		{
 			m_Next = 0;
+			foreach (GameObject inst in m_Spawned)
+			{
+				PoolSpawner.DeSpawn(inst);
+			}
+			m_Spawned.Clear();
 		}
 		m_LastDistance = distance;
 
@@ -33,7 +40,7 @@ public class SceneLayerDistanceBased : MonoBehaviour
 			Poolable[] candidates = m_DistanceCheckPoints[m_Next++].Candidates;
 			if (candidates.Length > 0)
 			{
-				PoolSpawner.Spawn(candidates[Random.Range(0, candidates.Length)].gameObject, transform);
+				m_Spawned.Add(PoolSpawner.Spawn(candidates[Random.Range(0, candidates.Length)].gameObject, transform));
 			}
 		}
 	}

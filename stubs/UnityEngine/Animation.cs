@@ -112,6 +112,7 @@ namespace UnityEngine
         private Dictionary<int, RuntimeAnimatorController.State> m_States = new Dictionary<int, RuntimeAnimatorController.State>();
         private Dictionary<int, float> m_Times = new Dictionary<int, float>();
         private RuntimeAnimatorController m_Playing;
+        private bool m_Off;
 
         public Animator() { lock (s_All) s_All.Add(this); }
 
@@ -261,13 +262,18 @@ namespace UnityEngine
         }
 
         // The engine's animation step of a frame, after the scripts' Update.
+        // An animator switched off and on again starts over in its first states, its triggers unset.
         internal static void StepAll()
         {
             Animator[] all;
             lock (s_All) { s_All.RemoveAll(a => a.m_Dead); all = s_All.ToArray(); }
             foreach (var a in all)
-                if (!a.m_Dead && a.m_Enabled && a.m_GameObject != null && a.m_GameObject.activeInHierarchy)
-                    a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            {
+                bool on = !a.m_Dead && a.m_Enabled && a.m_GameObject != null && a.m_GameObject.activeInHierarchy;
+                if (on && a.m_Off) { a.m_Playing = null; a.m_Triggers.Clear(); }
+                a.m_Off = !on && a.m_Playing != null;
+                if (on) a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            }
         }
     }
 
