@@ -24,7 +24,8 @@ static partial class Scenes
         Entry(false);
         BattlePrefabs();
 
-        // The scene's singletons and cameras.
+        // The scene's singletons and cameras; the network's pump (revive and upload go through it).
+        C<QsNetOperationUpdater>("Net");
         C<FastPhysics>("Game", "collisionMask", (LayerMask)((1 << PlayerLayer) | (1 << EnemyLayer) | (1 << PropLayer)), "groundFriction", 30f);
         C<DamageCalculator>("Game");
         C<LUTManager>("Game", "m_TargetMaterial", new Material(new Shader()));

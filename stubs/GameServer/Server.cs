@@ -115,12 +115,18 @@ namespace GameServer
             }
         }
 
+        static System.Collections.Generic.IEnumerable<string[]> Pairs(string list)
+        {
+            foreach (string pair in list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) yield return pair.Split(':');
+        }
+
         public static int Main(string[] args)
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
             string returning = null, taken = "勇者";
             int coins = 12345, diamonds = 678, keys = 15;
+            string stars = "", props = ""; // the returning player's fields ("101002:3,...") and props ("72001:2,...")
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 string v = args[i + 1];
@@ -134,6 +140,8 @@ namespace GameServer
                     case "--coins": coins = int.Parse(v); break;
                     case "--diamonds": diamonds = int.Parse(v); break;
                     case "--keys": keys = int.Parse(v); break;
+                    case "--stars": stars = v; break;
+                    case "--props": props = v; break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
@@ -141,7 +149,11 @@ namespace GameServer
             {
                 server.Game.AddTaken(taken);
                 if (returning != null)
-                    server.Game.AddReturning(returning, coins, diamonds, keys);
+                {
+                    PlayerState p = server.Game.AddReturning(returning, coins, diamonds, keys);
+                    foreach (string[] kv in Pairs(stars)) p.FieldStars[int.Parse(kv[0])] = byte.Parse(kv[1]);
+                    foreach (string[] kv in Pairs(props)) p.Props[int.Parse(kv[0])] = int.Parse(kv[1]);
+                }
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));
                 Thread.Sleep(Timeout.Infinite);

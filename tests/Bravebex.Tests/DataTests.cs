@@ -24,8 +24,20 @@ public class DataTests
         public void Accept() { OnSuccess(); }
     }
 
+    // The tables load once a run: the models the test replaces are given back after it.
     [Fact]
     public void KnightLevelUpPaysTheTableCostAndRefusesWhenCoinsAreShort()
+    {
+        var loaded = new List<IBaseModel>(ModelHub.Ins.GetAllModels());
+        try { LevelUp(); }
+        finally
+        {
+            ModelHub.Ins.Reset();
+            foreach (IBaseModel m in loaded) ModelHub.Ins.AddModel(m);
+        }
+    }
+
+    static void LevelUp()
     {
         ModelHub.Ins.Reset();
         var coin = new MediumModel();
