@@ -31,7 +31,9 @@ static partial class Scenes
                 C<QsUIParam>(m + "Progress/Chest" + i, "IntParam", i);
             }
             C<BattleModeCtrl>(m.TrimEnd('/'), "m_ChapterCtrls", new[] { chapter }, "m_BattleProgress", progress, "m_LevelActiveEffect", Obj("~/LevelActiveEffect"));
-            var tab = Fill(C<TabButton>(BS + "Tabs/" + mode.Tab, "m_Button", C<UIButton>(BS + "Tabs/" + mode.Tab)));
+            string name = mode.Tab == "Normal" ? "普通" : "困难";
+            var tab = Fill(C<TabButton>(BS + "Tabs/" + mode.Tab, "m_Button", C<UIButton>(BS + "Tabs/" + mode.Tab), "m_OnLabel", Lbl(BS + "Tabs/" + mode.Tab + "/OnLabel", name),
+                "m_OffLabel", Lbl(BS + "Tabs/" + mode.Tab + "/OffLabel", name)));
             C<UISprite>(BS + "Tabs/" + mode.Tab);
             tabs.Add(new TabbedPage.PageTab { Tab = tab, Content = C<QsElementContainer>(m.TrimEnd('/')) });
         }
@@ -42,7 +44,8 @@ static partial class Scenes
         var detail = Page<BattleDetailPage>("BattleDetailPage", "m_ModelList", ModelList(BD + "Drops"), "m_Start", new object[] { Off(BD + "Star1"), Off(BD + "Star2"), Off(BD + "Star3") },
             "m_Infinite", "不限", "m_StrenghEnoughColor", Color.green, "m_StrenghNotEnoughColor", Color.red, "m_OutOfTicketTip", "今日次数已用完");
         Btn(BD + "Start", detail, "OnBattleStart");
-        Set(detail, "m_WipeOutCardActive", Btn(BD + "WipeOut", detail, "OnClickWipeOut"));
+        Set(detail, "m_WipeOutCardActive", Btn(BD + "WipeOut", detail, "OnClickWipeOut"), "m_LabelWipe", Lbl(BD + "LabelWipe", "三星通关后可扫荡"));
+        Lbl(BD + "Start/Label", "开始战斗"); Lbl(BD + "WipeOut/Label", "扫荡");
         Go(BD + "Close", RedirectButton.Mode.Return);
         var confirm = Page<BattleConfirmPage>("BattleConfirmPage");
         Lbl(Pg + "BattleConfirmPage/Text", "敌人很强，确定进入吗？");

@@ -17,8 +17,8 @@ static partial class Scenes
         C<SimpleCoin>(B + "Coin", "m_Params", new SimpleCoin.Params { score = 10 });
         C<MeshFilter>(B + "Coin").sharedMesh = new Mesh();
         C<MeshRenderer>(B + "Coin").sharedMaterial = new Material(new Shader());
-        Prop<CoinProp>("CoinProp", "m_ScoreValue", 20, "m_CoinValue", 10);
-        Prop<HealthPotProp>("HealthPot");
+        Prop<CoinProp>("CoinProp", "m_ScoreValue", 20, "m_CoinValue", 10, "m_ShowBuffText", "金币+10");
+        Prop<HealthPotProp>("HealthPot", "m_ShowBuffText", "生命恢复");
         Effect("Chest", 5f);
         C<SoulEffect>(B + "Chest");
         var goblin = Enemy<SimpleAI>("Goblin", 0.8f, 1.2f);
@@ -154,7 +154,7 @@ static partial class Scenes
     {
         string L = B + "Levels/" + name;
         Obj(L + "/Content").transform.localPosition = new Vector3(12f, 0f, 0f);
-        C<SceneLayerDistanceBased>(L + "/Content", "m_DistanceCheckPoints", new[] { (10f, "Goblins"), (25f, "Coins"), (40f, "Bats"), (50f, "Potion"), (65f, "BossWave") }
+        C<SceneLayerDistanceBased>(L + "/Content", "m_DistanceCheckPoints", new[] { (10f, "Goblins"), (20f, "Coins"), (30f, "Bats"), (40f, "Potion"), (50f, "BossWave") }
             .Select(p => new SceneLayerDistanceBased.DistanceCheckPoint { Distance = p.Item1, Candidates = new[] { C<Poolable>(B + p.Item2) } }).ToArray());
         var ground = C<SceneLayerRangeBased>(L + "/Ground", "m_Blocks", new[] { C<SceneBlock>(B + "Ground") });
         C<SceneLevel>(L, "DistanceLength", 150f, "LevelEndDistance", 140f, "RoadHeight", Road, "m_GroundLayer", ground, "m_SpeedScale", hard ? 1.2f : 1f,

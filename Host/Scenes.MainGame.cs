@@ -97,18 +97,23 @@ static partial class Scenes
         var over = C<GameOverUI>(Hidden(G.TrimEnd('/')), "UIWindow", G + "Window", "m_Diamod", Lbl(G + "Window/Diamond"), "m_WaitingBlock", Waiting(G + "Waiting"),
             "m_ErrorLabel", Error(G + "Error"));
         Btn(G + "Window/Revive", over, "OnReviveClick"); Set(over, "AgainButton", Btn(G + "Window/Again", over, "OnAgainClick").gameObject, "ContinueButton", Obj(G + "Window/Revive"));
-        var summary = C<SummaryUIFinite>(Hidden(S.TrimEnd('/')), "m_Stars", Enumerable.Range(1, 3).Select(i => new SummaryUIFinite.StarItem { star = Off(S + "Star" + i), unstar = Obj(S + "Unstar" + i) }).ToArray(),
+        var summary = C<SummaryUIFinite>(Hidden(S.TrimEnd('/')), "m_Stars", Enumerable.Range(1, 3).Select(i => new SummaryUIFinite.StarItem { star = C<UISprite>(Hidden(S + "Star" + i), "spriteName", "Star_On").gameObject, unstar = C<UISprite>(S + "Unstar" + i, "spriteName", "Star_Off").gameObject }).ToArray(),
             "m_StarItemEffect", Off(S + "StarEffect"), "m_Points", C<NumberEffect>(Labelled(S + "Score"), "m_AnimateOnStart", true), "m_Coins", C<NumberEffect>(Labelled(S + "Coins"), "m_AnimateOnStart", true),
-            "m_WaitingPage", Waiting(S + "Waiting"), "m_ErrorUI", Error(S + "Error"), "m_Prop", C<UIGrid>(S + "Rewards").gameObject, "m_RewardItem", RewardItem(), "m_FileTitle", Labelled(S + "FailedTitle"),
-            "m_FileLable", Labelled(S + "FailedLabel"), "m_LevelUp", S + "KnightUpgrade", "m_Raisepets", S + "PetUpgrade", "m_SettingGems", S + "GemEquip", "m_EquipUpgrade", S + "EquipUpgrade",
+            "m_WaitingPage", Waiting(S + "Waiting"), "m_ErrorUI", Error(S + "Error"), "m_Prop", C<UIGrid>(S + "Rewards").gameObject, "m_RewardItem", RewardItem(), "m_FileTitle", Lbl(S + "FailedTitle", "挑战失败").gameObject,
+            "m_FileLable", Lbl(S + "FailedLabel", "提升实力后再来挑战").gameObject, "m_LevelUp", S + "KnightUpgrade", "m_Raisepets", S + "PetUpgrade", "m_SettingGems", S + "GemEquip", "m_EquipUpgrade", S + "EquipUpgrade",
             "m_Background", C<UITexture>(S + "Background"), "m_StarRateContainer", S + "StarRate", "m_StarRateDesc", Lbl(S + "StarRate/Desc"), "m_StarRateDescVal", Lbl(S + "StarRate/Value"),
             "m_StarRateDescGreater", "剩余生命高于", "m_StarRateDescLess", "剩余生命低于", "m_ShakeTarget", S + "Stars", "m_RewardInfoPage", C<ReWardPropInfo>(Hidden(S + "RewardInfo")));
         // The window's stars drop in one by one (each shakes it), on unscaled time: the battle behind is frozen.
         Model(S.TrimEnd('/'), Controller(new[] { St("Show", 1.2f, false, null, 0, Ev("Shake", 0.3f), Ev("Shake", 0.6f), Ev("Shake", 0.9f)) }), false).updateMode = AnimatorUpdateMode.UnscaledTime;
         foreach (var b in new[] { "OnClick", "OnReturnToKnightUpgrade", "OnReturnToEquipUpgrade", "OnReturnToPetUpgrade", "OnReturnToGemEquip" })
-            Btn(b == "OnClick" ? S + "OK" : S + b.Substring(10), summary, b);
+        {
+            string path = b == "OnClick" ? S + "OK" : S + b.Substring(10);
+            Btn(path, summary, b);
+            Lbl(path + "/Label", path.Substring(S.Length));
+        }
         var pause = C<PauseGameUI>(Hidden(P.TrimEnd('/')), "m_CountDown", Lbl(P + "CountDown"), "m_Container", P + "Container");
         Btn(P + "Container/Resume", pause, "OnResumeGame"); Btn(P + "Container/Quit", pause, "OnQuit");
+        Lbl(P + "Container/Resume/Label", "继续"); Lbl(P + "Container/Quit/Label", "退出");
         Set(hud, "gameOverUI", over, "summaryUIFinite", summary, "pauseUI", pause);
     }
 
