@@ -227,23 +227,16 @@ static partial class Scenes
     // ---- what the serializer gives a loaded component: [Serializable] classes made, lists and arrays empty, strings "" ----
     static void Serialized(GameObject root)
     {
-        foreach (var c in root.GetComponentsInChildrenAll()) Serialize(c, 0);
-    }
-
-    static IEnumerable<Component> GetComponentsInChildrenAll(this GameObject go)
-    {
-        foreach (var c in go.GetComponents<Component>()) yield return c;
-        for (int i = 0; i < go.transform.childCount; i++)
-            foreach (var c in go.transform.GetChild(i).gameObject.GetComponentsInChildrenAll()) yield return c;
+        foreach (var c in root.GetComponentsInChildren<Component>(true)) Serialize(c, 0);
     }
 
     static void Serialize(object o, int depth)
     {
         if (o == null || depth > 6) return;
         for (var t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic) continue;
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                 Type ft = f.FieldType;
                 object v = f.GetValue(o);
                 if (ft == typeof(string)) { if (v == null) f.SetValue(o, ""); continue; }
@@ -257,8 +250,9 @@ static partial class Scenes
                 }
                 if (!ft.IsDefined(typeof(SerializableAttribute), false) || ft.Assembly == typeof(Object).Assembly) continue;
                 if (v == null && ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, v = Activator.CreateInstance(ft));
-                if (v != null && ft.IsClass) Serialize(v, depth + 1);
-                else if (v != null) { Serialize(v, depth + 1); f.SetValue(o, v); }
+                if (v == null) continue;
+                Serialize(v, depth + 1);
+                if (!ft.IsClass) f.SetValue(o, v); // a struct is filled in its boxed copy
             }
     }
 }

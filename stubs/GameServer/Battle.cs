@@ -148,6 +148,7 @@ namespace GameServer
             player.Coins += up.Coin;
             player.Diamonds += up.DiamondPicked;
             var drops = up.Stars > 0 ? Drops(field) : new List<KeyValuePair<int, int>>();
+            drops.AddRange(up.ChestsPicked.Where(id => Tables.Row("ComPropModel", id) != null).Select(id => new KeyValuePair<int, int>(id, 1))); // a chest picked up holds its prop
             if (up.Stars > 0) Played(field, 1);
             foreach (var d in drops) Give(d.Key, d.Value);
             var r = (RspBattlePack.RspUploadGameData)rsp;

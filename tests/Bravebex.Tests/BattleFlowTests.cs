@@ -37,7 +37,8 @@ public class BattleFlowTests
     {
         Wait(1);
         TapShown(Pm + "HomePage/BattleFinite");
-        TapShown(Select + "Normal/Chapter/" + field);
+        if (field > 102000) Tap(Select + "Tabs/Hard");
+        TapShown(Select + (field > 102000 ? "Hard" : "Normal") + "/Chapter/" + field);
         Assert.True(Until(() => Shown(Detail + "Start"), 10));
     }
 
@@ -85,15 +86,18 @@ public class BattleFlowTests
         Tap(Detail + "Start");
         Fight();
         Program.Command("press " + Hud + "Left/Jump");
+        Assert.True(Play(() => CharacterController2D.Instance.transform.position.y > 2f, 1));
         Assert.True(Play(() => SceneManager.Instance.m_BossAIKillCount == 1, 90, "Right/Sweep"));
         var scene = SceneManager.Instance;
         Assert.True(scene.m_TotalCoins > 0);
+        Assert.Equal(new[] { 21001 }, scene.m_ChestIDList);
         Assert.True(Play(() => Shown(Hud + "Summary/OK"), 10));
 
         BackFromSummary();
         Assert.True(p.FieldStars[101002] > 0);
         Assert.Equal(1, p.Props[72001]);
         Assert.Equal(1, IxvaZo.Player.Ins.Asset.Count(72001));
+        Assert.Equal(1, p.Props[21001]); // the boss's chest
         Assert.Equal(p.Coins.ToString(), Text(Menu + "Coin/Label"));
         Assert.True(p.Coins > 1000 + 150);
     }
@@ -165,5 +169,20 @@ public class BattleFlowTests
         Assert.Equal("钥匙不足", Text("UI Root/LackTipBox/Body/Title"));
         Assert.Equal("MainUI", Application.loadedLevelName);
         Assert.Equal(0, p.Keys);
+    }
+
+    // The battle sync brings the day's plays: a hard field played its three times today is shut.
+    [Fact]
+    public void AFieldPlayedItsTimesTodayIsShut()
+    {
+        PlayerState p = SignIn("老兵", 1000, 100, 10, x => { x.FieldStars[101003] = 3; x.FieldPlays[102001] = 3; x.ChapterPlays[100201] = 3; x.ChapterLastPlay[100201] = 0; });
+        Open(102001);
+        Assert.Contains("0", Text(Detail + "TimesLeft"));
+        Tap(Detail + "Start");
+        TapShown(Pm + "BattleConfirmPage/Continue");
+        Assert.True(Until(() => Shown("Globals/TipsBox/TipsItem(Clone)"), 5));
+        Assert.Contains("试炼之路", Text("Globals/TipsBox/TipsItem(Clone)"));
+        Assert.Equal(10, p.Keys);
+        Assert.Equal("MainUI", Application.loadedLevelName);
     }
 }
