@@ -15,25 +15,16 @@ public class EventDelegate
 
 	[NonSerialized] Callback mCallback;
 
-	// An argument the inspector gives the method: the object itself, or a field of it by name.
+	// An argument the inspector gives the method: an object of the scene.
 	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
-		public string field;
 
 		public Parameter() { }
-		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
 
-		public object value
-		{
-			get
-			{
-				if (obj == null || string.IsNullOrEmpty(field)) return obj;
-				FieldInfo f = obj.GetType().GetField(field);
-				return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(field).GetValue(obj, null);
-			}
-		}
+		public object value { get { return obj; } }
 	}
 
 	// The method's arguments, one a parameter of the method.

@@ -87,14 +87,11 @@ namespace UnityEngine
     {
         private readonly string m_Name;
         private readonly string m_Tag;
-        private readonly float m_Time, m_Length;
 
-        internal AnimatorStateInfo(string name, string tag, float time, float length) { m_Name = name; m_Tag = tag; m_Time = time; m_Length = length; }
+        internal AnimatorStateInfo(string name, string tag) { m_Name = name; m_Tag = tag; }
 
         public bool IsName(string name) { return name == m_Name; }
         public bool IsTag(string tag) { return tag == m_Tag; }
-        public float length { get { return m_Length; } }
-        public float normalizedTime { get { return m_Length > 0f ? m_Time / m_Length : 0f; } }
     }
 
     // Plays the states of its controller (an override controller plays its base controller's
@@ -166,9 +163,7 @@ namespace UnityEngine
         {
             Prepare();
             RuntimeAnimatorController.State s;
-            if (!m_States.TryGetValue(layerIndex, out s)) return new AnimatorStateInfo(null, null, 0f, 0f);
-            var clip = Clip(s);
-            return new AnimatorStateInfo(s.name, s.tag, m_Times[layerIndex], clip != null ? clip.length : 0f);
+            return m_States.TryGetValue(layerIndex, out s) ? new AnimatorStateInfo(s.name, s.tag) : new AnimatorStateInfo(null, null);
         }
 
         // Each layer in its first state, when the controller is first played or changed.
