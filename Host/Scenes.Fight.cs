@@ -127,9 +127,7 @@ static partial class Scenes
         {
             St("Run", 0.8f, true, "Move"), St("Attack", 0.6f, false, "Attack", 0, Ev("OnAttack", 0.3f)), St("GetAttack", 0.3f, false, "GetPushed"), St("Die", 1f, false, "Die"),
         }, "*->Die:Die", "Run->Attack:Attack", "Run->GetAttack:GetAttack", "Attack->Run:end", "GetAttack->Run:end");
-        var overrides = new AnimatorOverrideController { runtimeAnimatorController = enemyModel };
-        C<Animator>(E + "/Model").runtimeAnimatorController = overrides;
-        C<AnimatorEventReflector>(E + "/Model");
+        Model(E + "/Model", new AnimatorOverrideController { runtimeAnimatorController = enemyModel });
         Obj(E).layer = EnemyLayer;
         C<FastBody>(E, "localbounds", new Bounds(new Vector3(0f, height / 2), new Vector3(width, height)));
         C<Poolable>(E, "m_Priority", Poolable.Priority.Enemy);
@@ -161,5 +159,4 @@ static partial class Scenes
             "m_EntranceStory", Story("EntranceStory", 1f), "m_CanResurgence", true);
         return Obj(L);
     }
-
 }

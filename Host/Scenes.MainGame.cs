@@ -43,7 +43,12 @@ static partial class Scenes
         BattleHud();
 
         var levels = new Func<string, List<IndirectReference>>(mode => Enumerable.Range(0, 3).Select(i => Resource("Levels/" + mode + "_" + i, Level(mode + "_" + i, mode == "Hard"))).ToList());
-        C<RootScene>("Root", "m_PlayerList", new[] { Resource("Battle/Knight", Knight()) }, "m_PetList", new[] { Resource("Battle/Pet", Pet()) },
+        // A prefab for each knight's and pet's InGameID of the tables (one placeholder for all).
+        var player = Resource("Battle/Knight", Knight());
+        var pet = Resource("Battle/Pet", Pet());
+        int knights = FendaTix.ModelHub.Ins.GetModels<FendaTix.KnightModel>().Select(k => k.InGameID + 1).DefaultIfEmpty(1).Max();
+        int pets = FendaTix.ModelHub.Ins.GetModels<FendaTix.PetModel>().Select(k => k.InGameID + 1).DefaultIfEmpty(1).Max();
+        C<RootScene>("Root", "m_PlayerList", Enumerable.Repeat(player, knights).ToArray(), "m_PetList", Enumerable.Repeat(pet, pets).ToArray(),
             "m_SceneManagerFinite", SceneManagerPrefab<SceneManagerFinite>("SceneManagerFinite"), "m_SceneManagerInfinite", SceneManagerPrefab<SceneManagerInfinite>("SceneManagerInfinite"),
             "m_BattleNormalLevels", levels("Normal"), "m_BattleHardLevels", levels("Hard"), "m_CoinTrainingLevels", new List<IndirectReference>(),
             "m_GemTrainingLevels", new List<IndirectReference>(), "m_EquipTrainingLevels", new List<IndirectReference>(), "m_LoadingUI", "~/LoadingUI");
