@@ -161,13 +161,7 @@ static partial class Scenes
             "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));
         KnightPages(home);
         EventPages();
+        BattlePages();
         StorePages(Pages("HomePage", "MainUIMenu"));
-    }
-
-    public static void MainGame()
-    {
-        Prefabs();
-        Entry(false);
-        Lbl("MainGame/Placeholder", "MainGame (the fight is another issue)");
     }
 }

@@ -206,18 +206,6 @@ namespace GameServer
                     ((RspPropPack.RspPropSyncData)rsp).allProps = p.Props
                         .Select(kv => new RspPropPack.PropInfo { id = kv.Key, num = kv.Value }).ToArray();
                     break;
-                case PackDefine.REQ_BATTLE_SYNCDATA:
-                    ((RspBattlePack.RspBattleSyncData)rsp).battles = p.FieldStars
-                        .Select(kv => new RspBattlePack.BattleInfo { sceneID = kv.Key, starLv = kv.Value }).ToArray();
-                    break;
-                case PackDefine.REQ_UPLOAD_GAMEDATA:
-                {
-                    var up = (ReqBattlePack.ReqUploadGameData)req;
-                    byte old;
-                    p.FieldStars.TryGetValue(up.SceneID, out old);
-                    p.FieldStars[up.SceneID] = (byte)Math.Max(old, Math.Max(1, (int)up.Stars));
-                    break;
-                }
                 default:
                     MethodInfo answer;
                     if (s_Answers.TryGetValue(req.GetPackCmd(), out answer))

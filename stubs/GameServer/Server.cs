@@ -118,11 +118,16 @@ namespace GameServer
             }
         }
 
+        static System.Collections.Generic.IEnumerable<string[]> Pairs(string list)
+        {
+            foreach (string pair in list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) yield return pair.Split(':');
+        }
+
         public static int Main(string[] args)
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者", props = "", cleared = "", flags = "";
+            string returning = null, taken = "勇者", props = "", stars = "", flags = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
             int coins = 12345, diamonds = 678, keys = 15, vip = 0;
             var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -138,8 +143,8 @@ namespace GameServer
                     case "--coins": coins = int.Parse(v); break;
                     case "--diamonds": diamonds = int.Parse(v); break;
                     case "--keys": keys = int.Parse(v); break;
-                    case "--props": props = v; break; // ID:COUNT,...
-                    case "--cleared": cleared = v; break; // field ids, cleared with three stars
+                    case "--props": props = v; break;
+                    case "--stars": stars = v; break;
                     case "--vip": vip = int.Parse(v); break;
                     case "--flags": flags = v; break;
                     case "--code": codes.Add(v); break;
@@ -156,10 +161,8 @@ namespace GameServer
                     PlayerState p = server.Game.AddReturning(returning, coins, diamonds, keys);
                     p.SetVip(vip);
                     p.Mails.AddRange(Events.FirstMails());
-                    foreach (string item in props.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                        p.Props[int.Parse(item.Split(':')[0])] = int.Parse(item.Split(':')[1]);
-                    foreach (string field in cleared.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                        p.FieldStars[int.Parse(field)] = 3;
+                    foreach (string[] kv in Pairs(stars)) p.FieldStars[int.Parse(kv[0])] = byte.Parse(kv[1]);
+                    foreach (string[] kv in Pairs(props)) p.Props[int.Parse(kv[0])] = int.Parse(kv[1]);
                 }
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));

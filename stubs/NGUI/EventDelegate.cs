@@ -12,18 +12,22 @@ public class EventDelegate
 	// The form a scene sets in the inspector: a component and the name of one of its methods.
 	public MonoBehaviour target;
 	public string methodName;
-	// The values the method takes, as the inspector sets them.
-	public Parameter[] parameters;
+	[NonSerialized] Callback mCallback;
 
+	// An argument the inspector gives the method: an object of the scene.
 	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
+
 		public Parameter() { }
 		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+
+		public object value { get { return obj; } }
 	}
 
-	[NonSerialized] Callback mCallback;
+	// The method's arguments, one a parameter of the method.
+	public Parameter[] parameters = new Parameter[0];
 
 	public EventDelegate() { }
 
@@ -35,7 +39,7 @@ public class EventDelegate
 		this.methodName = methodName;
 	}
 
-	/// <summary>Runs the callback, or the named method of the target with the parameters; false when there is neither.</summary>
+	/// <summary>Runs the callback, or the named method of the target with its parameters; false when there is neither.</summary>
 	public bool Execute()
 	{
 		if (mCallback != null)
@@ -45,14 +49,15 @@ public class EventDelegate
 		}
 		if (target != null && !string.IsNullOrEmpty(methodName))
 		{
-			object[] args = parameters == null ? new object[0] : Array.ConvertAll(parameters, p => (object)p.obj);
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == methodName && m.GetParameters().Length == args.Length)
-					{
-						m.Invoke(target, args);
-						return true;
-					}
+				{
+					if (m.Name != methodName || m.GetParameters().Length != parameters.Length) continue;
+					m.Invoke(target, Array.ConvertAll(parameters, p => p.value));
+					return true;
+				}
+			}
 		}
 		return false;
 	}
