@@ -59,7 +59,7 @@ static partial class Scenes
     }
 
     // Each field of the page as a blank object under path (a tab's content), named after the field.
-    static void Under(Component page, string path, params string[] fields)
+    static void Under(object page, string path, params string[] fields)
     {
         foreach (string f in fields) Set(page, f, path + f.Substring(2));
     }

@@ -159,6 +159,7 @@ static partial class Scenes
             "m_ButtonDiamond", Go(M + "Content/Diamond"), "m_LabelKey", M + "Content/Key/Label", "m_LabelMaxKey", Lbl(M + "Content/Key/Max"),
             "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));
         KnightPages(home);
+        PropPages(home);
         StorePages(Pages("HomePage", "MainUIMenu"));
     }
 

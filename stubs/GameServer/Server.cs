@@ -122,7 +122,7 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者", props = "", cleared = "", flags = "";
+            string returning = null, taken = "勇者", props = "", cleared = "", flags = "", equips = "";
             int coins = 12345, diamonds = 678, keys = 15, vip = 0;
             var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -140,6 +140,7 @@ namespace GameServer
                     case "--keys": keys = int.Parse(v); break;
                     case "--props": props = v; break; // ID:COUNT,...
                     case "--cleared": cleared = v; break; // field ids, cleared with three stars
+                    case "--equips": equips = v; break; // equipment model ids, one piece each
                     case "--vip": vip = int.Parse(v); break;
                     case "--flags": flags = v; break;
                     case "--code": codes.Add(v); break;
@@ -159,6 +160,7 @@ namespace GameServer
                         p.Props[int.Parse(item.Split(':')[0])] = int.Parse(item.Split(':')[1]);
                     foreach (string field in cleared.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                         p.FieldStars[int.Parse(field)] = 3;
+                    foreach (string id in equips.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) p.AddEquip(int.Parse(id));
                 }
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));

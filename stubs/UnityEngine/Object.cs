@@ -153,14 +153,14 @@ namespace UnityEngine
         static readonly object Unchanged = new object();
 
         // Serialized values as the engine copies them: engine objects remapped into the clone,
-        // arrays, lists and [Serializable] classes copied; other reference types keep the new instance's value.
+        // arrays, lists and [Serializable] classes and structs copied; other reference types keep the new instance's value.
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
         {
             if (v == null) return null;
             object m;
             if (v is Object) return map.TryGetValue(v, out m) ? m : v;
             var t = v.GetType();
-            if (t.IsValueType || v is string) return v;
+            if (v is string || t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false)) return v; // a serializable struct is copied below
             var d = v as Delegate;
             if (d != null)
             {
