@@ -4,6 +4,7 @@
 // table EquipLevel, GemModel, ComPropModel). Gems and fragments are counted props.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace GameServer
@@ -38,13 +39,13 @@ namespace GameServer
     public partial class Connection
     {
         // EquipModel columns: 14 sources, 15/16 recycle base exp/coin, 17 slot, 18 level max, 24/25 exp/coin ratio, 26/27 discounts.
-        static int Cell(string[] row, int col) { return (int)float.Parse(row[col]); }
+        static float Number(string cell) { return float.Parse(cell, CultureInfo.InvariantCulture); }
 
-        // The grow table's cost at a level (1 exp, 2 coin), times the equipment's ratio; past the table, 0.
+        // The grow table's cost at a level (1 exp, 2 coin), times the equipment's ratio (as the client, its whole part); past the table, 0.
         static int LevelCost(string[] model, int level, int col)
         {
             var grow = Tables.Rows("EquipLevel");
-            return (level < grow.Count ? int.Parse(grow[level][col]) : 0) * Cell(model, col == 1 ? 24 : 25);
+            return (level < grow.Count ? int.Parse(grow[level][col]) : 0) * (int)Number(model[col == 1 ? 24 : 25]);
         }
 
         // What recycling gives back: the experience (or coins) spent on its levels, discounted, plus the base.
@@ -52,7 +53,7 @@ namespace GameServer
         {
             int total = coin ? 0 : e.Exp;
             for (int i = 0; i < e.Level; i++) total += LevelCost(model, i, coin ? 2 : 1);
-            return (int)Math.Round(total * float.Parse(model[coin ? 27 : 26])) + int.Parse(model[coin ? 16 : 15]);
+            return (int)Math.Round(total * Number(model[coin ? 27 : 26])) + int.Parse(model[coin ? 16 : 15]);
         }
 
         static List<int[]> Sources(string text)
