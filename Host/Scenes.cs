@@ -162,6 +162,7 @@ static partial class Scenes
         KnightPages(home);
         EventPages();
         BattlePages();
+        PropPages(home);
         StorePages(Pages("HomePage", "MainUIMenu"));
     }
 }

@@ -127,7 +127,7 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者", props = "", stars = "", flags = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
+            string returning = null, taken = "勇者", props = "", stars = "", flags = "", equips = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
             int coins = 12345, diamonds = 678, keys = 15, vip = 0;
             var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -145,6 +145,7 @@ namespace GameServer
                     case "--keys": keys = int.Parse(v); break;
                     case "--props": props = v; break;
                     case "--stars": stars = v; break;
+                    case "--equips": equips = v; break; // equipment model ids, one piece each
                     case "--vip": vip = int.Parse(v); break;
                     case "--flags": flags = v; break;
                     case "--code": codes.Add(v); break;
@@ -163,6 +164,7 @@ namespace GameServer
                     p.Mails.AddRange(Events.FirstMails());
                     foreach (string[] kv in Pairs(stars)) p.FieldStars[int.Parse(kv[0])] = byte.Parse(kv[1]);
                     foreach (string[] kv in Pairs(props)) p.Props[int.Parse(kv[0])] = int.Parse(kv[1]);
+                    foreach (string id in equips.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) p.AddEquip(int.Parse(id));
                 }
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));
