@@ -100,6 +100,11 @@ public class BattleFlowTests
         Assert.Equal(1, p.Props[21001]); // the boss's chest
         Assert.Equal(p.Coins.ToString(), Text(Menu + "Coin/Label"));
         Assert.True(p.Coins > 1000 + 150);
+        Tap(Select + "Back"); // the bag holds the chest's soul stone
+        Tap(Pm + "HomePage/Props");
+        Tap(Pm + "PropBagPage/Tabs/SoulStonesTab");
+        Assert.Equal("见习骑士灵魂石", Text(Pm + "PropBagPage/PropBlock/Preview/PropNameLabel"));
+        Assert.Equal("1", Text(Pm + "PropBagPage/Window/Grid/PropRow(Clone)/PropItem(Clone)/NumberGo/NumberLabel"));
     }
 
     // A field stronger than the hero asks first; the hero left alone dies: a revive costs diamonds
