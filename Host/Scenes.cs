@@ -52,10 +52,11 @@ static partial class Scenes
         C<NameDataConf>("~/Configs/NameData", "m_NameTextAsset", "Text/NameData.txt");
         C<PingbiDataConf>("~/Configs/PingbiData", "m_PingbiTextAsset", "Text/PingbiData.txt");
         C<SettingsDataConf>("~/Configs/Settings");
-        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new[] { "portrait0" });
+        C<UIDisplayConf>("~/Configs/UIDisplay", "m_PropNameColor", new UIDisplayData.PropNameColor[0], "PortraitNames", new[] { "portrait0", "portrait1", "portrait2", "portrait3", "portrait4" });
 
         C<LoadingUI>("~/LoadingUI", "m_ProgressBar", C<UIProgressBar>("~/LoadingUI/Bar"), "m_Widget", C<UISprite>("~/LoadingUI/Background"),
             "m_TipLabel", Lbl("~/LoadingUI/Tip"), "m_LevelTips", new[] { "", "", "" });
+        ProfilePrefabs();
     }
 
     // MainEntry spawns the globals in every scene; the first scene's sequence starts with the message box.
@@ -155,6 +156,7 @@ static partial class Scenes
             "m_EndlessEffect", H + "EndlessEffect", "m_BattleEffect", H + "BattleEffect", "vipSprite", H + "Vip");
         foreach (var b in new[] { "KnightSelect", "PetSelect", "Props", "Task", "Training", "Lottery", "SignIn", "Setting", "Mail", "Activity", "BattleFinite", "BattleInfinite" })
             Set(home, "m_" + b, Go(H + b));
+        ProfilePages(home);
         Page<MainUIMenu>("MainUIMenu", "m_MenuContent", M + "Content", "m_ButtonKey", Go(M + "Content/Key"), "m_ButtonCoin", Go(M + "Content/Coin"),
             "m_ButtonDiamond", Go(M + "Content/Diamond"), "m_LabelKey", M + "Content/Key/Label", "m_LabelMaxKey", Lbl(M + "Content/Key/Max"),
             "m_KeyNormalColor", Color.white, "m_KeyFullColor", Color.yellow, "m_BackButton", Go(M + "Back", RedirectButton.Mode.Return));

@@ -158,6 +158,7 @@ namespace GameServer
         void Answer(BasePack req, RspPack rsp)
         {
             PlayerState p = player;
+            if (p != null) p.RegenerateKeys(Now); // the keys due by the server's clock
             switch (req.GetPackCmd())
             {
                 case PackDefine.REQ_APPSTORE_PAY: // a receipt is never confirmed: nothing is paid
@@ -189,7 +190,7 @@ namespace GameServer
                 case PackDefine.REQ_ROLE_INFO:
                 {
                     var r = (RspRolePack.RspRoleInfo)rsp;
-                    r.roleName = p.Name; r.pic = 1;
+                    r.roleName = p.Name; r.pic = p.Pic;
                     r.gold = p.Coins; r.diamond = p.Diamonds;
                     r.curKey = (byte)p.Keys; r.maxKey = (byte)p.MaxKeys;
                     r.keyTime = KeyTime(p);
@@ -253,7 +254,7 @@ namespace GameServer
             }
         }
 
-        static int KeyTime(PlayerState p) { return p.Keys >= p.MaxKeys ? int.MaxValue : 600; }
+        static int KeyTime(PlayerState p) { return p.RegenerateKeys(Now); }
 
         // auth is "OpenID=<id>&Name=...": the id, spaces trimmed.
         static string OpenId(string auth)

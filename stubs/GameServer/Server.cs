@@ -16,6 +16,7 @@ namespace GameServer
         readonly HttpListener http = new HttpListener();
         readonly TcpListener tcp;
         readonly string www = Path.Combine(AppContext.BaseDirectory, "www"), version;
+        public string Flags = ""; // version.txt's flag line (EnableDevMode, ...)
         readonly int httpPort, tcpPort;
         public readonly Game Game = new Game();
 
@@ -60,7 +61,7 @@ namespace GameServer
                     rsp.StatusCode = 200;
                 else if (req.HttpMethod == "GET" && File.Exists(file))
                     body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
-                        .Replace("{VERSION}", version)
+                        .Replace("{VERSION}", version).Replace("{FLAGS}", Flags)
                         .Replace("{HTTP}", "127.0.0.1:" + httpPort)
                         .Replace("{TCP}", "127.0.0.1:" + tcpPort));
                 else
@@ -119,7 +120,7 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者";
+            string returning = null, taken = "勇者", flags = "";
             int coins = 12345, diamonds = 678, keys = 15;
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -134,12 +135,15 @@ namespace GameServer
                     case "--coins": coins = int.Parse(v); break;
                     case "--diamonds": diamonds = int.Parse(v); break;
                     case "--keys": keys = int.Parse(v); break;
+                    case "--flags": flags = v; break;
+                    case "--key-interval": Game.KeyInterval = int.Parse(v); break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
             using (Server server = Start(httpPort, tcpPort, version))
             {
                 server.Game.AddTaken(taken);
+                server.Flags = flags;
                 if (returning != null)
                     server.Game.AddReturning(returning, coins, diamonds, keys);
                 Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken

@@ -69,8 +69,8 @@ namespace UnityEngine
 
     public sealed class Handheld
     {
-        // Nothing vibrates and no movie plays.
+        // Nothing vibrates and no movie plays: the movie asked for is recorded.
         public static void Vibrate() { }
-        public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { }
+        public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { EngineHost.PlayedMovies.Add(path); }
     }
 }

@@ -17,6 +17,7 @@ namespace UnityEngine
         public static string TemporaryCachePath = Path.Combine(Path.GetTempPath(), "engine-standin-cache");
         public static string ResourcesPath = "Data/Resources";
         public static readonly List<string> OpenedURLs = new List<string>();
+        public static readonly List<string> PlayedMovies = new List<string>();
         public static bool Quitting { get; internal set; }
 
         public static void RegisterScene(string name, Action build) { Application.Scenes[name] = build; }

@@ -14,15 +14,13 @@ namespace IxvaZo
         public OpPlayerGenName()
         {
             _ModID = 103;
-            _ReqID = 11008;
-            _RspID = 41008;
+            _ReqID = 11009;
+            _RspID = 41009;
         }
 
         protected override ReqPack PrepareRequest()
         {
-            // Shares the module and message ids with OpPlayerReicon and sends an empty request of
-            // that type.
-            ReqRolePack.ReqRoleReicon stReq = (ReqRolePack.ReqRoleReicon)base.PrepareRequest();
+            ReqRolePack.ReqRoleGenName stReq = (ReqRolePack.ReqRoleGenName)base.PrepareRequest();
             return stReq;
         }
 
