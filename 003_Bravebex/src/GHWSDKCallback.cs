@@ -161,7 +161,7 @@ public class GHWSDKCallback : MonoBehaviour
             {
                 ChangeAccountPage.Ins.PageManager.HideWaitingBlock();
             }
-            TipsBox.Show("Login " + this.m_LoginPlatform + " Failed");
+            TipsBox.Show("Login " + loginPlatformByName + " Failed");
         }
     }
 

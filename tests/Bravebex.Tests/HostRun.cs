@@ -98,6 +98,7 @@ public static class HostRun
             else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
             return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
         }, 60);
+        Wait(0.3); // the page manager drops a command within a few frames of the last (the home page's push)
         s_SignedInOnce = true;
         return p;
     }
