@@ -2,8 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class BattleTests
+public class BattleTests : System.IDisposable
 {
+    // The engine is shared with the host's tests: the battle scene goes once the test is done.
+    public void Dispose() { Object.DestroyImmediate(GameObject.Find("Scene")); }
+
     // A battle scene without level art: the level is a bare SceneLevel served as a resource.
     class TestSceneManager : SceneManager
     {

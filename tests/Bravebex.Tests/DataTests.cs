@@ -3,8 +3,12 @@ using FendaTix;
 using IxvaZo;
 using Xunit;
 
-public class DataTests
+public class DataTests : System.IDisposable
 {
+    // The model hub is the game's, shared with the host's tests: it is given back as it was found.
+    readonly List<IBaseModel> m_Models = new List<IBaseModel>(ModelHub.Ins.GetAllModels());
+    public void Dispose() { ModelHub.Ins.Reset(); foreach (var m in m_Models) ModelHub.Ins.AddModel(m); }
+
     // A knight's rows as the config tables hold them: two comment rows, then the data.
     const string KnightTable =
         "id,type,name,desc,sprite,small,frame,grade,single,tag,index,ingame,talent,lvmax,starmax,price,soft,stones,crit,rage,slotlv,slotstar,stone,lobbydam,lobbyscore\n" +

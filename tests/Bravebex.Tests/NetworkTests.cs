@@ -29,7 +29,11 @@ public class NetworkTests
 
     static NetManager StartedManager()
     {
+        // The host's tests share it and may have left it connected, their scene's updater keeping it so.
+        GameObject updater = GameObject.Find("Net");
+        if (updater != null) updater.SetActive(false);
         NetManager net = NetManager.Instance();
+        net.Shutdown();
         net.Startup(new QsNetConfig(ENetModel.eSockeNet, 60));
         return net;
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,7 +127,7 @@ public class ProfileTests
     }
 
     // With EnableDevMode (version.txt's flag line, read at the first start) the ping readout
-    // shows on a tap and the feedback button runs the self-check prefab.
+    // shows on a tap, the feedback button runs the self-check prefab and the socket is traced.
     [Fact]
     public void DevModeShowsThePingAndTheFeedbackButtonRunsTheSelfCheck()
     {
@@ -142,6 +143,7 @@ public class ProfileTests
             Assert.True(Until(() => (Text("RuntimeSelfCheck(Clone)/Label") ?? "").Contains("Check complete"), 5));
             Tap("RuntimeSelfCheck(Clone)/Return");
             Assert.False(Shown("RuntimeSelfCheck(Clone)"));
+            Assert.True(Until(() => File.Exists(Path.Combine(Application.persistentDataPath, "socket.log")), 5)); // ErrorLogger's socket trace
         }
         finally { RuntimeGlobalVariables.IsDevModeEnable = false; }
     }
