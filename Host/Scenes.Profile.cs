@@ -30,7 +30,7 @@ static partial class Scenes
         var change = Page<ChangeAccountPage>("ChangeAccountPage");
         Btn(X + "Facebook", change, "OnChangeToFacebook"); Btn(X + "Google", change, "OnChangeToGameCenter");
 
-        // Developer overlays: the ping readout (its label shows on a tap in dev mode) and the self-check prefab.
+        // A developer overlay: the ping readout, whose label shows on a tap in dev mode.
         C<PingButton>("UI Root/Ping", "m_Label", Lbl("UI Root/Ping/Label")); C<UISprite>("UI Root/Ping");
         Off("UI Root/Ping/Label");
     }
