@@ -149,6 +149,7 @@ namespace GameServer
                     case "--vip": vip = int.Parse(v); break;
                     case "--flags": flags = v; break;
                     case "--code": codes.Add(v); break;
+                    case "--key-interval": Game.KeyInterval = int.Parse(v); break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
