@@ -71,7 +71,9 @@ public class ErrorLogger
 
 	public void Log(LogType type, string stacktrace, string desc)
 	{
-		// The lock serializes access to the history table and file appends from several threads.
+		// The lock serializes access to the history table and file appends from several threads; the
+		// upload goes after it, since the socket thread logs while it holds the socket's lock.
+		string logged = null;
 		lock (this) {
 			// The throttle key is the first 256 characters of the stack trace plus the
 			// description. Each distinct key is written and uploaded at most 3 times per process.
@@ -82,15 +84,16 @@ public class ErrorLogger
 				Counter ct = m_History [key];
 				if (ct.count < 3) {
 					ct.count++;
-					DoLog(type,stacktrace,desc);
+					logged = DoLog(type,stacktrace,desc);
 				}
 			} else {
 				Counter ct = new Counter ();
 				ct.count = 1;
 				m_History.Add (key, ct);
-				DoLog(type,stacktrace,desc);
+				logged = DoLog(type,stacktrace,desc);
 			}
 		}
+		if (logged != null) Upload(logged);
 	}
 
 
@@ -145,7 +148,7 @@ public class ErrorLogger
 	
 	}
 
-	private void DoLog(LogType type, string stacktrace, string desc)
+	private string DoLog(LogType type, string stacktrace, string desc)
 	{
 
 		string file = persistentDataPath + "/" + FileNameErrorLog;
@@ -154,7 +157,11 @@ public class ErrorLogger
 		s += "\t" + Time.frameCount.ToString ();
 		s += "\t" + desc + "\t" + stacktrace + "\r\n";
 		File.AppendAllText(file, s);
+		return s;
+	}
 
+	private void Upload(string s)
+	{
 		// Upload happens only when logged in, since the request carries the player ID. The local
 		// file is written either way.
 		if (IxvaZo.Player.Ins.IsLoggedIn) {
