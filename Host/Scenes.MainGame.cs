@@ -26,20 +26,7 @@ static partial class Scenes
 
         // The scene's singletons and cameras; the network's pump (revive and upload go through it).
         C<QsNetOperationUpdater>("Net");
-        C<FastPhysics>("Game", "collisionMask", (LayerMask)((1 << PlayerLayer) | (1 << EnemyLayer) | (1 << PropLayer)), "groundFriction", 30f);
-        C<DamageCalculator>("Game");
-        C<LUTManager>("Game", "m_TargetMaterial", new Material(new Shader()));
-        C<BatchManager>("Game");
-        C<ScreenFPSInfo>("Game");
-        C<SimpleCoinManager>("Game", "m_ReserveItems", new List<SimpleCoinManager.ReserveItem> { new SimpleCoinManager.ReserveItem { coin = C<SimpleCoin>(B + "Coin"), count = 16 } },
-            "m_CollisionLayer", (LayerMask)0);
-        C<StoryManager>("Game", "m_StoryCamera", C<Camera>("RootCamera/CamRoot/StoryCamera"), "m_ControlList", new List<StoryManager.Control>(), "m_InputBlockers", new List<GameObject>());
-        C<RootCamera>("RootCamera", "m_CamRoot", "RootCamera/CamRoot");
-        C<Camera>("RootCamera/CamRoot/Main Camera").clearFlags = CameraClearFlags.SolidColor;
-        Obj("RootCamera/CamRoot/Main Camera").tag = "MainCamera";
-        C<Camera>("RootCamera/CamRoot/CharacterCamera");
-        Obj("RootCamera/CamRoot/CharacterCamera").tag = "CharacterCamera";
-
+        Stage<DamageCalculator>();
         BattleHud();
 
         var levels = new Func<string, List<IndirectReference>>(mode => Enumerable.Range(0, 3).Select(i => Resource("Levels/" + mode + "_" + i, Level(mode + "_" + i, mode == "Hard"))).ToList());
@@ -58,46 +45,35 @@ static partial class Scenes
         foreach (var root in new[] { "Game", "RootCamera", "UI Game", "Root" }) Serialized(Obj(root));
     }
 
-    // The HUD: the skill buttons (pressed, not clicked), the bars, the score, and the game-over,
-    // summary and pause windows; the tips that the hero finds by tag.
+    // The battle scenes' singletons (with the damage calculator of their fighters) and cameras.
+    static void Stage<TDamage>() where TDamage : DamageCalculator
+    {
+        C<FastPhysics>("Game", "collisionMask", (LayerMask)((1 << PlayerLayer) | (1 << EnemyLayer) | (1 << PropLayer)), "groundFriction", 30f);
+        C<TDamage>("Game");
+        C<LUTManager>("Game", "m_TargetMaterial", new Material(new Shader()));
+        C<BatchManager>("Game");
+        C<ScreenFPSInfo>("Game");
+        C<SimpleCoinManager>("Game", "m_ReserveItems", new List<SimpleCoinManager.ReserveItem> { new SimpleCoinManager.ReserveItem { coin = C<SimpleCoin>(B + "Coin"), count = 16 } },
+            "m_CollisionLayer", (LayerMask)0);
+        C<StoryManager>("Game", "m_StoryCamera", C<Camera>("RootCamera/CamRoot/StoryCamera"), "m_ControlList", new List<StoryManager.Control>(), "m_InputBlockers", new List<GameObject>());
+        C<RootCamera>("RootCamera", "m_CamRoot", "RootCamera/CamRoot");
+        C<Camera>("RootCamera/CamRoot/Main Camera").clearFlags = CameraClearFlags.SolidColor;
+        Obj("RootCamera/CamRoot/Main Camera").tag = "MainCamera";
+        C<Camera>("RootCamera/CamRoot/CharacterCamera");
+        Obj("RootCamera/CamRoot/CharacterCamera").tag = "CharacterCamera";
+    }
+
+    // The HUD: the bars, the score, the game-over, summary and pause windows, and the skill
+    // buttons that TestMainControl binds to the hero.
     static void BattleHud()
     {
-        Obj("UI Game").layer = UILayer;
-        C<UICamera>("UI Game/Camera", "eventReceiverMask", (LayerMask)(1 << UILayer));
-        Obj("UI Game/Camera").tag = "UICamera";
-        var hud = C<ControlUIManager>(HUD.TrimEnd('/'), "UICamera", C<Camera>("UI Game/Camera"), "textContainer", HUD + "Texts",
-            "floatText", FloatText("FloatText"), "floatTextCritical", FloatText("FloatTextCritical"), "buffText", FloatText("BuffText"), "speechText", FloatText("SpeechText"),
-            "mobInfo", FloatText("MobInfo"), "DamageTextPositionDist", new AnimationCurve(new Keyframe(0, 1), new Keyframe(10, 2)), "Anger", HUD + "Anger/Effect");
-        Obj(HUD.TrimEnd('/')).layer = UILayer;
-        C<BloodBar>(B + "MobInfo", "m_Container", B + "MobInfo", "m_Slider", Slider(B + "MobInfo/Slider"), "m_ColorList", new List<Color> { Color.red });
-        foreach (var b in new[] { "Jump", "Sweep", "Sprint", "Jet", "Special" })
-        {
-            string path = HUD + (b == "Jump" ? "Left/" : "Right/") + b;
-            foreach (var part in new[] { "CDMask", "Background", "Foreground", "Lock" }) C<UISprite>(path + "/" + part);
-            C<BoxCollider2D>(path);
-            Set(hud, "button" + b, C<CDBtnControl>(path));
-            C<UIWidget>(HUD + (b == "Jump" ? "Left" : "Right"));
-        }
+        var hud = Hud<ControlUIManager>();
         C<TestMainControl>(HUD.TrimEnd('/'));
-        Set(hud, "BloodBar", Bar<BloodBar>(HUD + "Blood"), "MobBloodBar", Bar<MobBloodBar>(HUD + "BossBlood"), "AngerBar", Slider(HUD + "Anger/Bar"),
-            "ScoreText", Lbl(HUD + "Score"), "DistanceBar", Off(HUD + "Distance"), "CountDown", C<CountDownTips>(Animated(HUD + "CountDown", "CountDown"), "m_UILable", Lbl(HUD + "CountDown/Label"), "m_Container", Off(HUD + "CountDown/Container")),
+        Set(hud, "BloodBar", Bar<BloodBar>(HUD + "Blood"), "MobBloodBar", Bar<MobBloodBar>(HUD + "BossBlood"),
+            "DistanceBar", Off(HUD + "Distance"), "CountDown", C<CountDownTips>(Animated(HUD + "CountDown", "CountDown"), "m_UILable", Lbl(HUD + "CountDown/Label"), "m_Container", Off(HUD + "CountDown/Container")),
             "timesUp", C<TimesUp>(Hidden(HUD + "TimesUp")));
-        C<UIWidget>(HUD + "Anger");
         Set(C<MobBloodBar>(HUD + "BossBlood"), "m_EnergyBar", Slider(HUD + "BossBlood/Container/Energy"), "m_DistanceBar", HUD + "Distance");
         Btn(HUD + "Pause", hud, "ShowPauseWindow");
-        // The tips the hero finds by tag: each shows on "In" and hides after "Fade" (the fade's end tells it).
-        var tip = Controller(new[] { St("Hidden", 1f, true), St("Shown", 1f, true), St("Fade", 0.3f, false, null, 0, Ev("OnFadeComplete", 0.3f)) },
-            "*->Shown:In", "*->Shown:InLong", "*->Fade:Fade", "Fade->Hidden:end");
-        Model(HUD + "ComboTips", tip, false);
-        C<ComboTips>(HUD + "ComboTips", "m_UILable", Lbl(HUD + "ComboTips/Container/Count"), "m_UILableBlur", Lbl(HUD + "ComboTips/Container/Blur"), "m_Container", Hidden(HUD + "ComboTips/Container"));
-        Model(HUD + "GradeTips", tip, false);
-        C<GradeTips>(HUD + "GradeTips", "m_Container", Hidden(HUD + "GradeTips/Container"), "m_ContainerBlur", Hidden(HUD + "GradeTips/Blur"));
-        foreach (var g in new[] { "Good", "Great", "Perfect" })
-            Set(C<GradeTips>(HUD + "GradeTips"), "m_" + g, C<UISprite>(HUD + "GradeTips/Container/" + g, "spriteName", g), "m_" + g + "Blur", C<UISprite>(HUD + "GradeTips/Blur/" + g));
-        Model(HUD + "ScreenWound", Controller(new[] { St("Idle", 1f, true), St("Wound", 0.5f) }, "*->Wound:In", "*->Wound:InLong", "Wound->Idle:end"), false);
-        C<ScreenWound>(HUD + "ScreenWound");
-        foreach (var tagged in new[] { "ComboTips", "GradeTips", "ScreenWound" }) Obj(HUD + tagged).tag = tagged;
-
         const string G = HUD + "GameOver/", S = HUD + "Summary/", P = HUD + "PauseWindow/";
         var over = C<GameOverUI>(Hidden(G.TrimEnd('/')), "UIWindow", G + "Window", "m_Diamod", Lbl(G + "Window/Diamond"), "m_WaitingBlock", Waiting(G + "Waiting"),
             "m_ErrorLabel", Error(G + "Error"));
@@ -120,6 +96,42 @@ static partial class Scenes
         Btn(P + "Container/Resume", pause, "OnResumeGame"); Btn(P + "Container/Quit", pause, "OnQuit");
         Lbl(P + "Container/Resume/Label", "继续"); Lbl(P + "Container/Quit/Label", "退出");
         Set(hud, "gameOverUI", over, "summaryUIFinite", summary, "pauseUI", pause);
+    }
+
+    // What the HUD of both battle scenes holds: its camera, the float texts, the skill buttons
+    // (pressed, not clicked), the power bar, the score; the tips that the hero finds by tag.
+    static T Hud<T>() where T : MonoBehaviour
+    {
+        Obj("UI Game").layer = UILayer;
+        C<UICamera>("UI Game/Camera", "eventReceiverMask", (LayerMask)(1 << UILayer));
+        Obj("UI Game/Camera").tag = "UICamera";
+        var hud = C<T>(HUD.TrimEnd('/'), "UICamera", C<Camera>("UI Game/Camera"), "textContainer", HUD + "Texts",
+            "floatText", FloatText("FloatText"), "floatTextCritical", FloatText("FloatTextCritical"), "buffText", FloatText("BuffText"), "speechText", FloatText("SpeechText"),
+            "mobInfo", FloatText("MobInfo"), "DamageTextPositionDist", new AnimationCurve(new Keyframe(0, 1), new Keyframe(10, 2)), "Anger", HUD + "Anger/Effect",
+            "AngerBar", Slider(HUD + "Anger/Bar"), "ScoreText", Lbl(HUD + "Score"));
+        Obj(HUD.TrimEnd('/')).layer = UILayer;
+        C<UIWidget>(HUD + "Anger");
+        C<BloodBar>(B + "MobInfo", "m_Container", B + "MobInfo", "m_Slider", Slider(B + "MobInfo/Slider"), "m_ColorList", new List<Color> { Color.red });
+        foreach (var b in new[] { "Jump", "Sweep", "Sprint", "Jet", "Special" })
+        {
+            string path = HUD + (b == "Jump" ? "Left/" : "Right/") + b;
+            foreach (var part in new[] { "CDMask", "Background", "Foreground", "Lock" }) C<UISprite>(path + "/" + part);
+            C<BoxCollider2D>(path);
+            Set(hud, "button" + b, C<CDBtnControl>(path));
+            C<UIWidget>(HUD + (b == "Jump" ? "Left" : "Right"));
+        }
+        var tip = Controller(new[] { St("Hidden", 1f, true), St("Shown", 1f, true), St("Fade", 0.3f, false, null, 0, Ev("OnFadeComplete", 0.3f)) },
+            "*->Shown:In", "*->Shown:InLong", "*->Fade:Fade", "Fade->Hidden:end");
+        Model(HUD + "ComboTips", tip, false);
+        C<ComboTips>(HUD + "ComboTips", "m_UILable", Lbl(HUD + "ComboTips/Container/Count"), "m_UILableBlur", Lbl(HUD + "ComboTips/Container/Blur"), "m_Container", Hidden(HUD + "ComboTips/Container"));
+        Model(HUD + "GradeTips", tip, false);
+        C<GradeTips>(HUD + "GradeTips", "m_Container", Hidden(HUD + "GradeTips/Container"), "m_ContainerBlur", Hidden(HUD + "GradeTips/Blur"));
+        foreach (var g in new[] { "Good", "Great", "Perfect" })
+            Set(C<GradeTips>(HUD + "GradeTips"), "m_" + g, C<UISprite>(HUD + "GradeTips/Container/" + g, "spriteName", g), "m_" + g + "Blur", C<UISprite>(HUD + "GradeTips/Blur/" + g));
+        Model(HUD + "ScreenWound", Controller(new[] { St("Idle", 1f, true), St("Wound", 0.5f) }, "*->Wound:In", "*->Wound:InLong", "Wound->Idle:end"), false);
+        C<ScreenWound>(HUD + "ScreenWound");
+        foreach (var tagged in new[] { "ComboTips", "GradeTips", "ScreenWound" }) Obj(HUD + tagged).tag = tagged;
+        return hud;
     }
 
     static string Hidden(string path) { Off(path); return path; }
