@@ -56,6 +56,10 @@ namespace UnityEngine
                 var ps = m.GetParameters();
                 if (ps.Length == 0) return m.Invoke(mb, null);
                 if (arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
+                var ev = arg as AnimationEvent; // an animation event gives a function that takes a number, a string or an object that parameter
+                Type pt = ps[0].ParameterType;
+                if (ev != null && !pt.IsInstanceOfType(ev))
+                    arg = pt == typeof(float) ? ev.floatParameter : pt == typeof(int) ? ev.intParameter : pt == typeof(string) ? (object)ev.stringParameter : ev.objectReferenceParameter;
                 return m.Invoke(mb, new[] { arg });
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
