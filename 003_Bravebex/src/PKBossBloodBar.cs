@@ -62,8 +62,8 @@ public class PKBossBloodBar : MonoBehaviour
 
     void UpdateCurrentPortait()
     {
-        // When no characters are registered, the current PKBossAIMO is added as one.
-        if (characters.Count == 0 && PKBossAIMO.Instance != null)
+        // The current PKBossAIMO is added as one when its battle data is not registered yet.
+        if (PKBossAIMO.Instance != null && GetBossInfoByBattleData(PKBossAIMO.Instance.m_BattleData) == null)
         {
             var info = new PKBossInfo();
             info.m_BloodBarParams = PKBossAIMO.Instance.m_BloodBarParams;
@@ -74,8 +74,7 @@ public class PKBossBloodBar : MonoBehaviour
 
         if (PKBossAIMO.Instance != null)
         {
-            // Null if the boss's battle data is not registered, and the next line then throws; the
-            // last match wins.
+            // The last match wins.
             var lastTarget = GetBossInfoByBattleData(PKBossAIMO.Instance.m_BattleData);
             lastTarget.m_BloodBarParams = PKBossAIMO.Instance.m_BloodBarParams;
             m_LastTarget = lastTarget;

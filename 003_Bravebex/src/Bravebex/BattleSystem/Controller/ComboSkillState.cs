@@ -68,9 +68,9 @@ namespace Bravebex.BattleSystem.Controller
             if (skillCaster.animator.GetCurrentAnimatorStateInfo(1).IsName("Empty"))
             {
                 skillCaster.animController.SetTrigger("AttackEnd", 0);
-                stateMachine.doEmptyState(null);
                 if (currentAttack != null)
                     skillCaster.OnSkillEnd(currentAttack);
+                stateMachine.doEmptyState(null);
 
                 return true;
             }

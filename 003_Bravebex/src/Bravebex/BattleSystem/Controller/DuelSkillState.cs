@@ -37,6 +37,8 @@ namespace Bravebex.BattleSystem.Controller
                 duelAttack.StopAllEffect();
 
             stop = true;
+            if (currentAttack != null)
+                skillCaster.OnSkillEnd(currentAttack);
             skillCaster.animController.SetTrigger("AttackEnd", 0);
             stateMachine.doEmptyState(null);
         }
