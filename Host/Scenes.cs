@@ -35,7 +35,7 @@ static partial class Scenes
         ActorConfigs(T);
         C<EquipModelConf>("~/Configs/Equip", "m_EquipText", T + "EquipModel.csv", "m_EquipLevelText", T + "EquipLevel.csv");
         C<GemModelConf>("~/Configs/Gem", "m_PropsText", T + "GemModel.csv");
-        C<EndlessPropModelConf>("~/Configs/EndlessProp", "m_PropsText", T + "EndlessPropModel.csv", "m_PropInfo", new List<PropBuffItem>());
+        C<EndlessPropModelConf>("~/Configs/EndlessProp", "m_PropsText", T + "EndlessPropModel.csv", "m_PropInfo", EndlessBuffs());
         C<PlayerOptionsConf>("~/Configs/PlayerOptions", "m_OptionsCsv", T + "PlayerOptions.csv");
         C<VipLevelInfoConf>("~/Configs/Vip", "m_OptionsCsv", T + "VipLevelInfo.csv");
         C<TradeDataConf>("~/Configs/Trade", "DealTable", T + "TradeData.csv");
@@ -162,6 +162,7 @@ static partial class Scenes
         KnightPages(home);
         EventPages();
         BattlePages();
+        EndlessPages(home);
         PropPages(home);
         StorePages(Pages("HomePage", "MainUIMenu"));
     }

@@ -184,6 +184,7 @@ public class PvpMatchPage : BasePage
                 // The match op is dropped and cleared on a confirmed cancel; the Canceled state
                 // then leaves the page on the next update.
                 QsNetOpManager.Ins.RemoveOp(MatchOp);
+                NetManager.Instance().RemoveHandle(MatchOp);
                 MatchOp = null;
             }
             else
@@ -215,8 +216,9 @@ public class PvpMatchPage : BasePage
             HandleCommonException(op, OnBattleStartDone);
             return;
         }
-        // The page stack is saved before the result page is pushed and the game scene is loaded.
-        PageManager.Save();
+        // The page stack is saved before the result page is pushed and the game scene is loaded,
+        // without this page and the props page under it: the battle returns to the arena's page.
+        PageManager.Save(2);
 
         PvpResultPage.Ins.FocusOnRecord = true;
         PvpResultPage.Ins.RecordId = MatchOp.Record.RecordId;

@@ -154,6 +154,7 @@ namespace GameServer
             var r = (RspBattlePack.RspUploadGameData)rsp;
             r.TreasureIds = drops.Select(d => d.Key).ToArray();
             r.TreasureCounts = drops.Select(d => d.Value).ToArray();
+            Uploaded(up, r);
             Console.WriteLine("upload " + up.SceneID + ": " + up.Stars + " stars, " + up.Coin + " coins, drops " + string.Join(",", drops.Select(d => d.Key + ":" + d.Value)));
         }
 

@@ -112,6 +112,7 @@ namespace GameServer
         {
             var r = new List<QsEvent>(replies);
             replies.Clear();
+            r.AddRange(DueReplies());
             return r;
         }
 
@@ -138,7 +139,7 @@ namespace GameServer
             rsp.state = IxvaZo.QsError.Success;
             lock (game) Answer((BasePack)pack, rsp);
             rsp.playerID = player != null ? player.Id : 0;
-            replies.Add(rsp);
+            if (!Holds(rsp)) replies.Add(rsp);
         }
 
         // Null lists become empty and null records blank, so the client reads no null.
@@ -152,7 +153,7 @@ namespace GameServer
             }
         }
 
-        static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+        static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Game.ClockOffset; } }
 
         void Answer(BasePack req, RspPack rsp)
         {

@@ -60,6 +60,8 @@ namespace GameServer
                 byte[] body = new byte[0];
                 if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/log")
                     rsp.StatusCode = 200;
+                else if (req.HttpMethod == "GET" && SplitBundle.File(req.Url.AbsolutePath) != null)
+                    body = SplitBundle.File(req.Url.AbsolutePath);
                 else if (req.HttpMethod == "GET" && File.Exists(file))
                     body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
                         .Replace("{VERSION}", version)
@@ -99,11 +101,17 @@ namespace GameServer
             {
                 try
                 {
-                    int n;
-                    while ((n = stream.Read(chunk, 0, chunk.Length)) > 0)
+                    var read = stream.ReadAsync(chunk, 0, chunk.Length);
+                    while (true)
                     {
-                        received.WriteBytes(chunk, n);
-                        decoder.Decoder(received);
+                        if (read.Wait(100)) // else a held reply may fall due
+                        {
+                            int n = read.Result;
+                            if (n == 0) break;
+                            received.WriteBytes(chunk, n);
+                            decoder.Decoder(received);
+                            read = stream.ReadAsync(chunk, 0, chunk.Length);
+                        }
                         foreach (QsEvent reply in conn.TakeReplies())
                         {
                             QsWriteBuffer sent = new QsWriteBuffer(1024);
@@ -127,7 +135,7 @@ namespace GameServer
         {
             int httpPort = 18080, tcpPort = 18081;
             string version = "1.0.0";
-            string returning = null, taken = "勇者", props = "", stars = "", flags = "", equips = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
+            string returning = null, taken = "勇者", props = "", stars = "", flags = "", equips = "", ranked = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
             int coins = 12345, diamonds = 678, keys = 15, vip = 0;
             var codes = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -149,6 +157,9 @@ namespace GameServer
                     case "--vip": vip = int.Parse(v); break;
                     case "--flags": flags = v; break;
                     case "--code": codes.Add(v); break;
+                    case "--ranked": ranked = v; break; // players with an endless best: "NAME:SCORE,..."
+                    case "--clock": Game.ClockOffset = (int)(TimeSpan.Parse(v) - DateTime.UtcNow.TimeOfDay).TotalSeconds; break; // the server's time of day (UTC), "HH:MM"
+                    case "--split-bundle": SplitBundle.Served = v == "on"; break;
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
@@ -156,6 +167,7 @@ namespace GameServer
             {
                 server.Game.AddTaken(taken);
                 server.Flags = flags;
+                foreach (string[] kv in Pairs(ranked)) server.Game.AddRanked(kv[0], int.Parse(kv[1]));
                 foreach (string c in codes) server.Game.Codes[c.Split('=')[0]] = c.Substring(c.IndexOf('=') + 1);
                 if (returning != null)
                 {

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.dll): Resources (from a folder the host sets and
-// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (none is ever found).
+// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (a file opens as one holding no asset).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +73,7 @@ namespace UnityEngine
     {
         internal AssetBundle() { }
 
-        public static AssetBundle CreateFromFile(string path) { return null; }
+        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle() : null; } // a bundle holding no asset
 
         public bool Contains(string name) { return false; }
         public Object Load(string name) { return null; }
