@@ -24,7 +24,7 @@ namespace GameServer
     public partial class Connection
     {
         // As the client's offline server: a match is found after a while; a run has ten minutes.
-        public static double MatchSeconds = 2;
+        const double MatchSeconds = 2;
         const int RunSeconds = 600;
 
         // Replies held back until their time, and what is done when it comes.
@@ -113,11 +113,15 @@ namespace GameServer
             Console.WriteLine("pvp match cancelled");
         }
 
-        // The arena's run: the last match in progress whose arena plays that field.
+        // An arena's run: it settles the last match in progress whose arena plays that field.
         void Settle(int field, int score)
         {
             RspPvpPack.Record rec = player.PvpRecords.LastOrDefault(x => x.State == 0 && Tables.Row("PvpArena", x.ArenaId)[9] == field.ToString());
-            if (rec == null) return;
+            if (rec != null) Settle(rec, score);
+        }
+
+        void Settle(RspPvpPack.Record rec, int score)
+        {
             rec.MyScore = score;
             rec.Result = Math.Sign(score - rec.OppoScore);
             rec.State = 1;
@@ -129,7 +133,7 @@ namespace GameServer
         RspPvpPack.Record[] Records()
         {
             foreach (RspPvpPack.Record rec in player.PvpRecords.Where(x => x.State == 0 && Now > x.TimeStamp + RunSeconds).ToList())
-                Settle(int.Parse(Tables.Row("PvpArena", rec.ArenaId)[9]), 0);
+                Settle(rec, 0);
             return player.PvpRecords.ToArray();
         }
 
