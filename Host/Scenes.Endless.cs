@@ -92,8 +92,9 @@ static partial class Scenes
         Tap(D + "Close", download, "OnButtonCancel");
     }
 
-    // MainGame's endless parts: the first level, then one of two at random; a transition between them
-    // (its animation event swaps the level); the props' buffs; the summary with the rank change.
+    // MainGame's endless parts: the level splits (up to level 1 one level, from level 2 one of two at
+    // random); a transition between levels (its animation event swaps them); the props' buffs; the
+    // summary with the rank change.
     static void EndlessGame()
     {
         var levels = new[] { "Normal_0", "Normal_1", "Hard_0" }.Select(l => new IndirectReference { m_Name = "Levels/" + l + ".prefab" }).ToList();
