@@ -72,6 +72,7 @@ static partial class Scenes
         C<UISprite>("Main/Splash/Logo", "spriteName", "logo");
         var item = new Intro.Item { go = Obj("Main/Splash"), showTime = 1f };
         C<Intro>("Main", "m_Sequences", new List<Intro.Item> { item });
+        C<Benchmark>("Benchmark", "m_Root", "Benchmark/Root");
     }
 
     // A page manager with its containers under "UI Root/PageManager"; pages go under its Inactive container.

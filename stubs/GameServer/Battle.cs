@@ -110,6 +110,7 @@ namespace GameServer
         void EnterBattle(BasePack req, RspPack rsp)
         {
             string[] field = Field(((ReqBattlePack.ReqEnterBattle)req).sceneID);
+            if (field == null) { rsp.state = IxvaZo.QsError.DataConflict; return; } // no such field
             int keys = Cell(field, 12);
             if (PlaysLeft(field) == 0) { rsp.state = IxvaZo.QsError.DataConflict; return; }
             if (player.Keys < keys) { rsp.state = IxvaZo.QsError.NotEnoughMoney; return; }
@@ -148,7 +149,7 @@ namespace GameServer
             player.Coins += up.Coin;
             player.Diamonds += up.DiamondPicked;
             var drops = up.Stars > 0 ? Drops(field) : new List<KeyValuePair<int, int>>();
-            drops.AddRange(up.ChestsPicked.Where(id => Tables.Row("ComPropModel", id) != null).Select(id => new KeyValuePair<int, int>(id, 1))); // a chest picked up holds its prop
+            drops.AddRange((up.ChestsPicked ?? new int[0]).Where(id => Tables.Row("ComPropModel", id) != null).Select(id => new KeyValuePair<int, int>(id, 1))); // a chest picked up holds its prop
             if (up.Stars > 0) Played(field, 1);
             foreach (var d in drops) Give(d.Key, d.Value);
             var r = (RspBattlePack.RspUploadGameData)rsp;

@@ -158,6 +158,7 @@ namespace GameServer
         {
             PlayerState p = player;
             if (p != null) p.RegenerateKeys(Now); // the keys due by the server's clock
+            else if (req.GetPackCmd() != PackDefine.REQ_USER_LOGIN) { rsp.state = IxvaZo.QsError.KickOut; return; } // no player before a login
             switch (req.GetPackCmd())
             {
                 case PackDefine.REQ_APPSTORE_PAY: // a receipt is never confirmed: nothing is paid
@@ -175,7 +176,8 @@ namespace GameServer
                     r.roleName = player.Name ?? "";
                     r.svr_name = "1";
                     r.serverTime = Now;
-                    Console.WriteLine("login " + openId + " -> player " + player.Id + (isNew ? " (new)" : " " + player.Name));
+                    player.Gpu = login.gpu;
+                    Console.WriteLine("login " + openId + " -> player " + player.Id + (isNew ? " (new)" : " " + player.Name) + ", gpu " + login.gpu);
                     break;
                 }
                 case PackDefine.REQ_REGISTER:

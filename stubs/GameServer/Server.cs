@@ -86,12 +86,13 @@ namespace GameServer
         }
 
         // One connection: bytes go into the game's cycle buffer, its decoder hands each whole pack
-        // to the connection, whose reply goes out through the game's C++-server encoder.
+        // to the connection, whose reply goes out through the game's C++-server encoder, or the
+        // Java server's when the first packet has no flag byte after its length (a '{' there).
         void Serve(TcpClient client)
         {
             var conn = new Connection(Game);
-            var decoder = new QsNewDecompress(conn);
-            var encoder = new QsJsonNewEncoder();
+            INetDecoder decoder = null;
+            INetEncoder encoder = null;
             QsCycleBuffer received = QsCycleBuffer.Allocate(QsBaseNet.MAX_PACK_LEN * 2);
             byte[] chunk = new byte[8192];
             using (client)
@@ -103,7 +104,14 @@ namespace GameServer
                     while ((n = stream.Read(chunk, 0, chunk.Length)) > 0)
                     {
                         received.WriteBytes(chunk, n);
-                        decoder.Decoder(received);
+                        if (decoder == null && received.GetBufferLength() > 4)
+                        {
+                            byte[] head = new byte[5];
+                            received.AccessBytes(head, 5);
+                            decoder = head[4] == '{' ? new QsJsonDecoder(conn) : (INetDecoder)new QsNewDecompress(conn);
+                            encoder = head[4] == '{' ? new QsJsonEncoder() : new QsJsonNewEncoder();
+                        }
+                        if (decoder != null) decoder.Decoder(received);
                         foreach (QsEvent reply in conn.TakeReplies())
                         {
                             QsWriteBuffer sent = new QsWriteBuffer(1024);
@@ -114,7 +122,7 @@ namespace GameServer
                         }
                     }
                 }
-                catch (Exception e) { Console.WriteLine("connection closed: " + e.Message); } // e.g. a request before login
+                catch (Exception e) { Console.WriteLine("connection closed: " + e.Message); } // e.g. the client went away
             }
         }
 

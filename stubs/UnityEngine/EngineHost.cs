@@ -19,6 +19,10 @@ namespace UnityEngine
         public static readonly List<string> OpenedURLs = new List<string>();
         public static readonly List<string> PlayedMovies = new List<string>();
         public static bool Quitting { get; internal set; }
+        public static readonly List<string> GuiLabels = new List<string>(); // the texts that the last frame's OnGUI drew
+
+        // The key is down (Input.GetKeyDown) for the next frame.
+        public static void PressKey(KeyCode key) { Input.Pressed.Add(key); }
 
         public static void RegisterScene(string name, Action build) { Application.Scenes[name] = build; }
 

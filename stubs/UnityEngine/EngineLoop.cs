@@ -266,6 +266,7 @@ namespace UnityEngine
         internal static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
+            Input.Down.Clear(); Input.Down.UnionWith(Input.Pressed); Input.Pressed.Clear();
             Application.RunLoads();
             foreach (var mb in Behaviours.ToArray())
                 if (!mb.m_Started && mb.m_EnableCalled && !mb.m_Dead)
@@ -279,6 +280,8 @@ namespace UnityEngine
             RunCoroutines(false);
             Animator.StepAll();
             Each("LateUpdate");
+            EngineHost.GuiLabels.Clear();
+            Each("OnGUI");
             RunCoroutines(true);
             // What an OnDestroy destroys goes in the same frame.
             while (s_ToDestroy.Count > 0)

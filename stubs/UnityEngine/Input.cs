@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Input. Nothing is pressed and nothing touches.
+// Stand-in of the Unity engine: Input. Nothing touches; a key is down for the frame that the host
+// presses it in (EngineHost.PressKey).
 
 namespace UnityEngine
 {
@@ -25,7 +26,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; }
 
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        internal static readonly System.Collections.Generic.HashSet<KeyCode> Pressed = new System.Collections.Generic.HashSet<KeyCode>(), Down = new System.Collections.Generic.HashSet<KeyCode>();
+        public static bool GetKeyDown(KeyCode key) { return Down.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

@@ -223,6 +223,6 @@ namespace UnityEngine
 
     public class GUILayout
     {
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { EngineHost.GuiLabels.Add(text); }
     }
 }

@@ -37,6 +37,7 @@ public static class HostRun
         int http = FreePort(), tcp = FreePort();
         s_Url = "http://127.0.0.1:" + http;
         s_Server = Server.Start(http, tcp, "1.0.0");
+        Scenes.ToolHttpPort = http; Scenes.ToolTcpPort = tcp; // the tools' scenes point at this server
         string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
         Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
     }
