@@ -88,12 +88,13 @@ namespace GameServer
         }
 
         // One connection: bytes go into the game's cycle buffer, its decoder hands each whole pack
-        // to the connection, whose reply goes out through the game's C++-server encoder.
+        // to the connection, whose reply goes out through the game's C++-server encoder, or the
+        // Java server's when the first packet has no flag byte after its length (a '{' there).
         void Serve(TcpClient client)
         {
             var conn = new Connection(Game);
-            var decoder = new QsNewDecompress(conn);
-            var encoder = new QsJsonNewEncoder();
+            INetDecoder decoder = null;
+            INetEncoder encoder = null;
             QsCycleBuffer received = QsCycleBuffer.Allocate(QsBaseNet.MAX_PACK_LEN * 2);
             byte[] chunk = new byte[8192];
             using (client)
@@ -109,7 +110,14 @@ namespace GameServer
                             int n = read.Result;
                             if (n == 0) break;
                             received.WriteBytes(chunk, n);
-                            decoder.Decoder(received);
+                            if (decoder == null && received.GetBufferLength() > 4)
+                            {
+                                byte[] head = new byte[5];
+                                received.AccessBytes(head, 5);
+                                decoder = head[4] == '{' ? new QsJsonDecoder(conn) : (INetDecoder)new QsNewDecompress(conn);
+                                encoder = head[4] == '{' ? new QsJsonEncoder() : new QsJsonNewEncoder();
+                            }
+                            if (decoder != null) decoder.Decoder(received);
                             read = stream.ReadAsync(chunk, 0, chunk.Length);
                         }
                         foreach (QsEvent reply in conn.TakeReplies())
@@ -122,7 +130,7 @@ namespace GameServer
                         }
                     }
                 }
-                catch (Exception e) { Console.WriteLine("connection closed: " + e.Message); } // e.g. a request before login
+                catch (Exception e) { Console.WriteLine("connection closed: " + e.Message); } // e.g. the client went away
             }
         }
 

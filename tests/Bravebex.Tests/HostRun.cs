@@ -37,6 +37,7 @@ public static class HostRun
         int http = FreePort(), tcp = FreePort();
         s_Url = "http://127.0.0.1:" + http;
         s_Server = Server.Start(http, tcp, "1.0.0");
+        Scenes.ToolHttpPort = http; Scenes.ToolTcpPort = tcp; // the tools' scenes point at this server
         string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
         Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
     }
@@ -90,6 +91,8 @@ public static class HostRun
         if (setup != null) setup(p);
         PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
         const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
+        if (!s_SignedInOnce && Application.loadedLevelName != "Start" && Application.loadedLevelName != "Login")
+            Application.LoadLevel("Start"); // a test that loaded a scene of its own came first: the game starts again
         if (s_SignedInOnce)
         {
             PageManager.ReLogin();
