@@ -87,12 +87,12 @@ static partial class Scenes
         var skills = new List<GameObject>
         {
             Skill<SweepAttack>(K, "KnightSweep", 0.3f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.2f, 2f)), 1f, 3).gameObject,
-            Skill<JetAttack>(K, "KnightJet", 1f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.2f, 2f)), 1.5f, 1, "m_MoveSpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)),
+            Skill<JetAttack>(K, "KnightJet", 1f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.2f, 2f)), 1.5f, 1, "m_AnimationTrigger", "Jet", "m_MoveSpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)),
                 "m_MagnetBuff", C<MagnetBuff>(B + "MagnetBuff")).gameObject,
-            Skill<DashAttack>(K, "KnightDash", 10f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.5f, 2f)), 1f, 1, "m_InvincibleBuff", C<InvincibleBuff>(B + "InvincibleBuff"),
+            Skill<DashAttack>(K, "KnightDash", 10f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.5f, 2f)), 1f, 1, "m_AnimationTrigger", "Dash", "m_InvincibleBuff", C<InvincibleBuff>(B + "InvincibleBuff"),
                 "m_MagnetBuff", C<MagnetBuff>(B + "MagnetBuff"), "m_DamageInterval", 0.3f, "m_HitOnce", false).gameObject,
-            Skill<BreakAttack>(K, "KnightBreak", 0.5f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.2f, 2f)), 2f, 1).gameObject,
-            Skill<WhirlAttack>(K, "KnightWhirl", 2.5f, new Bounds(new Vector3(1f, 0.8f), new Vector3(3f, 3f)), 1f, 1, "m_LaunchSpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)),
+            Skill<BreakAttack>(K, "KnightBreak", 0.5f, new Bounds(new Vector3(1f, 0.8f), new Vector3(2.2f, 2f)), 2f, 1, "m_AnimationTrigger", "Break").gameObject,
+            Skill<WhirlAttack>(K, "KnightWhirl", 2.5f, new Bounds(new Vector3(1f, 0.8f), new Vector3(3f, 3f)), 1f, 1, "m_AnimationTrigger", "Special", "m_LaunchSpeedCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)),
                 "m_MoveSpeedCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 0))).gameObject,
         };
         C<CharacterController2D>(K, "m_Skills", skills, "m_CoolDown", new List<Vector2> { new Vector2(0.3f, 0f), new Vector2(3f, 0f), new Vector2(1f, 0f), new Vector2(1f, 0f), new Vector2(8f, 0f) },

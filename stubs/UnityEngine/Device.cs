@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Screen, SystemInfo, QualitySettings, Handheld and their enums; they hold plain values.
+// Stand-in of the Unity engine: Screen, SystemInfo, QualitySettings, Handheld and their enums; they hold plain values
+// (a movie played is only named to the host).
 using System;
 
 namespace UnityEngine
@@ -69,8 +70,8 @@ namespace UnityEngine
 
     public sealed class Handheld
     {
-        // Nothing vibrates and no movie plays.
+        // Nothing vibrates and no movie plays: the host is told the movie's name (EngineHost.PlayedMovies).
         public static void Vibrate() { }
-        public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { }
+        public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { EngineHost.PlayedMovies.Add(path); }
     }
 }

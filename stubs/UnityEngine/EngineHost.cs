@@ -17,6 +17,7 @@ namespace UnityEngine
         public static string TemporaryCachePath = Path.Combine(Path.GetTempPath(), "engine-standin-cache");
         public static string ResourcesPath = "Data/Resources";
         public static readonly List<string> OpenedURLs = new List<string>();
+        public static readonly List<string> PlayedMovies = new List<string>();
         public static bool Quitting { get; internal set; }
 
         public static void RegisterScene(string name, Action build) { Application.Scenes[name] = build; }
@@ -30,6 +31,9 @@ namespace UnityEngine
         }
 
         public static TextAsset LoadTextAsset(string file) { return new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)); }
+
+        // A touch on the screen where no control is: the mouse button goes down in the next frame.
+        public static void Touch() { Input.s_TouchFrame = Time.frameCount + 1; }
 
         // One frame: Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, deferred destroys.
         public static void Step(float deltaTime)

@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Input. Nothing is pressed and nothing touches.
+// Stand-in of the Unity engine: Input. No key is pressed; the mouse button goes down only for a
+// touch the host gives (EngineHost.Touch).
 
 namespace UnityEngine
 {
@@ -27,7 +28,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        // A touch goes down in the frame after EngineHost.Touch and comes up in the next one.
+        internal static int s_TouchFrame = -2;
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_TouchFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_TouchFrame + 1; }
     }
 }

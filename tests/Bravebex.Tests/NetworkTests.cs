@@ -30,6 +30,7 @@ public class NetworkTests
     static NetManager StartedManager()
     {
         NetManager net = NetManager.Instance();
+        net.Shutdown(); // a sign-in of the host's tests may have left the game connected
         net.Startup(new QsNetConfig(ENetModel.eSockeNet, 60));
         return net;
     }
