@@ -54,6 +54,8 @@ static partial class Scenes
             "m_GemTrainingLevels", new List<IndirectReference>(), "m_EquipTrainingLevels", new List<IndirectReference>(), "m_LoadingUI", "~/LoadingUI");
         Set(C<SceneManagerFinite>(B + "SceneManagerFinite"), "m_LevelSequence", new List<IndirectReference>(), "m_ExitStory", Story("ExitStory", 1.5f, Ev("ShowSummaryWindow", 1f)));
         Set(C<SceneManagerInfinite>(B + "SceneManagerInfinite"), "m_LevelSplits", new List<SceneManagerInfinite.LevelSplit>());
+        FirstBattleGuide();
+        TrainingLevels();
         Serialized(Obj("~/Battle"));
         foreach (var root in new[] { "Game", "RootCamera", "UI Game", "Root" }) Serialized(Obj(root));
     }

@@ -70,7 +70,7 @@ static partial class Scenes
         C<ChannelInfoConf>("Main", "csv", "Tables/ChannelInfo.csv");
         C<UISprite>("Main/Splash/Logo", "spriteName", "logo");
         var item = new Intro.Item { go = Obj("Main/Splash"), showTime = 1f };
-        C<Intro>("Main", "m_Sequences", new List<Intro.Item> { item });
+        C<Intro>("Main", "m_Sequences", new List<Intro.Item> { IntroCG(), item });
     }
 
     // A page manager with its containers under "UI Root/PageManager"; pages go under its Inactive container.
@@ -162,6 +162,8 @@ static partial class Scenes
         KnightPages(home);
         EventPages();
         BattlePages();
+        GuidePages();
+        TrainingPages();
         StorePages(Pages("HomePage", "MainUIMenu"));
     }
 }

@@ -52,7 +52,6 @@ public class TimesUp : MonoBehaviour
         }
         else if (RootScene.CurrentSceneMode == SceneMode.eCoinTraining || RootScene.CurrentSceneMode == SceneMode.eGemTraining)
         {
-            CharacterController2D.Instance.m_BattleData.LifeCur = 0;
             m_Type1.gameObject.SetActive(true);
         }
         else if (RootScene.CurrentSceneMode == SceneMode.eEquipTraining)

@@ -111,7 +111,7 @@ namespace GameServer
         {
             string[] field = Field(((ReqBattlePack.ReqEnterBattle)req).sceneID);
             int keys = Cell(field, 12);
-            if (PlaysLeft(field) == 0) { rsp.state = IxvaZo.QsError.DataConflict; return; }
+            if (PlaysLeft(field) == 0 || CoolingDown(field)) { rsp.state = IxvaZo.QsError.DataConflict; return; }
             if (player.Keys < keys) { rsp.state = IxvaZo.QsError.NotEnoughMoney; return; }
             player.Keys -= keys;
             player.BattleField = Cell(field, 0);

@@ -40,6 +40,7 @@ namespace GameServer
                 returning = NewPlayer(null);
                 returning.Name = name; returning.Coins = coins; returning.Diamonds = diamonds; returning.Keys = keys;
                 returning.FieldStars[FirstField] = 3;
+                returning.AllGuidesDone();
                 return returning;
             }
         }

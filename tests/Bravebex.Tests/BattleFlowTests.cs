@@ -14,7 +14,7 @@ public class BattleFlowTests
 
     // Frames of game time as fast as they run (the fight needs no real time), until done() or the
     // game time is up.
-    static bool Play(Func<bool> done, float gameSeconds, string pressEvery = null)
+    internal static bool Play(Func<bool> done, float gameSeconds, string pressEvery = null)
     {
         int frame = 0;
         for (float t = 0; t < gameSeconds; t += 1 / 30f)
@@ -27,7 +27,7 @@ public class BattleFlowTests
         return done();
     }
 
-    static void TapShown(string path)
+    internal static void TapShown(string path)
     {
         Assert.True(Until(() => Shown(path), 10), "not shown: " + path);
         Tap(path);

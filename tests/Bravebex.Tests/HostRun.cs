@@ -88,7 +88,28 @@ public static class HostRun
     {
         PlayerState p = Game.AddReturning(name, coins, diamonds, keys);
         if (setup != null) setup(p);
-        PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
+        Login(true, () => Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString());
+        Wait(0.1); // the page manager takes a tap only some frames after its last command (the home page's push)
+        return p;
+    }
+
+    // A new player on a new device: signs in, registers the name, and waits for the guided first battle's scene.
+    public static void Register(string name)
+    {
+        const string Box = Pm + "AccountLobbyPage/RegisterBox/";
+        bool typed = false;
+        Login(true, () =>
+        {
+            if (!typed && Shown(Box + "OK")) { typed = true; Type(Box + "Input", name); Program.Command("tap " + Box + "OK"); }
+            return Application.loadedLevelName == "MainGame";
+        });
+    }
+
+    // Signs in (again, on the same device unless a new one) until done().
+    public static void Login(bool newDevice, Func<bool> done)
+    {
+        Start();
+        if (newDevice) PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
         const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
         if (s_SignedInOnce)
         {
@@ -100,10 +121,8 @@ public static class HostRun
         {
             if (Shown(Next)) { announced = true; Program.Command("tap " + Next); }
             else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
-            return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
+            return done();
         }, 60);
-        Wait(0.1); // the page manager takes a tap only some frames after its last command (the home page's push)
         s_SignedInOnce = true;
-        return p;
     }
 }
