@@ -9,8 +9,9 @@ using GameServer;
 using UnityEngine;
 
 // The host's scenes against the stand-in server, driven as a player drives them. One server and
-// one host serve the whole test run (the game's state is static, as in the app); each sign-in is a
-// new device, so the server binds it to the returning player that the test made.
+// one host serve the whole test run (the game's state is static, as in the app); each SignIn is a
+// new device, so the server binds it to the returning player that the test made (Register: a new
+// player; Login on the same device: the last one again).
 public static class HostRun
 {
     public const string Pm = "UI Root/PageManager/Active/", Menu = Pm + "MainUIMenu/Content/";
