@@ -97,7 +97,7 @@ static partial class Scenes
     // summary with the rank change.
     static void EndlessGame()
     {
-        var levels = new[] { "Normal_0", "Normal_1", "Hard_0" }.Select(l => new IndirectReference { m_Name = "Levels/" + l + ".prefab" }).ToList();
+        var levels = new[] { "Normal_1", "Normal_2", "Hard_0" }.Select(l => new IndirectReference { m_Name = "Levels/" + l + ".prefab" }).ToList();
         var splits = new List<SceneManagerInfinite.LevelSplit>
         {
             new SceneManagerInfinite.LevelSplit { Start = 0, End = 1, Candidates = levels.Take(1).ToList() },

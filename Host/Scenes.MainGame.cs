@@ -41,6 +41,8 @@ static partial class Scenes
             "m_GemTrainingLevels", new List<IndirectReference>(), "m_EquipTrainingLevels", new List<IndirectReference>(), "m_LoadingUI", "~/LoadingUI");
         Set(C<SceneManagerFinite>(B + "SceneManagerFinite"), "m_LevelSequence", new List<IndirectReference>(), "m_ExitStory", Story("ExitStory", 1.5f, Ev("ShowSummaryWindow", 1f)));
         EndlessGame();
+        FirstBattleGuide();
+        TrainingLevels();
         Serialized(Obj("~/Battle"));
         foreach (var root in new[] { "Game", "RootCamera", "UI Game", "Root" }) Serialized(Obj(root));
     }

@@ -71,7 +71,7 @@ static partial class Scenes
         C<ChannelInfoConf>("Main", "csv", "Tables/ChannelInfo.csv");
         C<UISprite>("Main/Splash/Logo", "spriteName", "logo");
         var item = new Intro.Item { go = Obj("Main/Splash"), showTime = 1f };
-        C<Intro>("Main", "m_Sequences", new List<Intro.Item> { item });
+        C<Intro>("Main", "m_Sequences", new List<Intro.Item> { IntroCG(), item });
         C<Benchmark>("Benchmark", "m_Root", "Benchmark/Root");
     }
 
@@ -167,6 +167,8 @@ static partial class Scenes
         BattlePages();
         EndlessPages(home);
         PropPages(home);
+        GuidePages();
+        TrainingPages();
         StorePages(Pages("HomePage", "MainUIMenu"));
     }
 }

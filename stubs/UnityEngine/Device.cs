@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: Screen, SystemInfo, QualitySettings, Handheld and their enums; they hold plain values.
+// Stand-in of the Unity engine: Screen, SystemInfo, QualitySettings, Handheld and their enums; they hold plain values
+// (a movie played is only named to the host).
 using System;
 
 namespace UnityEngine

@@ -36,6 +36,9 @@ namespace UnityEngine
 
         public static TextAsset LoadTextAsset(string file) { return new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)); }
 
+        // A touch on the screen where no control is: the mouse button goes down in the next frame.
+        public static void Touch() { Input.s_TouchFrame = Time.frameCount + 1; }
+
         // One frame: Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, deferred destroys.
         public static void Step(float deltaTime)
         {

@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine: Input. Nothing touches; a key is down for the frame that the host
-// presses it in (EngineHost.PressKey).
+// Stand-in of the Unity engine: Input. A key is down for the frame that the host presses it in
+// (EngineHost.PressKey); the mouse button goes down only for a touch the host gives (EngineHost.Touch).
 
 namespace UnityEngine
 {
@@ -29,7 +29,9 @@ namespace UnityEngine
         internal static readonly System.Collections.Generic.HashSet<KeyCode> Pressed = new System.Collections.Generic.HashSet<KeyCode>(), Down = new System.Collections.Generic.HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) { return Down.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        // A touch goes down in the frame after EngineHost.Touch and comes up in the next one.
+        internal static int s_TouchFrame = -2;
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_TouchFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_TouchFrame + 1; }
     }
 }

@@ -27,7 +27,7 @@ public class BattleFlowTests
         return done();
     }
 
-    static void TapShown(string path)
+    internal static void TapShown(string path)
     {
         Assert.True(Until(() => Shown(path), 10), "not shown: " + path);
         Tap(path);

@@ -99,6 +99,7 @@ public class DuelTests
             Assert.True(skill.Item2 == SkillType.Sprint ? hero.GetCurCountDown(skill.Item2) == 0f : hero.GetCurCountDown(skill.Item2) > 0f, skill.Item1);
         }
 
+        BattleFlowTests.Play(() => false, 3f); // the special's whirl runs out first
         hero.m_BattleData.PowerCur = hero.m_BattleData.PowerMax;
         BattleFlowTests.Play(() => false, 0.1f);
         Program.Command("press " + Hud + "Right/Sprint");

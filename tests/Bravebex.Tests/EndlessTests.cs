@@ -47,7 +47,7 @@ public class EndlessTests
         Assert.True(Until(InFight, 30));
         Assert.IsType<SceneManagerInfinite>(SceneManager.Instance);
         Assert.True(BattleFlowTests.Play(() => CharacterController2D.Instance.GetBuffPool().Buff.Summary.ExtraScoreRatio == 0.2f, 3));
-        Assert.Equal("Normal_0", SceneManager.Instance.m_SceneLevel.name);
+        Assert.Equal("Normal_1", SceneManager.Instance.m_SceneLevel.name);
 
         Assert.True(BattleFlowTests.Play(() => SceneManager.Instance.m_LevelPassCount == 1, 120, "Right/Sweep"));
         Assert.Equal("2", SceneManager.Instance.m_SceneLevelKey);

@@ -9,8 +9,9 @@ using GameServer;
 using UnityEngine;
 
 // The host's scenes against the stand-in server, driven as a player drives them. One server and
-// one host serve the whole test run (the game's state is static, as in the app); each sign-in is a
-// new device, so the server binds it to the returning player that the test made.
+// one host serve the whole test run (the game's state is static, as in the app); each SignIn is a
+// new device, so the server binds it to the returning player that the test made (Register: a new
+// player; Login on the same device: the last one again).
 public static class HostRun
 {
     public const string Pm = "UI Root/PageManager/Active/", Menu = Pm + "MainUIMenu/Content/";
@@ -89,7 +90,28 @@ public static class HostRun
     {
         PlayerState p = Game.AddReturning(name, coins, diamonds, keys);
         if (setup != null) setup(p);
-        PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
+        Login(true, () => Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString());
+        Wait(0.3); // the page manager drops a command within a few frames of the last (the home page's push)
+        return p;
+    }
+
+    // A new player on a new device: signs in, registers the name, and waits for the guided first battle's scene.
+    public static void Register(string name)
+    {
+        const string Box = Pm + "AccountLobbyPage/RegisterBox/";
+        bool typed = false;
+        Login(true, () =>
+        {
+            if (!typed && Shown(Box + "OK")) { typed = true; Type(Box + "Input", name); Program.Command("tap " + Box + "OK"); }
+            return Application.loadedLevelName == "MainGame";
+        });
+    }
+
+    // Signs in (again, on the same device unless a new one) until done().
+    public static void Login(bool newDevice, Func<bool> done)
+    {
+        Start();
+        if (newDevice) PlayerPrefs.SetString("GHWSDK.GuestUserId", ""); // a new device: the SDK makes a new guest
         const string Next = Pm + "SysAnnouncementPage/Next", SignInButton = Pm + "AccountLobbyPage/SignIn";
         if (!s_SignedInOnce && Application.loadedLevelName != "Start" && Application.loadedLevelName != "Login")
             Application.LoadLevel("Start"); // a test that loaded a scene of its own came first: the game starts again
@@ -103,10 +125,8 @@ public static class HostRun
         {
             if (Shown(Next)) { announced = true; Program.Command("tap " + Next); }
             else if (announced && !tapped && Shown(SignInButton)) { tapped = true; Program.Command("tap " + SignInButton); }
-            return Text(Pm + "HomePage/Name") == name && Text(Menu + "Coin/Label") == coins.ToString();
+            return done();
         }, 60);
-        Wait(0.3); // the page manager drops a command within a few frames of the last (the home page's push)
         s_SignedInOnce = true;
-        return p;
     }
 }
