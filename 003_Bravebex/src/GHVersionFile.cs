@@ -244,6 +244,6 @@ public class GHVersionFile : MonoBehaviour
 	private IEnumerator RetryDownloadAgain()
 	{
 		yield return new WaitForSeconds(3f);
-		this.CompareServer2Local();
+		this.RunStep1();
 	}
 }

@@ -1,7 +1,8 @@
 // Stands in for the game's bundle server and game server.
-// HTTP: the files under www/ (version.txt, announcements, bundles.txt), with {VERSION}, {HTTP}
-// and {TCP} filled in; POST /log is taken and dropped. TCP: the game's packet format, read with
-// the game's own decoder and written with its own encoder, answered by Game.
+// HTTP: the files it made (Updates.cs), else the files under www/ (version.txt, announcements,
+// bundles.txt), with {VERSION}, {HTTP} and {TCP} filled in; POST /log is taken and dropped. An HTTP
+// proxy hands it the requests for the launcher's fixed addresses. TCP: the game's packet format, read
+// with the game's own decoder and written with its own encoder, answered by Game.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,29 +13,37 @@ using System.Threading;
 
 namespace GameServer
 {
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
         readonly HttpListener http = new HttpListener();
-        readonly TcpListener tcp;
+        readonly TcpListener tcp, proxy;
         readonly string www = Path.Combine(AppContext.BaseDirectory, "www"), version;
         readonly int httpPort, tcpPort;
         public readonly Game Game = new Game();
         public string Flags = ""; // the flags line of version.txt (e.g. "DisableRecharge EnableExchange")
 
-        public static Server Start(int httpPort, int tcpPort, string version)
+        public readonly int ProxyPort;
+
+        // A proxy port of 0 takes a free one.
+        public static Server Start(int httpPort, int tcpPort, string version, int proxyPort = 0)
         {
-            return new Server(httpPort, tcpPort, version);
+            return new Server(httpPort, tcpPort, version, proxyPort);
         }
 
-        Server(int httpPort, int tcpPort, string version)
+        Server(int httpPort, int tcpPort, string version, int proxyPort)
         {
             this.httpPort = httpPort; this.tcpPort = tcpPort; this.version = version;
             http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
             http.Start();
             tcp = new TcpListener(IPAddress.Loopback, tcpPort);
             tcp.Start();
+            proxy = new TcpListener(IPAddress.Loopback, proxyPort);
+            proxy.Start();
+            ProxyPort = ((IPEndPoint)proxy.LocalEndpoint).Port;
+            PublishLauncher();
             Background(ServeHttp);
-            Background(AcceptTcp);
+            Background(() => Accept(tcp, Serve));
+            Background(() => Accept(proxy, Forward));
         }
 
         static void Background(ThreadStart run)
@@ -46,6 +55,7 @@ namespace GameServer
         {
             http.Close();
             tcp.Stop();
+            proxy.Stop();
         }
 
         void ServeHttp()
@@ -57,8 +67,10 @@ namespace GameServer
                 var req = ctx.Request;
                 var rsp = ctx.Response;
                 string file = Path.Combine(www, req.Url.AbsolutePath.TrimStart('/'));
-                byte[] body = new byte[0];
-                if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/log")
+                byte[] body = Made(req.Url.AbsolutePath) ?? new byte[0];
+                if (body.Length > 0)
+                    Console.WriteLine("http " + req.HttpMethod + " " + req.Url.AbsolutePath);
+                else if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/log")
                     rsp.StatusCode = 200;
                 else if (req.HttpMethod == "GET" && SplitBundle.File(req.Url.AbsolutePath) != null)
                     body = SplitBundle.File(req.Url.AbsolutePath);
@@ -77,13 +89,14 @@ namespace GameServer
             }
         }
 
-        void AcceptTcp()
+        // Each connection of the listener is served on a thread of its own.
+        static void Accept(TcpListener listener, Action<TcpClient> serve)
         {
             while (true)
             {
                 TcpClient client;
-                try { client = tcp.AcceptTcpClient(); } catch (Exception) { return; }
-                Background(() => Serve(client));
+                try { client = listener.AcceptTcpClient(); } catch (Exception) { return; }
+                Background(() => serve(client));
             }
         }
 
@@ -141,7 +154,10 @@ namespace GameServer
 
         public static int Main(string[] args)
         {
-            int httpPort = 18080, tcpPort = 18081;
+            int httpPort = 18080, tcpPort = 18081, proxyPort = 18082;
+            var tables = new List<string>();
+            var down = new List<string>();
+            var damaged = new List<string>();
             string version = "1.0.0";
             string returning = null, taken = "勇者", props = "", stars = "", flags = "", equips = "", ranked = ""; // the returning player's props ("72001:2,...") and fields ("101002:3,...")
             int coins = 12345, diamonds = 678, keys = 15, vip = 0;
@@ -153,6 +169,10 @@ namespace GameServer
                 {
                     case "--http": httpPort = int.Parse(v); break;
                     case "--tcp": tcpPort = int.Parse(v); break;
+                    case "--proxy": proxyPort = int.Parse(v); break;
+                    case "--tables": tables.Add(Path.GetFullPath(v)); break;
+                    case "--damage": damaged.Add(v); break;
+                    case "--down": down.Add(v); break;
                     case "--version": version = v; break;
                     case "--returning": returning = v; break;
                     case "--taken": taken = v; break;
@@ -172,8 +192,11 @@ namespace GameServer
                     default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
                 }
             }
-            using (Server server = Start(httpPort, tcpPort, version))
+            using (Server server = Start(httpPort, tcpPort, version, proxyPort))
             {
+                if (tables.Count > 0) server.ServeTables(tables);
+                server.Damaged.UnionWith(damaged);
+                server.Down.UnionWith(down);
                 server.Game.AddTaken(taken);
                 server.Flags = flags;
                 foreach (string[] kv in Pairs(ranked)) server.Game.AddRanked(kv[0], int.Parse(kv[1]));
@@ -187,7 +210,7 @@ namespace GameServer
                     foreach (string[] kv in Pairs(props)) p.Props[int.Parse(kv[0])] = int.Parse(kv[1]);
                     foreach (string id in equips.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) p.AddEquip(int.Parse(id));
                 }
-                Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " version " + version + ", name held: " + taken
+                Console.WriteLine("Stand-in server listening: http://127.0.0.1:" + httpPort + " tcp 127.0.0.1:" + tcpPort + " proxy 127.0.0.1:" + proxyPort + " version " + version + ", name held: " + taken
                     + (returning != null ? ", returning player " + returning : ""));
                 Thread.Sleep(Timeout.Infinite);
             }

@@ -14,16 +14,17 @@ public class EventDelegate
 	public string methodName;
 	[NonSerialized] Callback mCallback;
 
-	// An argument the inspector gives the method: an object of the scene.
+	// An argument the inspector gives the method: an object of the scene, or a value.
 	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
+		[NonSerialized] object mValue;
 
 		public Parameter() { }
-		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+		public Parameter(object val) { obj = val as UnityEngine.Object; if (obj == null) mValue = val; }
 
-		public object value { get { return obj; } }
+		public object value { get { return obj != null ? obj : mValue; } }
 	}
 
 	// The method's arguments, one a parameter of the method.

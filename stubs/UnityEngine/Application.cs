@@ -136,7 +136,7 @@ namespace UnityEngine
         static void Write(LogType type, object message, string stack = null)
         {
             string text = message == null ? "Null" : message.ToString();
-            lock (s_Lock) Console.Out.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text);
+            lock (s_Lock) Console.Out.WriteLine(type == LogType.Log ? text : "[" + type + "] " + text + (type == LogType.Exception || type == LogType.Error ? "\n" + stack : ""));
             if (t_InCallback) return;
             t_InCallback = true;
             try { Application.Log(text, stack, type); }

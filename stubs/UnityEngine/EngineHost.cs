@@ -34,6 +34,9 @@ namespace UnityEngine
             return EngineLoop.Roots.FindAll(t => !t.m_Dead).ConvertAll(t => t.gameObject).ToArray();
         }
 
+        // A bundle file of the stand-in's format holding these assets by name (what a build's packer makes).
+        public static byte[] PackAssetBundle(IEnumerable<KeyValuePair<string, byte[]>> assets) { return AssetBundle.Pack(assets); }
+
         public static TextAsset LoadTextAsset(string file) { return new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)); }
 
         // A touch on the screen where no control is: the mouse button goes down in the next frame.

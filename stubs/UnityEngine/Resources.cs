@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine (UnityEngine.dll): Resources (from a folder the host sets and
-// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (a file opens as one holding no asset).
+// prefabs it registers), TextAsset, ScriptableObject, AssetBundle (a plain format of its own).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,22 +68,85 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
 
-    // The host supplies no bundle, so none is found and none exists.
+    // A bundle in the stand-in's own plain format: "AssetBundle\n", then for each asset its name, a
+    // line with its length, and its bytes. A PNG loads as a Texture2D, anything else as a TextAsset;
+    // a prefab or other object is never in it.
     public sealed class AssetBundle : Object
     {
+        const string Magic = "AssetBundle\n";
+        Dictionary<string, byte[]> m_Assets;
+
         internal AssetBundle() { }
 
-        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle() : null; } // a bundle holding no asset
+        internal static byte[] Pack(IEnumerable<KeyValuePair<string, byte[]>> assets)
+        {
+            var s = new MemoryStream();
+            byte[] head = Encoding.UTF8.GetBytes(Magic);
+            s.Write(head, 0, head.Length);
+            foreach (var a in assets)
+            {
+                head = Encoding.UTF8.GetBytes(a.Key + "\n" + a.Value.Length + "\n");
+                s.Write(head, 0, head.Length);
+                s.Write(a.Value, 0, a.Value.Length);
+            }
+            return s.ToArray();
+        }
 
-        public bool Contains(string name) { return false; }
-        public Object Load(string name) { return null; }
-        public Object Load(string name, Type type) { return null; }
-        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_Done = true, m_Progress = 1f }; }
-        public void Unload(bool unloadAllLoadedObjects) { }
+        // The bundle in these bytes; null for anything else.
+        internal static AssetBundle FromBytes(byte[] b)
+        {
+            int at = Magic.Length;
+            if (b == null || b.Length < at || Encoding.UTF8.GetString(b, 0, at) != Magic) return null;
+            var assets = new Dictionary<string, byte[]>();
+            while (at < b.Length)
+            {
+                string name = Line(b, ref at);
+                int length = int.Parse(Line(b, ref at));
+                var data = new byte[length];
+                Array.Copy(b, at, data, 0, length);
+                assets[name] = data;
+                at += length;
+            }
+            return new AssetBundle { m_Assets = assets, name = "AssetBundle" };
+        }
+
+        static string Line(byte[] b, ref int at)
+        {
+            int end = Array.IndexOf(b, (byte)'\n', at);
+            string line = Encoding.UTF8.GetString(b, at, end - at);
+            at = end + 1;
+            return line;
+        }
+
+        // An empty file opens as a bundle holding no asset.
+        public static AssetBundle CreateFromFile(string path)
+        {
+            if (!File.Exists(path)) return null;
+            byte[] b = File.ReadAllBytes(path);
+            return b.Length == 0 ? new AssetBundle() : FromBytes(b);
+        }
+
+        public bool Contains(string name) { return m_Assets != null && m_Assets.ContainsKey(name); }
+        public Object Load(string name) { return Load(name, typeof(Object)); }
+
+        public Object Load(string name, Type type)
+        {
+            if (!Contains(name)) return null;
+            byte[] data = m_Assets[name];
+            var texture = type.IsAssignableFrom(typeof(Texture2D)) ? new Texture2D(2, 2) : null;
+            if (texture != null && texture.LoadImage(data)) { texture.name = name; return texture; }
+            return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(name, data) : null;
+        }
+
+        public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { m_Done = true, m_Progress = 1f, m_Asset = Load(name, type) }; }
+
+        // The bundle's assets can no longer be loaded; those loaded stay.
+        public void Unload(bool unloadAllLoadedObjects) { m_Assets = null; }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
-        public Object asset { get { return null; } }
+        internal Object m_Asset;
+        public Object asset { get { return m_Asset; } }
     }
 }

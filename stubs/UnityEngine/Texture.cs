@@ -95,15 +95,21 @@ namespace UnityEngine
             for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
             s.Write(head, 0, 8);
             s.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFFu;
-            for (int i = 4; i < 8 + data.Length; i++)
+            var tail = new byte[4];
+            WriteBE(tail, 0, (int)~Crc(Crc(0xFFFFFFFFu, head, 4, 8), data, 0, data.Length));
+            s.Write(tail, 0, 4);
+        }
+
+        // The CRC-32 register (zlib's polynomial) carried over bytes [start, end); the caller starts
+        // it at 0xFFFFFFFF and inverts the result.
+        internal static uint Crc(uint crc, byte[] b, int start, int end)
+        {
+            for (int i = start; i < end; i++)
             {
-                crc ^= i < 8 ? head[i] : data[i - 8];
+                crc ^= b[i];
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
             }
-            var tail = new byte[4];
-            WriteBE(tail, 0, (int)~crc);
-            s.Write(tail, 0, 4);
+            return crc;
         }
     }
 

@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine (UnityEngine.dll): WWW over http(s):// (HttpClient) and file://,
-// and WWWForm.
+// Stand-in of the Unity engine (UnityEngine.dll): WWW over http(s):// (HttpClient, which takes the
+// HTTP proxy from the environment) and file://, its bundle cache, and WWWForm.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,8 +33,35 @@ namespace UnityEngine
         WWW(string url, HttpContent post)
         {
             m_Url = url;
-            m_Task = Task.Run(() => Fetch(post));
+            m_Task = Task.Run(async () => { await Fetch(post); m_Done = true; });
         }
+
+        // Unity's cache: a bundle kept for this URL and version is read from the disk, not downloaded,
+        // while its CRC is the one asked for (0: any); a download whose CRC is another is refused.
+        WWW(string url, int version, uint crc)
+        {
+            m_Url = url;
+            string file = Path.Combine(EngineHost.TemporaryCachePath, "AssetBundles", Crc32(Encoding.UTF8.GetBytes(url)).ToString("x8") + "_" + version);
+            m_Task = Task.Run(async () =>
+            {
+                byte[] kept = File.Exists(file) ? File.ReadAllBytes(file) : null;
+                if (kept != null && (crc == 0 || Crc32(kept) == crc)) m_Bytes = kept;
+                else
+                {
+                    await Fetch(null);
+                    if (m_Error == null && crc != 0 && Crc32(m_Bytes) != crc)
+                        m_Error = "CRC Mismatch. Provided " + crc + ", calculated " + Crc32(m_Bytes) + " from data. Will not load AssetBundle '" + url + "'";
+                    if (m_Error == null)
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(file));
+                        File.WriteAllBytes(file, m_Bytes);
+                    }
+                }
+                m_Done = true;
+            });
+        }
+
+        static uint Crc32(byte[] b) { return ~Texture2D.Crc(0xFFFFFFFFu, b, 0, b.Length); }
 
         async Task Fetch(HttpContent post)
         {
@@ -57,7 +84,6 @@ namespace UnityEngine
             }
             catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
             if (m_Bytes == null) m_Bytes = new byte[0];
-            m_Done = true;
         }
 
         // "file:///abs/path" or "file://C:/..." (and a plain rooted path); null for other schemes.
@@ -73,7 +99,7 @@ namespace UnityEngine
             return Path.IsPathRooted(url) ? url : null;
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
+        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url, version, crc); }
 
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
@@ -89,8 +115,7 @@ namespace UnityEngine
             }
         }
 
-        // The host supplies no bundle.
-        public AssetBundle assetBundle { get { return null; } }
+        public AssetBundle assetBundle { get { return error == null ? AssetBundle.FromBytes(bytes) : null; } }
 
         public Texture2D texture
         {

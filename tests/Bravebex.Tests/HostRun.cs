@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -20,6 +21,7 @@ public static class HostRun
     static bool s_SignedInOnce;
 
     public static Game Game { get { Start(); return s_Server.Game; } }
+    public static Server Server { get { Start(); return s_Server; } }
 
     static int FreePort()
     {
@@ -38,6 +40,7 @@ public static class HostRun
         int http = FreePort(), tcp = FreePort();
         s_Url = "http://127.0.0.1:" + http;
         s_Server = Server.Start(http, tcp, "1.0.0");
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + s_Server.ProxyPort); // the run's setting for the launcher's addresses
         Scenes.ToolHttpPort = http; Scenes.ToolTcpPort = tcp; // the tools' scenes point at this server
         string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
         Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
