@@ -33,7 +33,7 @@ public class BattleFlowTests
         Tap(path);
     }
 
-    static void Open(int field)
+    internal static void Open(int field)
     {
         Wait(1);
         TapShown(Pm + "HomePage/BattleFinite");
@@ -43,7 +43,7 @@ public class BattleFlowTests
     }
 
     // The field's fight, once its entrance has played.
-    static void Fight()
+    internal static void Fight()
     {
         Assert.True(Until(() => Application.loadedLevelName == "MainGame" && SceneManager.Instance != null && SceneManager.Instance.IsEntranceCompleted(), 30));
     }

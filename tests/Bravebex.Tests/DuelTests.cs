@@ -21,14 +21,6 @@ public class DuelTests
         return duel;
     }
 
-    static void Load(string scene)
-    {
-        Assert.NotNull(Game);
-        Program.Command("load " + scene);
-        Wait(0.1);
-        Assert.Equal(scene, Application.loadedLevelName);
-    }
-
     // The opponent's charge is parried into a duel that the HUD's sweep presses take part in, damage
     // falls by the game's rules, a fallen knight brings in the next against the opponent as it was
     // left, and the duel is fought with the buttons to its win or loss.

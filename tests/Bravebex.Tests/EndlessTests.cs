@@ -23,11 +23,6 @@ public class EndlessTests
         Assert.True(Until(() => Shown(Tile(1) + "Buy"), 10));
     }
 
-    static bool InFight()
-    {
-        return Application.loadedLevelName == "MainGame" && SceneManager.Instance != null && SceneManager.Instance.IsEntranceCompleted();
-    }
-
     // A random prop and a traded one go into the run as buffs; the first level is the first split's
     // and, its boss beaten, the next is the second split's; death ends the run; the summary uses the
     // props up, uploads the score and shows the rival overtaken; the ranking then shows the score.
@@ -44,7 +39,7 @@ public class EndlessTests
         Assert.True(Until(() => Text(Tile(1) + "CountFrame/Count") == "1", 5));
         Assert.Equal(500, p.Coins);
         Tap(Props + "Enter");
-        Assert.True(Until(InFight, 30));
+        BattleFlowTests.Fight();
         Assert.IsType<SceneManagerInfinite>(SceneManager.Instance);
         Assert.True(BattleFlowTests.Play(() => CharacterController2D.Instance.GetBuffPool().Buff.Summary.ExtraScoreRatio == 0.2f, 3));
         Assert.Equal("Normal_1", SceneManager.Instance.m_SceneLevel.name);
@@ -92,11 +87,7 @@ public class EndlessTests
         typeof(AccountLobbyPage).GetField("_AnnouncementDisplayed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         SignIn("远行者", 1000, 100, 10, x => x.FieldStars[101003] = 3);
         Assert.True(File.Exists(IndirectReference.GetSplitBundlesFileInfoPath()));
-        Wait(1);
-        Tap(Pm + "HomePage/BattleFinite");
-        Tap(Pm + "BattleSelectPage/Tabs/Hard");
-        Tap(Pm + "BattleSelectPage/Hard/Chapter/102001");
-        Assert.True(Until(() => Shown(Detail + "Start"), 10));
+        BattleFlowTests.Open(102001);
         Tap(Detail + "Start");
         Assert.True(Until(() => Shown(Download + "Download"), 5));
         Tap(Download + "Close");
@@ -109,9 +100,8 @@ public class EndlessTests
         Assert.True(File.Exists(IndirectReference.GetSplitBundlesFilePath()));
         Tap(Download + "Complete");
         Tap(Detail + "Start");
-        Assert.True(Until(() => Shown(Pm + "BattleConfirmPage/Continue"), 5));
-        Tap(Pm + "BattleConfirmPage/Continue");
-        Assert.True(Until(InFight, 30));
+        BattleFlowTests.TapShown(Pm + "BattleConfirmPage/Continue");
+        BattleFlowTests.Fight();
         Tap("UI Game/HUD/Pause");
         Tap("UI Game/HUD/PauseWindow/Container/Quit");
         Assert.True(Until(() => Shown(Pm + "BattleSelectPage/Hard/Chapter/102001"), 20));

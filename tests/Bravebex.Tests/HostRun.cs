@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using GameServer;
 using UnityEngine;
+using Xunit;
 
 // The host's scenes against the stand-in server, driven as a player drives them. One server and
 // one host serve the whole test run (the game's state is static, as in the app); each SignIn is a
@@ -68,6 +69,15 @@ public static class HostRun
     }
 
     public static void Wait(double seconds) { Until(() => false, seconds); }
+
+    // A scene loaded by name, as the host's `load` does.
+    public static void Load(string scene)
+    {
+        Start();
+        Program.Command("load " + scene);
+        Wait(0.1);
+        Assert.Equal(scene, Application.loadedLevelName);
+    }
 
     public static string Text(string path)
     {

@@ -51,7 +51,7 @@ public class PvpTests
             Assert.True(Until(() => p.PvpRecords.Count == 1 && Text(Match + "Opponent/PlayerName") == p.PvpRecords[0].OppoNickName, 10));
             RspPvpPack.Record rec = p.PvpRecords[0];
             Assert.Equal(1500, p.Coins);
-            Assert.True(Until(() => Application.loadedLevelName == "MainGame" && SceneManager.Instance != null && SceneManager.Instance.IsEntranceCompleted(), 30));
+            BattleFlowTests.Fight();
             Assert.True(BattleFlowTests.Play(() => Shown(Hud + "GameOver/Window/Again"), 120));
             Wait(0.5); // the window wakes (its Start) a frame after it shows
             Tap(Hud + "GameOver/Window/Again");

@@ -27,7 +27,7 @@ public class TrainingTests
         Assert.Equal("今日剩余1次", Text(Chapter + "ChanceLeft"));
         Tap(Chapter + "Field0");
         TapShown(Pm + "BattleDetailPage/Start");
-        Assert.True(Until(() => Application.loadedLevelName == "MainGame" && SceneManager.Instance != null && SceneManager.Instance.IsEntranceCompleted(), 30));
+        Fight();
         Assert.Equal(SceneMode.eCoinTraining, RootScene.CurrentSceneMode);
         Assert.True(Play(() => Shown(Hud + "TimesUp/Type1"), 20, "Right/Sweep"));
         Assert.True(Play(() => Shown(Hud + "Summary/OK") && !Shown(Hud + "Summary/Waiting"), 5));
