@@ -26,7 +26,7 @@ static partial class Scenes
         var prefabs = C<PKKnightVO>("SceneManager", "knightsPrefab", new[] { DuelKnight() }, "bossPrefab", new[] { Opponent() });
         const string P = HUD + "Prompts/";
         C<SceneManagerPvP>("SceneManager", "levelSplits", new SceneManagerPvP.LevelSplit { Candidates = new List<IndirectReference> { Resource("Duel/Level", DuelLevel(prefabs.bossPrefab)) } },
-            "m_TransitionEffect", Transition(), "m_GameBegin", Prompt("Begin", "决斗开始"), "m_GameRound", Prompt("Round", "回合"), "m_roundLabel", Lbl(P + "Round/Number"),
+            "m_TransitionEffect", Transition(D), "m_GameBegin", Prompt("Begin", "决斗开始"), "m_GameRound", Prompt("Round", "回合"), "m_roundLabel", Lbl(P + "Round/Number"),
             "winRound", Prompt("WinRound", "本回合胜"), "loseRound", Prompt("LoseRound", "本回合负"), "m_GameWin", Prompt("Win", "胜利"), "m_GameLose", Prompt("Lose", "失败"));
         foreach (var root in new[] { "~/Battle", "~/Duel", "Game", "RootCamera", "UI Game", "SceneManager" }) Serialized(Obj(root));
     }
@@ -183,12 +183,12 @@ static partial class Scenes
         return Obj(L);
     }
 
-    // The transition between rounds: it swaps the level halfway through its clip.
-    static SceneTransition Transition()
+    // The transition between rounds (or an endless run's levels): it swaps the level halfway through its clip.
+    static SceneTransition Transition(string root)
     {
-        Model(D + "Transition", Controller(new[] { St("Play", 1f, false, null, 0, Ev("Transits", 0.5f)) }), false);
-        C<Poolable>(D + "Transition", "m_AutoDestroy", true, "m_AutoDestroyTime", 1.5f);
-        return C<SceneTransition>(D + "Transition");
+        Model(root + "Transition", Controller(new[] { St("Play", 1f, false, null, 0, Ev("Transits", 0.5f)) }), false);
+        C<Poolable>(root + "Transition", "m_AutoDestroy", true, "m_AutoDestroyTime", 1.5f);
+        return C<SceneTransition>(root + "Transition");
     }
 
     // The controls test: the fight's hero, as the scene holds its prefab, in a level whose goblins

@@ -60,7 +60,7 @@ static partial class Scenes
         // The props store before a run: a tile a trade of store 50005 (the random prop or a prop), whose count pops when bought.
         var tile = Fill(C<PropStoreItemCtrl>("~/PropStoreItem", "m_TipsMessage", "购买成功", "m_Count", Lbl("~/PropStoreItem/CountFrame/Count")));
         C<TweenScale>("~/PropStoreItem/CountFrame");
-        if (Obj("~/PropStoreItem/Buy").GetComponent<UIButton>() == null) Tap("~/PropStoreItem/Buy", tile, "OnButtonBuy"); // the prefab stays from the scene's last build
+        Tap("~/PropStoreItem/Buy", tile, "OnButtonBuy");
         var props = Page<InfinitePropsPage>("InfinitePropsPage", "m_ItemPrefab", tile, "m_Container", C<UIGrid>(P + "Grid"));
         Tap(P + "Enter", props, "OnEnterLevel");
         Go(P + "Back", Return.Return);
@@ -103,9 +103,7 @@ static partial class Scenes
             new SceneManagerInfinite.LevelSplit { Start = 0, End = 1, Candidates = levels.Take(1).ToList() },
             new SceneManagerInfinite.LevelSplit { Start = 2, End = -1, Candidates = levels.Skip(1).ToList(), Weights = new List<float> { 1f, 1f } },
         };
-        Model(B + "Transition", Controller(new[] { St("Transit", 1f, false, null, 0, Ev("Transits", 0.5f)) }), false);
-        C<Poolable>(B + "Transition", "m_AutoDestroy", true, "m_AutoDestroyTime", 1.5f);
-        Set(C<SceneManagerInfinite>(B + "SceneManagerInfinite"), "m_LevelSplits", splits, "m_TransitionEffect", C<SceneTransition>(B + "Transition"));
+        Set(C<SceneManagerInfinite>(B + "SceneManagerInfinite"), "m_LevelSplits", splits, "m_TransitionEffect", Transition(B));
         C<PropBuffItemUser>(B + "SceneManagerInfinite");
 
         const string S = HUD + "SummaryInfinite/";

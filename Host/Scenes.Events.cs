@@ -18,7 +18,7 @@ static partial class Scenes
         C<UIPanel>(MB + "System", "depth", 1); C<UIPanel>(MB + "Friend", "depth", 1);
         Btn(MB + "ReadAll", box, "OnReadAllSystemMails");
         Btn(MB + "ReadAllFriend", box, "OnReadAllFriendMails");
-        var view = Page<MailViewPage>("MailViewPage", "m_ModelList", Gift(Pg + "MailViewPage/Rewards"), "m_MailHasBeenRead", "邮件已读",
+        var view = Page<MailViewPage>("MailViewPage", "m_ModelList", ModelList(Pg + "MailViewPage/Rewards"), "m_MailHasBeenRead", "邮件已读",
             "m_KeyNumberExceedLimit", "钥匙已达上限", "m_TakeKeyGiftNumberExceedLimit", "今日收取钥匙已达上限");
         Btn(Pg + "MailViewPage/OK", view, "OnButtonClicked");
         Btn(Pg + "MailViewPage/Cancel", view, "OnButtonCancel");
@@ -26,7 +26,7 @@ static partial class Scenes
 
         var tasks = Page<TaskPage>("TaskPage", "m_TaskItemPrefab", "~/TaskItem", "m_Tabs", new[] { Tab(T + "DailyTab", T + "Daily"), Tab(T + "LongTermTab", T + "LongTerm") },
             "m_DailyGrid", T + "Daily/Grid", "m_LongTermGrid", T + "LongTerm/Grid");
-        Page<TaskCompletePage>("TaskCompletePage", "m_ModelList", Gift(Pg + "TaskCompletePage/Rewards"));
+        Page<TaskCompletePage>("TaskCompletePage", "m_ModelList", ModelList(Pg + "TaskCompletePage/Rewards"));
         Go(Pg + "TaskCompletePage/OK", RedirectButton.Mode.Return);
 
         var sign = Page<SignGiftPage>("SignGiftPage", "m_AlignerPrefabGo", "~/SignAligner", "m_ItemPrefabGo", "~/SignGiftItem", "m_TileFormat", "{0}签到",
@@ -54,13 +54,13 @@ static partial class Scenes
         var mail = Fill(C<MailItemCtrl>("~/MailItem", "m_InHour", "一小时内", "m_Today", "今天", "m_NDayAgo", "{0}天前", "m_NWeekAgo", "{0}周前"));
         Btn("~/MailItem", mail, "OnViewMail");
         Btn("~/MailItem/MarkAsRead", mail, "OnMarkAsRead");
-        var task = Fill(C<TaskItemCtrl>("~/TaskItem", "m_ModelListCtrl", Gift("~/TaskItem/Rewards")));
+        var task = Fill(C<TaskItemCtrl>("~/TaskItem", "m_ModelListCtrl", ModelList("~/TaskItem/Rewards")));
         Btn("~/TaskItem/ButtonClaim", task, "OnButtonClaimClicked");
         C<UIGrid>("~/SignAligner", "maxPerLine", 7);
         Lbl("~/SignGiftItem/Received", "已领取"); Lbl("~/SignGiftItem/Pending", "可领取");
         Btn("~/SignGiftItem", Fill(C<SignGiftItemCtrl>("~/SignGiftItem", "m_TipsFormat", "获得{0} x{1}", "m_Received", "~/SignGiftItem/Received", "m_Pending", "~/SignGiftItem/Pending")), "OnTakeGift");
         Lbl("~/KaiFuRewardItem/State0", "明日可领"); Lbl("~/KaiFuRewardItem/State1", "已领取");
-        Fill(C<KaiFuRewardItemCtrl>("~/KaiFuRewardItem", "m_ModelListCtrl", Gift("~/KaiFuRewardItem/Rewards"), "m_State0", "~/KaiFuRewardItem/State0", "m_State1", "~/KaiFuRewardItem/State1"));
+        Fill(C<KaiFuRewardItemCtrl>("~/KaiFuRewardItem", "m_ModelListCtrl", ModelList("~/KaiFuRewardItem/Rewards"), "m_State0", "~/KaiFuRewardItem/State0", "m_State1", "~/KaiFuRewardItem/State1"));
         Obj("~/CollectableEffect");
 
         const string A = "~/ActivityPage/";
@@ -68,7 +68,7 @@ static partial class Scenes
         C<UIGrid>(A + "Tabs");
         const string F = A + "FirstRecharge/";
         Lbl(F + "CanGet", "可领取"); Lbl(F + "AlreadyGet", "已领取"); C<UISprite>(F + "GetAward/Green", "spriteName", "Button_Green"); C<UISprite>(F + "GetAward/Gray", "spriteName", "Button_Gray");
-        var detail = Fill(C<ActivityDetailCtrl>(A + "FirstRecharge", "m_ModelList", Gift(F + "Rewards"), "m_JinBian", "~/CollectableEffect",
+        var detail = Fill(C<ActivityDetailCtrl>(A + "FirstRecharge", "m_ModelList", ModelList(F + "Rewards"), "m_JinBian", "~/CollectableEffect",
             "m_LabelCanGet", F + "CanGet", "m_LabelAlreadyGet", F + "AlreadyGet", "m_SpriteButtonGreen", F + "GetAward/Green", "m_SpriteButtonGray", F + "GetAward/Gray"));
         Btn(F + "GetAward", detail, "FuncGetAward");
         Btn(F + "Recharge", detail, "FuncGotoStore");
@@ -76,12 +76,12 @@ static partial class Scenes
         VipGiftPages();
         var vip = C<VipGiftPage>(A + "VipGift");
         C<UIPanel>(A + "VipGift", "depth", 1); C<UIPanel>(A + "VipDetail", "depth", 1); // panels inside the page's
-        Fill(C<RewardActivityItemCtrl>("~/RewardActivityItem", "m_ModelListCtrl", Gift("~/RewardActivityItem/Rewards"), "m_TipsClaimed", "已经领取"));
+        Fill(C<RewardActivityItemCtrl>("~/RewardActivityItem", "m_ModelListCtrl", ModelList("~/RewardActivityItem/Rewards"), "m_TipsClaimed", "已经领取"));
         Btn("~/RewardActivityItem/ButtonClaim", C<RewardActivityItemCtrl>("~/RewardActivityItem"), "OnButtonClaimClicked");
         Btn("~/RewardActivityItem/ButtonClaimed", C<RewardActivityItemCtrl>("~/RewardActivityItem"), "OnButtonClaimedClicked");
         Lbl("~/RewardActivityItem/ButtonClaimed/Label", "已领取");
-        Fill(C<CollectActivityItemCtrl>("~/CollectActivityItem", "m_ModelListCtrl", Gift("~/CollectActivityItem/Rewards"),
-            "m_CollectListCtrl", Gift("~/CollectActivityItem/Collect"), "m_TipsClaimed", "已经领取"));
+        Fill(C<CollectActivityItemCtrl>("~/CollectActivityItem", "m_ModelListCtrl", ModelList("~/CollectActivityItem/Rewards"),
+            "m_CollectListCtrl", ModelList("~/CollectActivityItem/Collect"), "m_TipsClaimed", "已经领取"));
         Btn("~/CollectActivityItem/ButtonClaim", C<CollectActivityItemCtrl>("~/CollectActivityItem"), "OnButtonClaimClicked");
         var page = Fill(C<ActivityPage>("~/ActivityPage", "m_FirstRechangeRewardPage", detail, "m_VipGiftPage", vip,
             "m_Tabs", new[] { Tab(A + "Tabs/FirstRecharge", detail), Tab(A + "Tabs/VipGift", vip), Tab(A + "Tabs/Reward", C<QsElementContainer>(A + "Reward")),

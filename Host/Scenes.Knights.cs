@@ -113,7 +113,7 @@ static partial class Scenes
         Set(C<PageManager>(PM), "m_GlobalUIEffectCtrl", Fill(C<GlobalUIEffectCtrl>("UI Root/GlobalUIEffect", "m_PageManager", PM,
             "m_AbilityEffect", effect, "m_AbilityEffectText", "~/AbilityText")));
 
-        const string K = Pg + "KnightSelectPage/", I = Pg + "KnightInfoPage/", D = I + "Details/", E = I + "Equips/", G = I + "Gems/", P = Pg + "PetInfoPage/";
+        const string I = Pg + "KnightInfoPage/", D = I + "Details/", E = I + "Equips/", G = I + "Gems/", P = Pg + "PetInfoPage/";
         var knights = SelectPage<KnightSelectPage>("KnightSelectPage", State.KnightSelect);
         Set(knights, "MSG_TIP_UNLOCK", "通关{0}后解锁", "m_KnightCountText", "已拥有骑士 {0}");
         var pets = SelectPage<PetSelectPage>("PetSelectPage", State.PetSelect);

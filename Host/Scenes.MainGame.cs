@@ -37,8 +37,7 @@ static partial class Scenes
         int pets = FendaTix.ModelHub.Ins.GetModels<FendaTix.PetModel>().Select(k => k.InGameID + 1).DefaultIfEmpty(1).Max();
         C<RootScene>("Root", "m_PlayerList", Enumerable.Repeat(player, knights).ToArray(), "m_PetList", Enumerable.Repeat(pet, pets).ToArray(),
             "m_SceneManagerFinite", SceneManagerPrefab<SceneManagerFinite>("SceneManagerFinite"), "m_SceneManagerInfinite", SceneManagerPrefab<SceneManagerInfinite>("SceneManagerInfinite"),
-            "m_BattleNormalLevels", levels("Normal"), "m_BattleHardLevels", levels("Hard"), "m_CoinTrainingLevels", new List<IndirectReference>(),
-            "m_GemTrainingLevels", new List<IndirectReference>(), "m_EquipTrainingLevels", new List<IndirectReference>(), "m_LoadingUI", "~/LoadingUI");
+            "m_BattleNormalLevels", levels("Normal"), "m_BattleHardLevels", levels("Hard"), "m_LoadingUI", "~/LoadingUI");
         Set(C<SceneManagerFinite>(B + "SceneManagerFinite"), "m_LevelSequence", new List<IndirectReference>(), "m_ExitStory", Story("ExitStory", 1.5f, Ev("ShowSummaryWindow", 1f)));
         EndlessGame();
         FirstBattleGuide();

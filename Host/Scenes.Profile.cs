@@ -11,7 +11,7 @@ static partial class Scenes
             A = Pg + "AccountManagePage/", B = Pg + "BindingAccountPage/", X = Pg + "ChangeAccountPage/";
         var setting = Page<SystemSettingPage>("SystemSettingPage", "m_MusicOnOffButton", Switch(S + "Music"), "m_VibrationButton", Switch(S + "Vibration"),
             "m_MessagePushButton", Switch(S + "MessagePush"), "m_BestGraphicsButton", Switch(S + "BestGraphics"), "m_BatterySavingButton", Switch(S + "BatterySaving"),
-            "m_WaitingForDevelopment", "敬请期待", "m_CGName", "CG.mp4");
+            "m_WaitingForDevelopment", "敬请期待", "m_CGName", CG);
         Btn(S + "CG", setting, "OnPlayCG"); Btn(S + "Feedback", setting, "OnFeedback"); Btn(S + "Logout", setting, "OnLogout");
         Set(home.m_Setting, "m_RedirectTo", setting);
 

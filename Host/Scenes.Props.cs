@@ -98,6 +98,6 @@ static partial class Scenes
         Go(K + "Close", Return.Return);
 
         // A lottery reward's tile shows the item's info when touched.
-        if (Obj("~/RewardItem").GetComponent<UIButton>() == null) Btn("~/RewardItem", C<LotteryRewardItemCtrl>("~/RewardItem"), "OnRewordClicked");
+        Btn("~/RewardItem", C<LotteryRewardItemCtrl>("~/RewardItem"), "OnRewordClicked");
     }
 }

@@ -22,7 +22,7 @@ static partial class Scenes
         var lottery = new StorePage.LotteryInfo { ItemPrefabs = new[] { Fill(C<LotteryStoreItemCtrl>("~/LotteryItem", "m_FreeDrawText", "免费",
             "m_FreeTicketText", "免费", "m_FreeTicketTimerFormat", "{0}后免费", "m_OutOfFreeTicketsToday", "今日免费次数已用完")) }, ItemContainer = C<UIGrid>(S + "Lottery/Grid") };
         var item = Fill(C<StoreItemCtrl>("~/StoreItem"));
-        if (Obj("~/StoreItem/Buy").GetComponent<UIButton>() == null) Btn("~/StoreItem/Buy", item, "OnClickBuy"); // the prefab stays from the scene's last build
+        Btn("~/StoreItem/Buy", item, "OnClickBuy");
         string[] tabs = { "Lottery", "Key", "Coin", "Diamond", "Item" };
         int[] stores = { 0, 50002, 50003, 50004, 50001 };
         var views = new StorePage.StoreInfo[4];
@@ -63,7 +63,7 @@ static partial class Scenes
             C<UISprite>(P + "/LabelText/VFlag"); C<UISprite>(P + "/SaleInfo/VFlag");
             Btn(P + "/ButtonBuy", vip, "FuncCheckBuyGift");
             levels[i] = Obj(P);
-            gifts[i] = Gift(P + "/Gift");
+            gifts[i] = ModelList(P + "/Gift");
         }
         Set(vip, "VipPages", levels, "m_ModelList", gifts);
         Btn(V + "Prev", vip, "OnMovePreLevel"); Btn(V + "Next", vip, "OnMoveNextLevel"); Btn(V + "Recharge", vip, "FuncGotoStore");
@@ -74,8 +74,6 @@ static partial class Scenes
         var exchange = Page<ExchangePage>("ExchangePage", "m_InputName", C<UIInput>(E + "Input", "characterLimit", 8, "label", Lbl(E + "Input/Label")),
             "m_CodeEmpty", "请输入8位礼品码", "m_CodeUesd", "该礼品码已使用", "m_CodeInvalid", "礼品码无效");
         Btn(E + "OK", exchange, "OnExchangeClicked"); Go(E + "Back", RedirectButton.Mode.Return);
-        foreach (var b in new[] { "MusicOnOffButton", "VibrationButton", "MessagePushButton", "BestGraphicsButton", "BatterySavingButton" })
-            C<UIToggle>(Pg + "SystemSettingPage/" + b);
         Page<SystemSettingPage>("SystemSettingPage", "m_Exchange", Obj(Pg + "SystemSettingPage/Exchange"));
         Set(Go(Pg + "SystemSettingPage/Exchange"), "m_RedirectTo", exchange);
     }
@@ -85,22 +83,14 @@ static partial class Scenes
     static void VipGiftPages()
     {
         const string G = "~/ActivityPage/VipGift/", D = "~/ActivityPage/VipDetail/", P = "~/VipGiftGrid/";
-        var grid = Fill(C<VipGiftGridPage>("~/VipGiftGrid", "m_ModelList", Gift(P + "Gift")));
-        if (Obj(P + "GetAward").GetComponent<UIButton>() == null)
-            Set(grid, "btn_Recharge", Btn(P + "Recharge", grid, "FuncGotoStore"), "btn_GetAward", Btn(P + "GetAward", grid, "FuncCheckBuyGift"));
+        var grid = Fill(C<VipGiftGridPage>("~/VipGiftGrid", "m_ModelList", ModelList(P + "Gift")));
+        Set(grid, "btn_Recharge", Btn(P + "Recharge", grid, "FuncGotoStore"), "btn_GetAward", Btn(P + "GetAward", grid, "FuncCheckBuyGift"));
         C<UIPanel>(G + "Scroll", "depth", 1); C<SpringPanel>(G + "Scroll");
         var gifts = Page<VipGiftPage>("~/ActivityPage/VipGift", "m_ScrollView", C<UIScrollView>(G + "Scroll"), "m_grid", C<UIGrid>(G + "Scroll/Grid", "cellWidth", 600f),
             "m_VipGridPagePrefab", grid.gameObject);
         Set(gifts, "btn_MoveLeft", Btn(G + "Left", gifts, "FuncMoveLeft"), "btn_MoveRight", Btn(G + "Right", gifts, "FuncMoveRight"));
-        var detail = Page<VipDetailCtrl>("~/ActivityPage/VipDetail", "m_ModelList", Gift(D + "Gift"));
+        var detail = Page<VipDetailCtrl>("~/ActivityPage/VipDetail", "m_ModelList", ModelList(D + "Gift"));
         Set(detail, "btn_Recharge", Btn(D + "Recharge", detail, "FuncGotoStore"), "btn_GetAward", Btn(D + "GetAward", detail, "FuncGetAward"),
             "btn_MoveLeft", Btn(D + "Left", detail, "FuncMoveLeft"), "btn_MoveRight", Btn(D + "Right", detail, "FuncMoveRight"));
-    }
-
-    // A list of items (a VIP gift): a grid of item cells made from the cell prefab.
-    static ModelListCtrl Gift(string path)
-    {
-        var cell = Fill(C<ModelItemCtrl>("~/ModelItem"));
-        return C<ModelListCtrl>(path, "m_GridGo", C<UIGrid>(path + "/Grid").gameObject, "m_PropItemPrefab", cell.gameObject);
     }
 }

@@ -3,7 +3,7 @@
 // the controls the stories point at; in MainGame the guided first battle's level (field 101001,
 // level Normal_0: its entrance, a brute with a check point before it and the break's trigger);
 // in MainUI the trigger of the home page's guide stories with the re-entries that lead to their
-// pages, the field guide of 101002 and the settings page's CG, which the first scene plays on the first start.
+// pages and the field guide of 101002; the first scene's CG, which it plays on the first start.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -62,10 +62,6 @@ static partial class Scenes
             HomeGuide(S + "TrainingGuide", 2, "TrainingModePage", new MainUIStoryEvent.TriggerConditons { CompleteStorylFieldID = 1 }),
         }, "m_ReEntryList", new List<MainUIStoryReEntry> { Guide<MainUIStoryReEntry>(S + "TrainingReEntry", false, "UIPage", new MainUIStoryEvent.PageItem { name = "TrainingModePage" }) });
         Set(C<BattleFieldCtrl>(BS + "Normal/Chapter/101002"), "m_Story", Guide<MainUIStory>(S + "FieldGuide", false, "m_StoryFieldID", 3));
-        var settings = C<SystemSettingPage>(Pg + "SystemSettingPage", "m_CGName", CG);
-        Btn(Pg + "SystemSettingPage/PlayCG", settings, "OnPlayCG");
-        Lbl(Pg + "SystemSettingPage/PlayCG/Label", "播放动画");
-        Set(C<RedirectButton>(Pg + "HomePage/Setting"), "m_RedirectTo", settings);
     }
 
     // The game's CG (a movie; its art is not shipped): the first scene plays it on the first start.

@@ -91,7 +91,7 @@ public class StoryTests
         Assert.Equal("CG.mp4", EngineHost.PlayedMovies.FirstOrDefault());
         int played = EngineHost.PlayedMovies.Count;
         Tap(Pm + "HomePage/Setting");
-        TapShown(Pm + "SystemSettingPage/PlayCG");
+        TapShown(Pm + "SystemSettingPage/CG");
         Assert.Equal(played + 1, EngineHost.PlayedMovies.Count);
         Assert.Equal("CG.mp4", EngineHost.PlayedMovies.Last());
     }
