@@ -65,7 +65,7 @@ namespace GameServer
             string[] groups = text.Split(',');
             for (int g = 0; g < groups.Length; g++)
             {
-                int key = Cell(field, 0) * 100 + g, fails, roll = Random.Next(100);
+                int key = Cell(field, 0) * 100 + g, fails, roll = s_Random.Next(100);
                 player.DropFails.TryGetValue(key, out fails);
                 bool dropped = false;
                 foreach (string candidate in groups[g].Split('|'))
@@ -78,16 +78,6 @@ namespace GameServer
                 player.DropFails[key] = dropped ? 0 : fails + 1;
             }
             return got;
-        }
-
-        static readonly Random Random = new Random();
-
-        void Give(int id, int count)
-        {
-            if (id == 10001) player.Coins += count;
-            else if (id == 10002) player.Diamonds += count;
-            else if (id == 10004) player.Keys += count;
-            else { int n; player.Props[id] = (player.Props.TryGetValue(id, out n) ? n : 0) + count; }
         }
 
         [Answers(PackDefine.REQ_BATTLE_SYNCDATA)]
@@ -151,7 +141,7 @@ namespace GameServer
             var drops = up.Stars > 0 ? Drops(field) : new List<KeyValuePair<int, int>>();
             drops.AddRange((up.ChestsPicked ?? new int[0]).Where(id => Tables.Row("ComPropModel", id) != null).Select(id => new KeyValuePair<int, int>(id, 1))); // a chest picked up holds its prop
             if (up.Stars > 0) Played(field, 1);
-            foreach (var d in drops) Give(d.Key, d.Value);
+            foreach (var d in drops) player.Give(d.Key, d.Value);
             var r = (RspBattlePack.RspUploadGameData)rsp;
             r.TreasureIds = drops.Select(d => d.Key).ToArray();
             r.TreasureCounts = drops.Select(d => d.Value).ToArray();
@@ -179,7 +169,7 @@ namespace GameServer
             r.Coin = drops.Where(d => d.Key == 10001).Sum(d => d.Value);
             drops.RemoveAll(d => d.Key == 10001);
             player.Coins += r.Coin;
-            foreach (var d in drops) Give(d.Key, d.Value);
+            foreach (var d in drops) player.Give(d.Key, d.Value);
             r.TreasureIds = drops.Select(d => d.Key).ToArray();
             r.TreasureCounts = drops.Select(d => d.Value).ToArray();
             Console.WriteLine("sweep " + w.SceneID + " x" + w.SwipTimes + ": " + r.Coin + " coins, drops " + string.Join(",", drops.Select(d => d.Key + ":" + d.Value)));

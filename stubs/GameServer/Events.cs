@@ -20,17 +20,15 @@ namespace GameServer
         // A reward as the client adds it: currencies to their counters, anything else to the props.
         public void AddReward(int id, int count)
         {
-            if (id == 10001) Coins += count;
-            else if (id == 10002) Diamonds += count;
-            else if (id == 10004) Keys += count;
-            else { int n; Props.TryGetValue(id, out n); if (n + count > 0) Props[id] = n + count; else Props.Remove(id); }
+            Give(id, count);
+            int n;
+            if (Props.TryGetValue(id, out n) && n <= 0) Props.Remove(id);
         }
     }
 
     public static class Events
     {
         public static int Now { get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
-        public static int Today { get { return Now / 86400; } }
 
         // The mail the server starts the returning player with (Type: 0 announcement, 1 system, 2 friend).
         public static RspMailPack.MailInfo[] FirstMails()
@@ -54,12 +52,6 @@ namespace GameServer
         public static RspSignInPack.SignInInfo SignInGift(int day)
         {
             return new RspSignInPack.SignInInfo { RewardId = day % 2 == 0 ? 10001 : 10002, RewardCnt = (day % 2 == 0 ? 500 : 10) * (day / 7 + 1), CntMulti = 1 };
-        }
-
-        // "id:count" pairs split by sep; "$" or "" is none.
-        public static List<int[]> Rewards(string cell, char sep)
-        {
-            return cell.Split(sep).Where(s => s.Contains(":")).Select(s => s.Split(':').Select(int.Parse).ToArray()).ToList();
         }
 
         public static bool InDate(string[] row, int start)
@@ -119,7 +111,7 @@ namespace GameServer
         bool TaskDone(string[] row, bool longTerm)
         {
             int day;
-            return player.TasksDone.TryGetValue(int.Parse(row[0]), out day) && (longTerm || day == Events.Today);
+            return player.TasksDone.TryGetValue(int.Parse(row[0]), out day) && (longTerm || day == Game.Today);
         }
 
         [Answers(PackDefine.REQ_TASK_SYNCDATA)]
@@ -134,9 +126,10 @@ namespace GameServer
         {
             var bits = new sbyte[64];
             var rows = TaskRows(longTerm);
+            int first = rows.Min(x => int.Parse(x[0]));
             foreach (var row in rows.Where(x => TaskDone(x, longTerm)))
             {
-                int offset = int.Parse(row[0]) - rows.Min(x => int.Parse(x[0]));
+                int offset = int.Parse(row[0]) - first;
                 bits[offset / 8] |= (sbyte)(1 << (offset % 8));
             }
             return bits;
@@ -148,8 +141,8 @@ namespace GameServer
             var t = (ReqTaskPack.ReqTaskReward)req;
             var row = TaskRows(t.isTask).Find(x => x[0] == t.id.ToString());
             if (row == null || TaskDone(row, t.isTask)) { rsp.state = IxvaZo.QsError.DataConflict; return; }
-            foreach (var reward in Events.Rewards(row[7], ',')) player.AddReward(reward[0], reward[1]);
-            player.TasksDone[t.id] = Events.Today;
+            foreach (var reward in Game.Rewards(row[7])) player.AddReward(reward[0], reward[1]);
+            player.TasksDone[t.id] = Game.Today;
         }
 
         // The sign-in: one gift a day, in order, 30 in all; the main-line gift: one KaifuReward row a day.
@@ -158,18 +151,18 @@ namespace GameServer
         {
             var r = (RspSignInPack.RspSignInSyncData)rsp;
             r.NumReceived = player.SignInReceived;
-            r.NumDelivered = Math.Min(30, player.SignInReceived + (player.SignInDay == Events.Today ? 0 : 1));
+            r.NumDelivered = Math.Min(30, player.SignInReceived + (player.SignInDay == Game.Today ? 0 : 1));
             r.allSignIns = Enumerable.Range(0, 30).Select(Events.SignInGift).ToArray();
             r.curMainLineGift = MainLineGift();
-            r.NextSyncTime = (Events.Today + 1) * 86400;
+            r.NextSyncTime = (Game.Today + 1) * 86400;
         }
 
         RspSignInPack.MainLineGift MainLineGift()
         {
             var rows = Tables.Rows("KaifuReward");
             if (player.MainLineGift > rows.Count) return null;
-            var rewards = Events.Rewards(rows[player.MainLineGift - 1][1], '|');
-            return new RspSignInPack.MainLineGift { GiftId = player.MainLineGift, CanReceive = player.MainLineDay != Events.Today,
+            var rewards = Game.Rewards(rows[player.MainLineGift - 1][1], '|');
+            return new RspSignInPack.MainLineGift { GiftId = player.MainLineGift, CanReceive = player.MainLineDay != Game.Today,
                 RewardIds = rewards.Select(x => x[0]).ToArray(), RewardParams = rewards.Select(x => x[1]).ToArray() };
         }
 
@@ -177,11 +170,11 @@ namespace GameServer
         void SignInTakeGift(BasePack req, RspPack rsp)
         {
             var r = (RspSignInPack.RspSignInTakeGift)rsp;
-            if (player.SignInDay == Events.Today || player.SignInReceived >= 30) { rsp.state = IxvaZo.QsError.DataConflict; return; }
+            if (player.SignInDay == Game.Today || player.SignInReceived >= 30) { rsp.state = IxvaZo.QsError.DataConflict; return; }
             var gift = Events.SignInGift(player.SignInReceived);
             Give(player, new List<int[]> { new[] { gift.RewardId, gift.RewardCnt } }, out r.ids, out r.values);
             player.SignInReceived++;
-            player.SignInDay = Events.Today;
+            player.SignInDay = Game.Today;
         }
 
         [Answers(PackDefine.REQ_MAINLINE_TAKEGIFT)]
@@ -192,7 +185,7 @@ namespace GameServer
             if (gift == null || !gift.CanReceive || gift.GiftId != ((ReqSignInPack.ReqMainLineTakeGift)req).id) { rsp.state = IxvaZo.QsError.DataConflict; return; }
             Give(player, gift.RewardIds.Select((id, i) => new[] { id, gift.RewardParams[i] }).ToList(), out r.CurRewardIds, out r.CurRewardParams);
             player.MainLineGift++;
-            player.MainLineDay = Events.Today;
+            player.MainLineDay = Game.Today;
             r.nextMainLineGift = MainLineGift();
         }
 
@@ -204,7 +197,7 @@ namespace GameServer
                 int[] kept;
                 return player.ActivityProgress.TryGetValue(int.Parse(row[0]), out kept) ? kept : new[] { 0, 1 };
             }
-            var need = Events.Rewards(row[3], '|')[0];
+            var need = Game.Rewards(row[3], '|')[0];
             int held;
             player.Props.TryGetValue(need[0], out held);
             return new[] { Math.Min(held, need[1]), need[1] };
@@ -218,8 +211,8 @@ namespace GameServer
         [Answers(PackDefine.REQ_ACTIVITY_PROGRESS)]
         void ActivityProgress(BasePack req, RspPack rsp)
         {
-            ((RspMallPack.RspActivityProgress)rsp).progress = OpenActivities().Select(row => new RspMallPack.AcitvityProgressInfo {
-                Id = int.Parse(row[0]), Current = ActivityState(row)[0], Total = ActivityState(row)[1] }).ToArray();
+            ((RspMallPack.RspActivityProgress)rsp).progress = OpenActivities().Select(row => new { row, state = ActivityState(row) }).Select(a => new RspMallPack.AcitvityProgressInfo {
+                Id = int.Parse(a.row[0]), Current = a.state[0], Total = a.state[1] }).ToArray();
         }
 
         // ret 0 when the activity is claimed, out of date or not met; the items collected are taken.
@@ -229,9 +222,10 @@ namespace GameServer
             var r = (RspMallPack.RspActivityClaim)rsp;
             int id = ((ReqMallPack.ReqActivityClaim)req).activityID;
             var row = OpenActivities().FirstOrDefault(x => x[0] == id.ToString());
-            if (row == null || ActivityState(row)[0] < ActivityState(row)[1]) return;
-            foreach (var item in Events.Rewards(row[3], '|')) player.AddReward(item[0], -item[1]);
-            Give(player, Events.Rewards(row[4], '|'), out r.ids, out r.values);
+            int[] state = row == null ? null : ActivityState(row);
+            if (row == null || state[0] < state[1]) return;
+            foreach (var item in Game.Rewards(row[3], '|')) player.AddReward(item[0], -item[1]);
+            Give(player, Game.Rewards(row[4], '|'), out r.ids, out r.values);
             player.ActivitiesClaimed.Add(id);
             r.ret = 1;
         }

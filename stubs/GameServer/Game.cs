@@ -16,7 +16,7 @@ namespace GameServer
         public int Id;
         public string OpenId;
         public string Name; // null until registered
-        public int Coins = 500, Diamonds = 50, Keys = 10, MaxKeys = 20;
+        public int Coins = 500, Diamonds = 50, Keys = 10;
         public Dictionary<int, byte> FieldStars = new Dictionary<int, byte>();
         public Dictionary<int, int> Props = new Dictionary<int, int>();
     }
@@ -195,7 +195,7 @@ namespace GameServer
                     var r = (RspRolePack.RspRoleInfo)rsp;
                     r.roleName = p.Name; r.pic = p.Pic;
                     r.gold = p.Coins; r.diamond = p.Diamonds;
-                    r.curKey = (byte)p.Keys; r.maxKey = (byte)p.MaxKeys;
+                    r.curKey = (byte)p.Keys; r.maxKey = (byte)Game.Option(1);
                     r.keyTime = KeyTime(p);
                     r.refreshTime = Now + 86400;
                     r.totalPay = p.TotalPay; r.vipLevel = p.VipLevel; r.vipGift = p.VipGifts();

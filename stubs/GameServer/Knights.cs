@@ -24,11 +24,8 @@ namespace GameServer
         // Takes count of an item (10001 coins, 10002 diamonds, else a prop) when the player holds that many.
         public bool Pay(int id, int count)
         {
-            int held = id == 10001 ? Coins : id == 10002 ? Diamonds : Props.TryGetValue(id, out held) ? held : 0;
-            if (held < count) return false;
-            if (id == 10001) Coins -= count;
-            else if (id == 10002) Diamonds -= count;
-            else Props[id] = held - count;
+            if (Count(id) < count) return false;
+            Give(id, -count);
             return true;
         }
     }

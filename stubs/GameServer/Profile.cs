@@ -56,12 +56,11 @@ namespace GameServer
         {
             string[] cost = Tables.Row("PlayerOptions", 1)[3].Split(':');
             int id = int.Parse(cost[0]), count = int.Parse(cost[1]);
-            if ((id == 10001 ? player.Coins : player.Diamonds) < count) { rsp.state = IxvaZo.QsError.NotEnoughMoney; return; }
+            if (player.Count(id) < count) { rsp.state = IxvaZo.QsError.NotEnoughMoney; return; }
             string name = ((ReqRolePack.ReqRoleRename)req).name;
             byte ret = game.Register(player, name);
             ((RspRolePack.RspRoleRename)rsp).retCode = ret;
-            if (ret == 0 && id == 10001) player.Coins -= count;
-            else if (ret == 0) player.Diamonds -= count;
+            if (ret == 0) player.Give(id, -count);
             Console.WriteLine("rename " + name + (ret == 0 ? " taken" : " refused: held by another player"));
         }
 

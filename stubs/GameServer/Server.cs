@@ -67,13 +67,13 @@ namespace GameServer
                 var req = ctx.Request;
                 var rsp = ctx.Response;
                 string file = Path.Combine(www, req.Url.AbsolutePath.TrimStart('/'));
-                byte[] body = Made(req.Url.AbsolutePath) ?? new byte[0];
+                byte[] body = Made(req.Url.AbsolutePath) ?? new byte[0], split;
                 if (body.Length > 0)
                     Console.WriteLine("http " + req.HttpMethod + " " + req.Url.AbsolutePath);
                 else if (req.HttpMethod == "POST" && req.Url.AbsolutePath == "/log")
                     rsp.StatusCode = 200;
-                else if (req.HttpMethod == "GET" && SplitBundle.File(req.Url.AbsolutePath) != null)
-                    body = SplitBundle.File(req.Url.AbsolutePath);
+                else if (req.HttpMethod == "GET" && (split = SplitBundle.File(req.Url.AbsolutePath)) != null)
+                    body = split;
                 else if (req.HttpMethod == "GET" && File.Exists(file))
                     body = Encoding.UTF8.GetBytes(File.ReadAllText(file)
                         .Replace("{VERSION}", version)

@@ -62,10 +62,10 @@ namespace GameServer
 
         public static int Today { get { return (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400); } }
 
-        // "id:count,id:count" as the tables write rewards.
-        public static List<int[]> Rewards(string text)
+        // "id:count,id:count" as the tables write rewards (or split by sep); "$" or "" is none.
+        public static List<int[]> Rewards(string text, char sep = ',')
         {
-            return text.Split(',').Select(s => s.Split(':')).Where(a => a.Length == 2)
+            return text.Split(sep).Select(s => s.Split(':')).Where(a => a.Length == 2)
                 .Select(a => new[] { int.Parse(a[0]), int.Parse(a[1]) }).ToList();
         }
     }
@@ -204,9 +204,9 @@ namespace GameServer
                 var gift = Game.Rewards(row[15]);
                 player.Diamonds -= cost;
                 player.VipGiftsBought.Add(level);
-                foreach (var g in gift) player.Give(g[0], g[1]);
                 var r = (RspMallPack.RspGetVipGift)rsp;
-                r.vip = level; r.ids = gift.Select(g => g[0]).ToArray(); r.values = gift.Select(g => g[1]).ToArray();
+                r.vip = level;
+                Give(player, gift, out r.ids, out r.values);
             }
             Console.WriteLine("VIP " + level + " gift for player " + player.Id + (rsp.state == IxvaZo.QsError.Success ? " for " + cost + " diamonds" : ": refused"));
         }
@@ -222,8 +222,8 @@ namespace GameServer
             else
             {
                 var gift = Game.Rewards(rewards);
-                foreach (var g in gift) player.Give(g[0], g[1]);
-                r.ret = 2; r.ids = gift.Select(g => g[0]).ToArray(); r.values = gift.Select(g => g[1]).ToArray();
+                Give(player, gift, out r.ids, out r.values);
+                r.ret = 2;
             }
             Console.WriteLine("gift code " + code + " by player " + player.Id + ": " + r.ret);
         }

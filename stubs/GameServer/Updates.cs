@@ -33,9 +33,10 @@ namespace GameServer
         byte[] Made(string path)
         {
             byte[] body;
+            string key = Key(path);
             lock (made)
-                if (!made.TryGetValue(Key(path), out body)) return null;
-            if (!Damaged.Contains(Path.GetFileName(Key(path)))) return body;
+                if (!made.TryGetValue(key, out body)) return null;
+            if (!Damaged.Contains(Path.GetFileName(key))) return body;
             body = (byte[])body.Clone();
             body[body.Length - 1] ^= 0xFF;
             return body;

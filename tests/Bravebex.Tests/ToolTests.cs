@@ -15,9 +15,7 @@ public class ToolTests
 {
     static T Load<T>(string scene) where T : MonoBehaviour
     {
-        Program.Command("load " + scene);
-        Wait(0.1);
-        Assert.Equal(scene, Application.loadedLevelName);
+        HostRun.Load(scene);
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
@@ -112,7 +110,7 @@ public class ToolTests
         Assert.Equal(3, p.FieldStars[101001]); // lost once, then won
         Assert.Equal(plays + 1, p.FieldPlays[101001]);
         Assert.True(p.Knights[20001].Level > level); // its upgrades
-        Assert.Equal(GameServer.Events.Today, p.SignInDay); // the day's sign-in gift
+        Assert.Equal(GameServer.Game.Today, p.SignInDay); // the day's sign-in gift
     }
 
     // Loaded after signing in, the offline server's settings load its lottery tables and set its
