@@ -160,8 +160,9 @@ namespace UnityEngine
             object m;
             if (v is Object) return map.TryGetValue(v, out m) ? m : v;
             var t = v.GetType();
+            if (v is string || t.IsPrimitive || t.IsEnum) return v;
             bool plain = !t.IsDefined(typeof(SerializableAttribute), false) || t.Namespace != null && t.Namespace.StartsWith("System");
-            if (v is string || t.IsValueType && (plain || t.IsPrimitive || t.IsEnum)) return v;
+            if (t.IsValueType && plain) return v;
             var d = v as Delegate;
             if (d != null)
             {
@@ -186,7 +187,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) l.Add(Keep(e, CopyValue(e, map, depth + 1)));
                 return l;
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")))
+            if (!plain)
             {
                 var n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
