@@ -1,6 +1,7 @@
 // Stands in for the game's server: the data tables it answers from are the client's own
-// (003_Bravebex/Resources/Tables), read as the game's loaders read them: the game's CSV reader,
-// two header rows, then the data rows up to the two trailing ones.
+// (003_Bravebex/Resources/Tables), or the files it serves in their place (the --tables option), read
+// as the game's loaders read them: the game's CSV reader, two header rows, then the data rows up to
+// the two trailing ones.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,7 @@ namespace GameServer
     public static class Tables
     {
         static readonly Dictionary<string, List<string[]>> s_Tables = new Dictionary<string, List<string[]>>();
+        static Dictionary<string, string> s_Served = new Dictionary<string, string>();
         public static string Folder = FindFolder();
 
         static string FindFolder()
@@ -23,6 +25,18 @@ namespace GameServer
             throw new DirectoryNotFoundException("003_Bravebex/Resources/Tables not found above the program or the current folder");
         }
 
+        // Serves these files (a folder gives each of its files) by name, a later one in place of an
+        // earlier one of its name: the tables are read from them from now on. Returns them by name.
+        public static Dictionary<string, string> Serve(IEnumerable<string> paths)
+        {
+            var files = new Dictionary<string, string>();
+            foreach (string p in paths)
+                foreach (string f in Directory.Exists(p) ? Directory.GetFiles(p) : new[] { p })
+                    files[Path.GetFileNameWithoutExtension(f)] = f;
+            lock (s_Tables) { s_Served = files; s_Tables.Clear(); }
+            return files;
+        }
+
         // The data rows of a table ("KnightModel"), each its cells by column.
         public static List<string[]> Rows(string table)
         {
@@ -30,7 +44,9 @@ namespace GameServer
             lock (s_Tables)
             {
                 if (s_Tables.TryGetValue(table, out rows)) return rows;
-                string[,] grid = CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(Folder, table + ".csv")), false);
+                string file;
+                if (!s_Served.TryGetValue(table, out file)) file = Path.Combine(Folder, table + ".csv");
+                string[,] grid = CSVReader.SplitCsvGrid(File.ReadAllText(file), false);
                 rows = new List<string[]>();
                 for (int y = 2; y < grid.GetLength(1) - 2; y++)
                 {

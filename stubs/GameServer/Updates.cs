@@ -49,14 +49,10 @@ namespace GameServer
             return (uint)crc.Value;
         }
 
-        // The bundle of tables: every file given (a folder gives each of its files), a later one in
-        // place of an earlier one of the same name; each asset named as its DynamicTextAsset is.
+        // The bundle of tables: the files served (Tables.Serve), each asset named as its DynamicTextAsset is.
         public void ServeTables(IEnumerable<string> paths)
         {
-            var assets = new Dictionary<string, byte[]>();
-            foreach (string p in paths)
-                foreach (string f in Directory.Exists(p) ? Directory.GetFiles(p) : new[] { p })
-                    assets[Path.GetFileNameWithoutExtension(f)] = File.ReadAllBytes(f);
+            var assets = Tables.Serve(paths).ToDictionary(f => f.Key, f => File.ReadAllBytes(f.Value));
             byte[] bundle = EngineHost.PackAssetBundle(assets);
             string md5 = BitConverter.ToString(MD5.HashData(bundle)).Replace("-", "").ToLower();
             lock (made)
@@ -68,6 +64,7 @@ namespace GameServer
 
         public void ServeNoTables()
         {
+            Tables.Serve(new string[0]);
             lock (made)
                 foreach (var k in new[] { "DynamicTextAsset.unity3d", "bundles.txt" }) made.Remove(Bundles + k);
         }
