@@ -195,7 +195,7 @@ namespace GameServer
                     var r = (RspRolePack.RspRoleInfo)rsp;
                     r.roleName = p.Name; r.pic = p.Pic;
                     r.gold = p.Coins; r.diamond = p.Diamonds;
-                    r.curKey = (byte)p.Keys; r.maxKey = (byte)Game.Option(1);
+                    r.curKey = (byte)p.Keys; r.maxKey = (byte)p.MaxKeys;
                     r.keyTime = KeyTime(p);
                     r.refreshTime = Now + 86400;
                     r.totalPay = p.TotalPay; r.vipLevel = p.VipLevel; r.vipGift = p.VipGifts();

@@ -1,5 +1,6 @@
 // Stands in for the game's server: the player's name, portrait and keys. Keys come back one per
-// interval by the server's clock up to the maximum, both from the client's PlayerOptions table; a
+// interval (the client's PlayerOptions table) by the server's clock up to the maximum of the player's
+// VIP level (VipLevelInfo's MaxKey, as the game's KeyIncMaxLimit reads it); a
 // rename costs what that table says; a generated name is drawn from the client's name table.
 using System;
 using System.IO;
@@ -12,11 +13,13 @@ namespace GameServer
         public int Pic = 1;
         public long NextKeyAt; // the server time of the next key; 0 while the keys are full
 
+        public int MaxKeys { get { return int.Parse(Tables.Row("VipLevelInfo", VipLevel)[7]); } }
+
         // Gives the keys due by now; returns the seconds to the next key, int.MaxValue when full
         // (the keyTime that the client's KeyData reads).
         public int RegenerateKeys(long now)
         {
-            int max = Game.Option(1), interval = Game.KeyInterval > 0 ? Game.KeyInterval : Game.Option(2);
+            int max = MaxKeys, interval = Game.KeyInterval > 0 ? Game.KeyInterval : Game.Option(2);
             if (Keys < max && NextKeyAt == 0) NextKeyAt = now + interval;
             for (; Keys < max && now >= NextKeyAt; NextKeyAt += interval) Keys++;
             if (Keys >= max) NextKeyAt = 0;

@@ -126,6 +126,22 @@ public class ProfileTests
         finally { GameServer.Game.KeyInterval = 0; }
     }
 
+    // The limit is the VIP level's MaxKey (VipLevelInfo, level 1: 25), as the menu shows it.
+    [Fact]
+    public void KeysComeBackUpToTheVipLevelsLimit()
+    {
+        GameServer.Game.KeyInterval = 1;
+        try
+        {
+            var p = SignIn("Lamorak", keys: 23, setup: x => x.SetVip(1));
+            Assert.True(Until(() => Text(Menu + "Key/Label") == "25", 10));
+            Wait(2);
+            Assert.Equal(25, p.Keys);
+            Assert.Equal("/25", Text(Menu + "Key/Max"));
+        }
+        finally { GameServer.Game.KeyInterval = 0; }
+    }
+
     // With EnableDevMode (version.txt's flag line, read at the first start) the ping readout
     // shows on a tap, the feedback button runs the self-check prefab and the socket is traced.
     [Fact]
