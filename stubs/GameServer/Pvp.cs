@@ -81,7 +81,7 @@ namespace GameServer
         {
             int[] pay = Entry(arena);
             player.Give(pay[0], -pay[1]);
-            var rec = new RspPvpPack.Record { RecordId = player.PvpRecords.Count + 1, TimeStamp = Now, ArenaId = m.ArenaId, MyAbility = m.Ability,
+            var rec = new RspPvpPack.Record { RecordId = player.PvpRecords.Count + 1, TimeStamp = Now, ArenaId = m.ArenaId, MyPortraitId = player.Pic, MyAbility = m.Ability,
                 MyKnightId = player.ActiveKnight, MyPetId = player.ActivePet == 0 ? -1 : player.ActivePet, MyScoreGain = m.ScoreGain, MyVipLevel = player.VipLevel,
                 OppoAbility = (int)(m.Ability * (0.8 + 0.4 * s_Random.NextDouble())), OppoScoreGain = m.ScoreGain, OppoPortraitUrl = "" };
             List<PlayerState> rivals = game.Ranking(player).Where(p => p != player && p.BestScore > 0).ToList();
