@@ -19,8 +19,9 @@ public class ToolTests
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    // The device's own account (the keyboard client's and the simulator's tourist login).
-    static PlayerState Tourist() { return Game.Find(p => p.OpenId == SystemInfo.deviceUniqueIdentifier); }
+    // The device's own account (the keyboard client's and the simulator's tourist login), made now
+    // if no login has made it yet.
+    static PlayerState Tourist() { bool isNew; return Game.Login(SystemInfo.deviceUniqueIdentifier, out isNew); }
 
     // Three socket clients log in, each as a new player, and act; the average delay is drawn.
     [Fact]
@@ -92,21 +93,22 @@ public class ToolTests
         Assert.Equal(32, ConfigsCheck.CheckSums["BattleField"].Length);
     }
 
-    // The simulated player logs in as this device's tourist and plays its life to its end
-    // condition; the server's player changed as its actions say. Frames run at a third of a second
-    // each, so its waits in battle pass quickly.
+    // The simulated player logs in as this device's tourist, who also holds an announcement and a
+    // friend's mail, and plays its life to its end condition; the server's player changed as its
+    // actions say. Frames run at a third of a second each, so its waits in battle pass quickly.
     [Fact]
     public void TheClientSimulatorPlaysToItsEndCondition()
     {
         SignIn("模拟员");
-        PlayerState before = Tourist(); // the keyboard client's test may have made it
-        int level = before != null ? before.Knights[20001].Level : 0, plays = 0;
-        if (before != null) before.FieldPlays.TryGetValue(101001, out plays);
+        PlayerState p = Tourist(); // the keyboard client's test may have made it
+        p.Mails.AddRange(GameServer.Events.FirstMails()); // system mail, an announcement, a friend's key
+        int level = p.Knights[20001].Level, plays;
+        p.FieldPlays.TryGetValue(101001, out plays);
         var sim = Load<ClientSimulator>("ClientSimulator");
         for (var clock = Stopwatch.StartNew(); sim.RunTrigger && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(2)) EngineHost.Step(1 / 3f);
         Assert.False(sim.RunTrigger);
         Assert.Equal(2, sim.m_Player.NumBattlePlayed);
-        PlayerState p = Tourist();
+        Assert.DoesNotContain(p.Mails, m => m.Type == 1); // the system mail read
         Assert.Equal(3, p.FieldStars[101001]); // lost once, then won
         Assert.Equal(plays + 1, p.FieldPlays[101001]);
         Assert.True(p.Knights[20001].Level > level); // its upgrades

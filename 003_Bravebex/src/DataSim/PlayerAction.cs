@@ -266,7 +266,7 @@ namespace DataSim
                 res.Add(new ClientNetAction(new SignGiftData.TakeGift(data)));
             }
 
-            if (MailHub.Ins.MailList.Find((ele)=> {return ele.State == MailState.UnRead;}) != null)
+            if (MailHub.Ins.SystemMails.Find((ele)=> {return ele.State == MailState.UnRead;}) != null)
             {
                 res.Add(new ClientNetAction(new MailHub.ReadAll(MailType.SystemMail)));
             }

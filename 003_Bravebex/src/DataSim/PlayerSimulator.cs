@@ -244,7 +244,7 @@ namespace DataSim
                 newEventPending = true;
             }
             // 未读邮件
-            if (MailHub.Ins.MailList.Find(ele => ele.State == MailState.UnRead) != null)
+            if (MailHub.Ins.SystemMails.Find(ele => ele.State == MailState.UnRead) != null)
             {
                 newEventPending = true;
             }
