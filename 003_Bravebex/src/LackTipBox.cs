@@ -55,6 +55,7 @@ public class LackTipBox : MonoBehaviour
 	public AudioItem m_BuySucceedSound;            // 购买物品充足
 	public string m_DealSucceedTip = "购买[00FF00]{0}[-]成功";
 	private TradeData m_TradeData;
+	private int m_DealCnt;
 
 	[HideInInspector]
 	public PageManager m_PageManager;
@@ -206,6 +207,7 @@ public class LackTipBox : MonoBehaviour
 			return;
 		}
 
+		m_DealCnt = m_TradeData.TarCnt; // the deal raises the day's count, and with it TarCnt
 		QsNetOperation op = new TradeData.MakeDeal(m_TradeData);
 		op.Execute();
 		m_PageManager.WaitOperation(op, OnDealDone, true);
@@ -222,7 +224,7 @@ public class LackTipBox : MonoBehaviour
 		{
 			SoundManager.PlayOnce(m_BuySucceedSound);
 			string name = ModelHub.Ins.GetName(m_TradeData.TarId);
-			string content = string.Format("{0}x{1}", name, m_TradeData.TarCnt.ToString());
+			string content = string.Format("{0}x{1}", name, m_DealCnt.ToString());
 			TipsBox.Show(string.Format(m_DealSucceedTip, content));
 		}
 	}
