@@ -52,9 +52,7 @@ public class PlayerReiconPage : BasePage
         int maxPerLine = alignTemplate.maxPerLine;
         UnityEngine.GameObject curLine = null;
         int numAdded = 0;
-        // The loop stops one short of the array length, so the last portrait name never gets an
-        // item.
-        for (int idx =0; idx < UIDisplayData.Ins.PortraitNames.Length - 1; idx++) {
+        for (int idx =0; idx < UIDisplayData.Ins.PortraitNames.Length; idx++) {
             // A new row starts whenever the added count is a multiple of maxPerLine, e.g. with 4
             // per line, items 0, 4 and 8 open rows; maxPerLine of 0 would divide by zero.
             if (numAdded % maxPerLine == 0) {
