@@ -156,6 +156,7 @@ static partial class Scenes
             "m_KnightName", Lbl(H + "Name"), "m_Ability", Lbl(H + "Ability"), "m_FinalScoreGain", Lbl(H + "ScoreGain"),
             "m_FinalCoinGain", Lbl(H + "CoinGain"), "m_PortraitTexture", H + "Portrait", "m_PortraitSprite", H + "Portrait/Frame",
             "m_EndlessEffect", H + "EndlessEffect", "m_BattleEffect", H + "BattleEffect", "vipSprite", H + "Vip");
+        Set(home.m_BroadcastTweener, "onFinished", new[] { new EventDelegate(home, "OnBroadcastDone") }); // a line's scroll ends the broadcast
         foreach (var b in new[] { "KnightSelect", "PetSelect", "Props", "Task", "Training", "Lottery", "SignIn", "Setting", "Mail", "Activity", "BattleFinite", "BattleInfinite" })
             Set(home, "m_" + b, Go(H + b));
         ProfilePages(home);

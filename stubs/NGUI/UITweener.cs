@@ -53,6 +53,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mDirection = forward ? 1f : -1f;
 		enabled = true;
+		Update(); // at once, as NGUI does: a tween played back to where it stands ends there and then
 	}
 
 	/// <summary>Goes back to the start of the current direction (from, or to when reversed), delay included.</summary>

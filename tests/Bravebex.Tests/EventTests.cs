@@ -36,13 +36,15 @@ public class EventTests
     }
 
     [Fact]
-    public void AnAnnouncementMailPopsUpOnTheHomePageAndTheBarShowsABroadcast()
+    public void AnAnnouncementMailPopsUpOnTheHomePageAndTheBarShowsEachBroadcastInTurn()
     {
         var p = SignInAs("公告", true);
         Assert.True(Until(() => Text(Pm + "AnnouncementPage/Title") == "版本公告", 5));
         Tap(Pm + "AnnouncementPage/OK");
         Assert.True(Until(() => !p.Mails.Exists(m => m.Type == 0) && !Shown(Pm + "AnnouncementPage/Title"), 5));
         Assert.True(Until(() => Text(Pm + "HomePage/Broadcast/Label") == Events.Broadcasts[0], 5));
+        Assert.True(Until(() => !Shown(Pm + "HomePage/Broadcast"), 10)); // its scroll ends and the bar hides,
+        Assert.True(Until(() => Text(Pm + "HomePage/Broadcast/Label") == Events.Broadcasts[0], 20)); // till the next line's interval
     }
 
     [Fact]
