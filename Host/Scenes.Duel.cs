@@ -206,12 +206,7 @@ static partial class Scenes
         C<SceneLevel>(L, "DistanceLength", 1000f, "LevelEndDistance", float.MaxValue, "RoadHeight", Road, "m_EntranceStory", Story("EntranceStory", 1f),
             "m_GroundLayer", C<SceneLayerRangeBased>(L + "/Ground", "m_Blocks", new[] { C<SceneBlock>(B + "Ground") }));
         Set(C<SceneManagerFinite>("SceneManager"), "m_LevelSequence", new List<IndirectReference> { Resource("Duel/Training", Obj(L)) }, "m_ChestIDList", new List<int>());
-        var prefab = Knight();
-        prefab.SetActive(false);
-        var hero = (GameObject)Object.Instantiate(prefab);
-        prefab.SetActive(true);
-        hero.transform.parent = Obj("Hero").transform;
-        hero.SetActive(true);
+        Copy(Knight(), "Hero");
         foreach (var root in new[] { "~/Battle", "~/Duel", "Game", "RootCamera", "UI Game", "SceneManager", "Hero" }) Serialized(Obj(root));
     }
 }

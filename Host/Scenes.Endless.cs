@@ -92,10 +92,9 @@ static partial class Scenes
         Tap(D + "Close", download, "OnButtonCancel");
     }
 
-    // MainGame's endless parts: the level splits (up to level 1 one level, from level 2 one of two at
-    // random); a transition between levels (its animation event swaps them); the props' buffs; the
-    // summary with the rank change.
-    static void EndlessGame()
+    // The endless manager's prefab: the level splits (up to level 1 one level, from level 2 one of two at
+    // random); a transition between levels (its animation event swaps them); the props' buffs.
+    static void EndlessLevels()
     {
         var levels = new[] { "Normal_1", "Normal_2", "Hard_0" }.Select(l => new IndirectReference { m_Name = "Levels/" + l + ".prefab" }).ToList();
         var splits = new List<SceneManagerInfinite.LevelSplit>
@@ -105,7 +104,11 @@ static partial class Scenes
         };
         Set(C<SceneManagerInfinite>(B + "SceneManagerInfinite"), "m_LevelSplits", splits, "m_TransitionEffect", Transition(B));
         C<PropBuffItemUser>(B + "SceneManagerInfinite");
+    }
 
+    // MainGame's endless summary, with the rank change.
+    static void EndlessGame()
+    {
         const string S = HUD + "SummaryInfinite/";
         var summary = Fill(C<SummaryUIInfinite>(Hidden(S.TrimEnd('/')), "m_Points", C<NumberEffect>(Labelled(S + "Score"), "m_AnimateOnStart", true),
             "m_Coins", C<NumberEffect>(Labelled(S + "Coins"), "m_AnimateOnStart", true), "m_WaitingPage", Waiting(S + "Waiting"), "m_ErrorUI", Error(S + "Error"),

@@ -22,28 +22,48 @@ static partial class Scenes
     {
         Prefabs();
         Entry(false);
-        BattlePrefabs();
+        var root = BattleRoot();
 
         // The scene's singletons and cameras; the network's pump (revive and upload go through it).
         C<QsNetOperationUpdater>("Net");
         Stage<DamageCalculator>();
         BattleHud();
+        EndlessGame();
+        FirstBattleGuide();
+        Serialized(Obj("~/Battle"));
+        Copy(root.gameObject, "Root");
+        foreach (var r in new[] { "Game", "RootCamera", "UI Game", "Root" }) Serialized(Obj(r));
+    }
 
+    // The battle root, a prefab (the self-check links it, MainGame holds a copy), and the prefabs it
+    // leads to: the player, pet and level lists (served as resources) and the scene managers.
+    static RootScene BattleRoot()
+    {
+        BattlePrefabs();
         var levels = new Func<string, List<IndirectReference>>(mode => Enumerable.Range(0, 3).Select(i => Resource("Levels/" + mode + "_" + i, Level(mode + "_" + i, mode == "Hard"))).ToList());
         // A prefab for each knight's and pet's InGameID of the tables (one placeholder for all).
         var player = Resource("Battle/Knight", Knight());
         var pet = Resource("Battle/Pet", Pet());
         int knights = FendaTix.ModelHub.Ins.GetModels<FendaTix.KnightModel>().Select(k => k.InGameID + 1).DefaultIfEmpty(1).Max();
         int pets = FendaTix.ModelHub.Ins.GetModels<FendaTix.PetModel>().Select(k => k.InGameID + 1).DefaultIfEmpty(1).Max();
-        C<RootScene>("Root", "m_PlayerList", Enumerable.Repeat(player, knights).ToArray(), "m_PetList", Enumerable.Repeat(pet, pets).ToArray(),
+        var root = C<RootScene>(B + "Root", "m_PlayerList", Enumerable.Repeat(player, knights).ToArray(), "m_PetList", Enumerable.Repeat(pet, pets).ToArray(),
             "m_SceneManagerFinite", SceneManagerPrefab<SceneManagerFinite>("SceneManagerFinite"), "m_SceneManagerInfinite", SceneManagerPrefab<SceneManagerInfinite>("SceneManagerInfinite"),
             "m_BattleNormalLevels", levels("Normal"), "m_BattleHardLevels", levels("Hard"), "m_LoadingUI", "~/LoadingUI");
         Set(C<SceneManagerFinite>(B + "SceneManagerFinite"), "m_LevelSequence", new List<IndirectReference>(), "m_ExitStory", Story("ExitStory", 1.5f, Ev("ShowSummaryWindow", 1f)));
-        EndlessGame();
-        FirstBattleGuide();
-        TrainingLevels();
-        Serialized(Obj("~/Battle"));
-        foreach (var root in new[] { "Game", "RootCamera", "UI Game", "Root" }) Serialized(Obj(root));
+        EndlessLevels();
+        TrainingLevels(root);
+        return root;
+    }
+
+    // A copy of a prefab under a scene's object, woken with the scene.
+    static GameObject Copy(GameObject prefab, string parent)
+    {
+        prefab.SetActive(false);
+        var copy = (GameObject)Object.Instantiate(prefab);
+        prefab.SetActive(true);
+        copy.transform.parent = Obj(parent).transform;
+        copy.SetActive(true);
+        return copy;
     }
 
     // The battle scenes' singletons (with the damage calculator of their fighters) and cameras.
@@ -64,15 +84,16 @@ static partial class Scenes
         Obj("RootCamera/CamRoot/CharacterCamera").tag = "CharacterCamera";
     }
 
-    // The HUD: the bars, the score, the game-over, summary and pause windows, and the skill
-    // buttons that TestMainControl binds to the hero.
+    // The HUD: the bars, the score, the time-up banner, the game-over, summary and pause windows, and
+    // the skill buttons that TestMainControl binds to the hero.
     static void BattleHud()
     {
         var hud = Hud<ControlUIManager>();
         C<TestMainControl>(HUD.TrimEnd('/'));
         Set(hud, "BloodBar", Bar<BloodBar>(HUD + "Blood"), "MobBloodBar", Bar<MobBloodBar>(HUD + "BossBlood"),
             "DistanceBar", Off(HUD + "Distance"), "CountDown", C<CountDownTips>(Animated(HUD + "CountDown", "CountDown"), "m_UILable", Lbl(HUD + "CountDown/Label"), "m_Container", Off(HUD + "CountDown/Container")),
-            "timesUp", C<TimesUp>(Hidden(HUD + "TimesUp")));
+            "timesUp", C<TimesUp>(Hidden(HUD + "TimesUp"), "m_Type1", C<UISprite>(HUD + "TimesUp/Type1", "spriteName", "TimesUp"),
+                "m_Type2", C<UISprite>(HUD + "TimesUp/Type2", "spriteName", "TimesUp"), "m_Type3", C<UISprite>(HUD + "TimesUp/Type3", "spriteName", "EscortEnd")));
         Set(C<MobBloodBar>(HUD + "BossBlood"), "m_EnergyBar", Slider(HUD + "BossBlood/Container/Energy"), "m_DistanceBar", HUD + "Distance");
         Btn(HUD + "Pause", hud, "ShowPauseWindow");
         const string G = HUD + "GameOver/", S = HUD + "Summary/", P = HUD + "PauseWindow/";

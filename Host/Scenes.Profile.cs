@@ -14,6 +14,7 @@ static partial class Scenes
             "m_WaitingForDevelopment", "敬请期待", "m_CGName", CG);
         Btn(S + "CG", setting, "OnPlayCG"); Btn(S + "Feedback", setting, "OnFeedback"); Btn(S + "Logout", setting, "OnLogout");
         Set(home.m_Setting, "m_RedirectTo", setting);
+        BattleRoot(); // which the self-check links: its lists as the tables stand
 
         var info = Page<PlayerInfoPage>("PlayerInfoPage");
         C<UIButton>(H0 + "Portrait"); C<RedirectButton>(H0 + "Portrait", "m_RedirectTo", info);
@@ -51,7 +52,7 @@ static partial class Scenes
         C<BGMCtrl>("~/Globals/BGM", "m_Path", "Sound/BGM"); // each scene's music, which the music switch stops and plays (no clip: no art here)
         C<UIGrid>("~/PortraitLine", "maxPerLine", 4);
         Btn("~/PortraitItem", Fill(C<PortraitItemCtrl>("~/PortraitItem")), "OnClicked");
-        var check = C<RuntimeSelfCheck>("~/RuntimeSelfCheck", "m_RootScene", Fill(C<RootScene>("~/RootScene")), "m_Label", Lbl("~/RuntimeSelfCheck/Label"),
+        var check = C<RuntimeSelfCheck>("~/RuntimeSelfCheck", "m_RootScene", C<RootScene>(B + "Root"), "m_Label", Lbl("~/RuntimeSelfCheck/Label"),
             "m_OnGoingTips", "Checking...", "m_CompleteTips", "Check complete");
         Btn("~/RuntimeSelfCheck/Return", check, "OnReturn");
         EngineHost.RegisterResource("RuntimeSelfCheck", check.gameObject);

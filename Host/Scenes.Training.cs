@@ -36,11 +36,10 @@ static partial class Scenes
             "m_InActiveTitle", "未开放", "m_UnlockTrainModeTip", "通关{0}后开启", "m_FieldNotOpenedTip", "尚未开放", "m_OutOfChanceToday", "今日次数已用完", "m_CoolDownTip", "冷却中，请稍后再来");
     }
 
-    // MainGame: a level for each training (waves of coins and goblins, one each ten steps, until its
-    // count down is up) and the HUD's time-up banner.
-    static void TrainingLevels()
+    // The battle root's levels for each training (waves of coins and goblins, one each ten steps, until
+    // its count down is up; the HUD's time-up banner ends the run).
+    static void TrainingLevels(RootScene root)
     {
-        var root = C<RootScene>("Root");
         foreach (var t in s_Trainings)
         {
             string name = t.Kind + "_0", L = B + "Levels/" + name;
@@ -50,7 +49,5 @@ static partial class Scenes
             Set(C<SceneLevel>(L), "DistanceLength", 1000f, "LevelEndDistance", 990f, "m_CountDownTime", 15f);
             Set(root, "m_" + t.Kind + "TrainingLevels", new[] { Resource("Levels/" + name, level) });
         }
-        Set(C<TimesUp>(HUD + "TimesUp"), "m_Type1", C<UISprite>(HUD + "TimesUp/Type1", "spriteName", "TimesUp"), "m_Type2", C<UISprite>(HUD + "TimesUp/Type2", "spriteName", "TimesUp"),
-            "m_Type3", C<UISprite>(HUD + "TimesUp/Type3", "spriteName", "EscortEnd"));
     }
 }
