@@ -192,7 +192,7 @@ static partial class Scenes
     }
 
     // The controls test: the fight's hero, as the scene holds its prefab, in a level whose goblins
-    // come once and which never ends; the fight's HUD, whose buttons TestMainControl binds to the hero.
+    // come every ten steps and which never ends; the fight's HUD, whose buttons TestMainControl binds to the hero.
     public static void TestMainControl()
     {
         Prefabs();
@@ -202,7 +202,7 @@ static partial class Scenes
         BattleHud();
         const string L = D + "Training";
         Obj(L + "/Content").transform.localPosition = new Vector3(12f, 0f, 0f);
-        C<SceneLayerDistanceBased>(L + "/Content", "m_DistanceCheckPoints", new[] { new SceneLayerDistanceBased.DistanceCheckPoint { Distance = 5f, Candidates = new[] { C<Poolable>(B + "Goblins") } } });
+        C<SceneLayerDistanceBased>(L + "/Content", "m_DistanceCheckPoints", Enumerable.Range(0, 99).Select(i => new SceneLayerDistanceBased.DistanceCheckPoint { Distance = 5f + i * 10f, Candidates = new[] { C<Poolable>(B + "Goblins") } }).ToArray());
         C<SceneLevel>(L, "DistanceLength", 1000f, "LevelEndDistance", float.MaxValue, "RoadHeight", Road, "m_EntranceStory", Story("EntranceStory", 1f),
             "m_GroundLayer", C<SceneLayerRangeBased>(L + "/Ground", "m_Blocks", new[] { C<SceneBlock>(B + "Ground") }));
         Set(C<SceneManagerFinite>("SceneManager"), "m_LevelSequence", new List<IndirectReference> { Resource("Duel/Training", Obj(L)) }, "m_ChestIDList", new List<int>());

@@ -119,7 +119,8 @@ static partial class Scenes
         return Obj(P);
     }
 
-    // An enemy: a box body on the enemy layer, its AI, an animated model, and a melee attack.
+    // An enemy: a box body on the enemy layer, its AI, an animated model, a melee attack, and the power
+    // that its kill gives the hero (times the knight's kill ratio).
     static T Enemy<T>(string name, float width, float height, params object[] fields) where T : SimpleAI
     {
         string E = B + name;
@@ -133,7 +134,7 @@ static partial class Scenes
         C<Poolable>(E, "m_Priority", Poolable.Priority.Enemy);
         var hit = Skill<SweepAttack>(E, name + "Hit", 0.3f, new Bounds(new Vector3(-width / 2 - 0.5f, height / 2), new Vector3(1.2f, height)), 1f, 1, "m_CanHitAnger", false);
         return C<T>(E, new object[] { "m_TypeName", name, "m_Skills", new List<GameObject> { hit.gameObject }, "m_CoolDown", new List<Vector2> { new Vector2(2f, 0f) },
-            "m_TargetLayer", (LayerMask)(1 << PlayerLayer), "m_GroundCheck", Obj(E + "/GroundCheck").transform, "m_MoveSpeed", 0.2f, "m_ShowDamageText", true, "m_CanAttackWhenThorn", true,
+            "m_TargetLayer", (LayerMask)(1 << PlayerLayer), "m_GroundCheck", Obj(E + "/GroundCheck").transform, "m_MoveSpeed", 0.2f, "m_ShowDamageText", true, "m_CanAttackWhenThorn", true, "m_BattleData", new BattleData { AngleAward = 5f },
             "m_DropProps", new List<BaseAI.DropData> { new BaseAI.DropData { prop = Obj(B + "Coin"), probability = 100, minNum = 1, maxNum = 2 } } }.Concat(fields).ToArray());
     }
 
