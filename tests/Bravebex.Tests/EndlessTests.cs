@@ -62,6 +62,21 @@ public class EndlessTests
         Assert.Equal("落后者", Text(Ranking + "NearBy/Scroll/Grid/RankingItem(Clone)[1]/NickName"));
     }
 
+    // Past the third level the enemies still take their numbers from NumericalLevel's row of their level.
+    [Fact]
+    public void AnEndlessLevelPastTheThirdTakesItsEnemiesFromTheTable()
+    {
+        SignIn("远征者", 2000, 100, 10);
+        OpenProps();
+        Tap(Props + "Enter");
+        BattleFlowTests.Fight();
+        Assert.True(BattleFlowTests.Play(() => SceneManager.Instance.m_LevelPassCount == 3, 180, "Right/Sweep"));
+        SimpleAI goblin = null;
+        Assert.True(BattleFlowTests.Play(() => (goblin = PoolSpawner.DefaultRoot.GetComponentsInChildren<SimpleAI>().FirstOrDefault(a => a.m_TypeName == "Goblin")) != null, 20));
+        Assert.Equal(435f, goblin.m_BattleData.LifeMax);
+        Assert.Equal(48f, goblin.m_BattleData.BaseAttack);
+    }
+
     [Fact]
     public void BuyingAPropWithTooFewCoinsOpensTheLackOfCoinsTip()
     {
