@@ -25,7 +25,7 @@ static partial class Scenes
         var bat = Enemy<SimpleAI>("Bat", 0.6f, 0.6f, "m_FlyMode", BaseAI.FlyMode.eFixedHeight, "m_FlyingHeight", 1.2f);
         var boss = Enemy<BossAI>("Boss", 1.4f, 2f, "m_BodyParts", new List<GameObject>(), "m_DustParts", new List<DustEffect>(), "m_SpecialSkills", new List<SpecialAI.SpecialSkillCastOrder>(),
             "m_HitDropData", new List<SpecialAI.HitDropData>(), "m_ChestEffect", C<SoulEffect>(B + "Chest"));
-        boss.m_BloodBarParams = new BloodBarParams { ShowPriority = 10, Name = "Boss" };
+        boss.m_BloodBarParams = new BloodBarParams { ShowPriority = 10, Name = "Boss", ShowPosition = 10f }; // its bar shows as it comes into view
         foreach (var piece in new[] { "Goblins", "Coins", "Bats", "Potion", "BossWave" }) C<Poolable>(B + piece);
         Anchor("Goblins", 0, goblin); Anchor("Goblins", 1, goblin, null, 1.5f);
         for (int i = 0; i < 3; i++) Anchor("Coins", i, null, C<CoinProp>(B + "CoinProp"), i * 0.8f);
