@@ -83,12 +83,17 @@ public class StoryTests
         Assert.False(p.GuideDone(4));
     }
 
-    // The first start plays the game's CG (the tests' data folder is new); the settings page's button plays it again.
+    // A first start (a new install keeps no start) plays the game's CG, whatever ran before; the
+    // settings page's button plays it again.
     [Fact]
     public void TheCGPlaysOnTheFirstStartAndFromTheSettingsPage()
     {
+        int before = EngineHost.PlayedMovies.Count;
+        PlayerPrefs.SetString("playFirstTime", "true");
+        Load("Start");
+        Assert.True(Until(() => EngineHost.PlayedMovies.Count > before, 10));
+        Assert.Equal("CG.mp4", EngineHost.PlayedMovies.Last());
         SignIn("影迷");
-        Assert.Equal("CG.mp4", EngineHost.PlayedMovies.FirstOrDefault());
         int played = EngineHost.PlayedMovies.Count;
         Tap(Pm + "HomePage/Setting");
         TapShown(Pm + "SystemSettingPage/CG");
