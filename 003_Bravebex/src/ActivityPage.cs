@@ -277,9 +277,9 @@ public class ActivityPage : TabbedPage
             float leftFull = (float)leftProgress.current / (float)leftProgress.total;
             float rightFull = (float)rightProgress.current / (float)rightProgress.total;
 
-            // Sign reduces the float difference to -1, 0 or 1; for example, 3/4 against 1/2 gives
+            // CompareTo gives -1, 0 or 1; for example, 3/4 against 1/2 gives
             // -1, so the left event sorts first.
-            return (int)Mathf.Sign(rightFull - leftFull);
+            return rightFull.CompareTo(leftFull);
         }
     }
 
