@@ -190,6 +190,8 @@ namespace Assets
             }
         }
 
+        private bool m_isDependenciesLoading;
+
         protected void LoadDependencies(string denFile,string fileName,Action<string[]> callback)
         {
             StartCoroutine(IELoadDependencies(denFile, fileName, callback));
@@ -201,12 +203,18 @@ namespace Assets
         /// </summary>
         protected System.Collections.IEnumerator IELoadDependencies(string denFile, string fileName, Action<string[]> callback)
         {
+            while (m_isDependenciesLoading)
+            {
+                yield return null;
+            }
             if (m_dependenices_holders == null)
             {
+                m_isDependenciesLoading = true;
                 string path = AssetHelper.GetAssetPathForWWW(AssetHelper.MD5Encrypt(denFile) + ".assetbundle", assetTypeIndex);
                 StartAsyncLoadFile(path, (AssetBundle temp)=>
                 {
                     m_dependenices_holders = temp;
+                    m_isDependenciesLoading = false;
                     if (m_dependenices_holders == null)
                     {
                         ATrace.LogError("cant load dependencies.");
