@@ -58,7 +58,7 @@ public class BaseMenu : BasePage
             _ForceHideBackButton = value;
             if (_ForceHideBackButton)
             {
-                ShowBackButton = false;
+                m_BackButton.gameObject.SetActive(false);
             }
             else
             {
