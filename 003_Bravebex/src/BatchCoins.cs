@@ -118,7 +118,7 @@ public class BatchCoins : MonoBehaviour
         {
             // Instances that already detached their parent have scrolled free and are no longer
             // released here.
-            if(m_Insts[i].Parent() == transform)
+            if(m_Insts[i] != null && m_Insts[i].Parent() == transform)
             {
                 SimpleCoinManager.Instance.Release(m_Insts[i]);
             }
