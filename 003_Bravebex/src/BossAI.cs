@@ -209,13 +209,16 @@ public class BossAI : SpecialAI
             {
                 m_BodyParts[i].SetActive(false);
 
-                GameObject fragment = PoolSpawner.Spawn(m_BodyFragments[i].gameObject, m_BodyParts[i].transform.position, Quaternion.identity, null);
-                FragmentTrack track = fragment.GetComponent<FragmentTrack>();
-                foreach (PartsTrack part in track.GetParts())
+                if (m_BodyFragments[i] != null)
                 {
-                    attack.ApplyPhysics(part);
+                    GameObject fragment = PoolSpawner.Spawn(m_BodyFragments[i].gameObject, m_BodyParts[i].transform.position, Quaternion.identity, null);
+                    FragmentTrack track = fragment.GetComponent<FragmentTrack>();
+                    foreach (PartsTrack part in track.GetParts())
+                    {
+                        attack.ApplyPhysics(part);
+                    }
+                    track.Initialize();
                 }
-                track.Initialize();
                 ++m_CurrentPartID;
                 OnBodyFragmented(attack);
             }
