@@ -34,13 +34,14 @@ namespace Bravebex.BattleSystem.Model.BaseFsm
 				{
 					Transition<StateAIMO> t = mTransitions[i];
 					// New transitions go after the first existing one with a lower or equal
-					// priority. If none qualifies, the transition is not added at all.
+					// priority. If none qualifies, the transition is appended at the end.
 					if (trans.priority >= t.priority)
 					{
 						mTransitions.Insert(mTransitions.IndexOf(t) + 1, trans);
 						return;
 					}
 				}
+				mTransitions.Add(trans);
 			}
 		}
 
@@ -73,6 +74,7 @@ namespace Bravebex.BattleSystem.Model.BaseFsm
 						return;
 					}
 				}
+				mTransitions.Add(trans);
 			}
 		}
 
