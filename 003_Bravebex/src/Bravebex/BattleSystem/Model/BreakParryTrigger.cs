@@ -101,7 +101,7 @@ namespace Bravebex.BattleSystem.Model {
 				}
 
 				PKBossAIMO otherPK = otherBody as PKBossAIMO;
-				if (otherPK.GetAttackObject())
+				if (otherPK != null && otherPK.GetAttackObject())
 				{
 					return otherPK.GetAttackObject().GetComponent<SkillAttackMO>();
 				}
