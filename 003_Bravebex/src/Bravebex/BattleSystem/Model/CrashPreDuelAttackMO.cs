@@ -116,7 +116,7 @@ namespace Bravebex.BattleSystem.Model
                 FastBody fb = Utilities.CachedFastbodies[i];
                 SkillCasterMO sb = fb.GetComponent<SkillCasterMO>();
                 // A body without a SkillCasterMO makes sb null here.
-                if (!sb.IsAlived()) continue;
+                if (sb == null || !sb.IsAlived()) continue;
 
                 sb.OnGetAttack(this);
                 // Only the first living target is hit, and then the attack is removed.
