@@ -63,14 +63,17 @@ namespace Bravebex.BattleSystem.Model
 
 		protected override void OnEnd()
 		{
-			// A dead caster skips the restore, leaving global speed, UI and mounts as they were.
-			if (vo.m_Caster.IsAlived() && IsLastCombo())
+			// A dead caster ends the chain early, so global speed, UI and mounts are restored then too.
+			if (!vo.m_Caster.IsAlived() || IsLastCombo())
 			{
 				//調整角色與場景的時間變化
 				SceneManager.Instance.m_GlobalSpeed = 1.0f;
 				UIInterface.Instance.EnableGameUI(true);
 				
-				vo.m_Caster.transform.position = vo.m_EndPosition;
+				if (vo.m_Caster.IsAlived())
+				{
+					vo.m_Caster.transform.position = vo.m_EndPosition;
+				}
 				
 				//Mounts Object
 				if (vo.m_Caster.m_Mounts != null)
