@@ -212,6 +212,7 @@ namespace Bravebex.BattleSystem.Model
 					// The mark is refreshed on every frame in the area, even when no damage is
 					// dealt, so RemoveTargets keeps the target.
 					hitTargetInfo.last_mark_time = Time.time;
+					hitTarget = true;
 				}
 			}
 			RemoveTargets();
