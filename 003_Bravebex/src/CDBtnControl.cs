@@ -76,6 +76,7 @@ public class CDBtnControl : MonoBehaviour {
       
       boxCollider.enabled = true;
       cdMask.gameObject.SetActive(false);
+      return;
     }
     
     // Fraction of cooldown still remaining, e.g. curTime 3 of maxTime 4 gives 0.25; it is 0 or
