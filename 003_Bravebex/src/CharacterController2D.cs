@@ -808,6 +808,8 @@ public class CharacterController2D : SkillCaster
         m_ThornAttack.Enable();
         m_CoolDownTable.Reset();
 
+        if (m_ChenMoDuration > 0)
+            (UIInterface.Instance as ControlUIManager).setCDBtnControlEnable(true);
         m_ChenMoDuration = m_ChenMoDurationEndTime = 0f;
 
         ResetShortCombo();
