@@ -83,6 +83,10 @@ public class ConnetHealAI : MonoBehaviour
             BaseAI connectCaster = m_ConnectCasters[i];
             if (connectCaster != null && connectCaster.IsAlived())
             {
+                if (m_SuoLians[i] == null)
+                {
+                    m_SuoLians[i] = PoolSpawner.Spawn(m_SuoLianPrefab.gameObject, null).GetComponent<SuoLianAI>();
+                }
                 Vector3 victimPosition = connectCaster.transform.position;
                 m_SuoLians[i].ResetPath(selfPosition, victimPosition); 
             }
@@ -112,6 +116,18 @@ public class ConnetHealAI : MonoBehaviour
                         Quaternion.identity, target.transform);
                     healEffect.name = m_HealthEffect.name;
                 }
+            }
+        }
+    }
+
+    void OnDisable()
+    {
+        for (int i = 0; i < m_SuoLians.Count; ++i)
+        {
+            if (m_SuoLians[i] != null)
+            {
+                PoolSpawner.DeSpawn(m_SuoLians[i].gameObject);
+                m_SuoLians[i] = null;
             }
         }
     }
