@@ -24,9 +24,9 @@ namespace DataSim
         {
             float res = 0f;
             KnightData curKnight = Player.Ins.Asset.ActiveKnight;
-            // The star-up check tests the soul stone count, but the id match uses the star-up cost
+            // The star-up check tests the star-up cost item count, matching the star-up cost
             // id.
-            if (m_Id == curKnight.StarUpCostId && ! Player.Ins.Asset.Exist(curKnight.SoulStoneId, curKnight.StarUpCostCnt))
+            if (m_Id == curKnight.StarUpCostId && ! Player.Ins.Asset.Exist(curKnight.StarUpCostId, curKnight.StarUpCostCnt))
             {
                 res += MotiveMap.Ins.GetData<UpgradeMotiveNode>(MotiveMap.StarUpMotiveId).Evaluate() * m_Player.GetEntityMotiveConf().m_StarUpSourceFactor;
             }
