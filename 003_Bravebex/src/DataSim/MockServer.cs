@@ -752,6 +752,13 @@ namespace DataSim
 				}
 				_ActivePvpRecord = null;
 			}
+			if(_BattleLastEnterDay != Day)
+			{
+				foreach(SvBFieldRecord r in _BFRecords.Values)
+					r.NumWinTdy = 0;
+				foreach(SvBChapterRecord r in _BCRecords.Values)
+					r.NumWinTdy = 0;
+			}
 			_BattleLastEnterDay = Day; // assume that StarNum will not be uploaded when lose
 			SvBFieldRecord rec = _BFRecords[fieldId];
 			FendaTix.BattleField model = FendaTix.ModelHub.Ins.GetModel<FendaTix.BattleField>(fieldId);
@@ -882,6 +889,11 @@ namespace DataSim
 				}
 				case SvMode.Persistent:
 				{
+					foreach(FendaTix.BattleField m in FendaTix.ModelHub.Ins.GetModels<FendaTix.BattleField>())
+					{
+						SvBFieldRecord rec = new SvBFieldRecord(0, 0, m.Drops.Count);
+						_BFRecords.Add(m.ProtoID, rec);
+					}
 					break;
 				}
 			}
@@ -1014,6 +1026,7 @@ namespace DataSim
 		public void TaskComplete(int taskId)
 		{
 			_TaskRecords[taskId].Achieved = true;
+			_TaskRecords[taskId].LastTaskSyncDay = Day;
 		}
 		private class TaskRecord
 		{ 
@@ -1121,7 +1134,7 @@ namespace DataSim
 						SvKnightRecord rec = new SvKnightRecord();
 						rec.KnightId = 20001 + i;
 						rec.Enabled = (i == 0);
-						_KnightRecords.Add(rec);
+						_KnightRecords[i] = rec;
 					}
 					KnightActiveIndex = MockServerConf.Ins.KnightIndex;
 					break;
@@ -1141,7 +1154,7 @@ namespace DataSim
 						{
 							rec.GearId[j] = gearBaseId[j] + 4;
 						}
-						_KnightRecords.Add(rec);
+						_KnightRecords[i] = rec;
 					}
 					KnightActiveIndex = 0;
 					break;
