@@ -46,8 +46,7 @@ namespace DataSim
         /// </summary>
         public void Init()
         {
-            // _Initlized is static, so only the first PlayerSimulator instance ever builds
-            // motives; later instances return here with empty motive lists.
+            // _Initlized is per instance, so each PlayerSimulator builds its motives once.
             if (_Initlized)
             {
                 return;
@@ -345,9 +344,9 @@ namespace DataSim
         }
 
         /// <summary>
-        /// Static, so it is shared across all simulators and survives until the domain reloads.
+        /// Per instance, so each simulator initializes itself once.
         /// </summary>
-        private static bool _Initlized = false;     ///< 是否初始化
+        private bool _Initlized = false;     ///< 是否初始化
     }
 
     /// <summary>
