@@ -54,7 +54,7 @@ public class ExitGameForAndroid : MonoBehaviour
     void OnContinue()
     {
         Debug.Log("Application Continue");
-        if (SceneManager.Instance != null)
+        if (m_isShowExit && SceneManager.Instance != null)
         {
             SceneManager.Instance.StopSlowMotion(slowMotionID);
             SoundManager.DecrementMuteCounter();
