@@ -207,9 +207,8 @@ namespace FendaTix
 					{
 						int row = 2 + a;
 						int col = 1 + ii * 3;
-						// Health cells are parsed as integers even though the table holds floats,
-						// so a decimal cell throws.
-						pm.LifeTable[a,ii] = int.Parse(grid[col,row]);
+						// Health cells are parsed as floats to match the table.
+						pm.LifeTable[a,ii] = float.Parse(grid[col,row]);
 					}
 				}
 				// 读取积分加成
