@@ -70,6 +70,7 @@ public class FloatTextControl : MonoBehaviour
 
     public void ShowText()
     {
+        m_Follower = null;
         gameObject.SetActive(true);
         m_DurationTime = 60;
         m_StartShowTime = Time.time;
