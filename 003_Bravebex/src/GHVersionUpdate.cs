@@ -203,6 +203,7 @@ public class GHVersionUpdate : MonoBehaviour
                 if( !string.IsNullOrEmpty( cff.exception ) )
                 {
                     ATrace.LogError( "CopyFileFromByte error:" + cff.exception );
+                    process = Process.Error;
                     t_can_continue = false;
                     break;
                 }
