@@ -60,8 +60,9 @@ public class GemEquipPage : BasePage
 	{
 		base.OnEnterBegin();
 
-		// Refresh runs before the list is rebuilt, so the first frame shows whatever s_Selected
-		// held from the last visit.
+		// Refresh runs before the list is rebuilt, so the first frame shows the equipped gem or
+		// an empty frame.
+		s_Selected = null;
 		Refresh(null);
 
 		m_PropWindowCtrl.ItemDataList.Clear();
