@@ -40,7 +40,6 @@ public class InGameWaitingPage : MonoBehaviour
                 {
                     DoneCallback();
                 }
-                gameObject.SetActive(false);
             }
         }
         else
