@@ -750,7 +750,7 @@ namespace IxvaZo
                     foreach (var item in res.allEquips)
                     {
                         var iequip = Player.Ins.Asset.GetObject<IEquipData>(item.guid, item.insId);
-                        AssertEqual(iequip.Level, item.level);
+                        AssertEqual(iequip.Level, item.level - 1);
                     }
                 }
 
