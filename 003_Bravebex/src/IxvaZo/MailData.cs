@@ -95,6 +95,10 @@ namespace IxvaZo
                         my = MailReadBehivour.KeepPos;
                     }
                     r = mx.CompareTo(my);
+                    if (r == 0)
+                    {
+                        r = x.State.CompareTo(y.State);
+                    }
                 }
 
                 if (r == 0)
