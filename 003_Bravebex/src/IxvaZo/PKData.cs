@@ -164,7 +164,8 @@ namespace IxvaZo
                 }
                 else
                 {
-                    // A failed match leaves Record null, and OnSuccess still adds it to Records.
+                    // A failed match leaves Record null, and OnSuccess neither charges the player
+                    // nor adds it to Records.
                     Record = null;
                 }
             }
@@ -172,6 +173,7 @@ namespace IxvaZo
             protected override void OnSuccess()
             {
                 base.OnSuccess();
+                if (!Succeed) return;
                 // Prefers the ticket when the player holds enough of them, otherwise charges the
                 // fee, so only one of the two is spent.
                 if (Arena.EnterTicket != null && Player.Ins.Asset.Exist(Arena.EnterTicket.Id, Arena.EnterTicket.Cnt))
