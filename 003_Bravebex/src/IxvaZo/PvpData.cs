@@ -334,6 +334,7 @@ namespace IxvaZo
             protected override void OnSuccess()
             {
                 base.OnSuccess();
+                if (!Succeed) return;
                 // Ticket first, else fee, the same order TryEnter checked, so the charge matches
                 // what passed the check.
                 if (Arena.EnterTicket != null && Player.Ins.Asset.Exist(Arena.EnterTicket.Id, Arena.EnterTicket.Cnt))
@@ -345,7 +346,7 @@ namespace IxvaZo
                     Player.Ins.Asset.Del(Arena.EnterFee.Id, Arena.EnterFee.Cnt, "PvP Match");
                 }
 
-                // Record can be null after a failed match and is still added to the list.
+                // Only a successful match reaches here, so Record is set before it is added.
                 PvpData.Ins.Records.Add(Record);
             }
 
