@@ -49,8 +49,8 @@ namespace IxvaZo
             }
             /// <summary>
             /// System errors take priority over logic errors, and the first child in list order
-            /// gives the code. _ErrCode is never cleared here or in Reset, so once an error is set
-            /// it stays.
+            /// gives the code. _ErrCode is not cleared here, so once an error is set it stays until
+            /// Reset or the next CanExecute.
             /// </summary>
             public virtual QsError Result
             {
@@ -93,10 +93,11 @@ namespace IxvaZo
 
             public virtual bool CanExecute()
             {
+                _ErrCode = new QsError();
                 if (!Player.Ins.IsLoggedIn)
                 {
-                    // Error 15 is set when not logged in. It stays set, so the group will not run
-                    // again even after login.
+                    // Error 15 is set when not logged in. It is cleared on the next check, so the
+                    // group runs once the player is logged in.
                     _ErrCode.SetError(15);
                 }
                 return _ErrCode.IsAllRight;
@@ -123,6 +124,7 @@ namespace IxvaZo
 
             public virtual void Reset()
             {
+                _ErrCode = new QsError();
                 foreach (var op in subOps)
                 {
                     op.Reset();
@@ -145,7 +147,7 @@ namespace IxvaZo
             public override bool CanExecute()
             {
                 // Skips the daily sync until the server time reaches the next daily refresh. Error
-                // 3 stays in _ErrCode, so this instance will not run again after that.
+                // 3 is cleared by the check that follows it, so the sync runs once that time comes.
                 if (QsTimeUtil.ServerTimeStamp < Player.Ins.DailyRefreshTime)
                 {
                     this.Result.SetError(3);
