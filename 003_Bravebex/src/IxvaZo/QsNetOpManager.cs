@@ -123,6 +123,12 @@ namespace IxvaZo
 
         public virtual void Execute()
         {
+            if (_OpState == OpState.Transfer)
+            {
+                Debuger.LogWarning(string.Format("Net operation({0}:{1}:{2}) is still in transfer", _ModID, _ReqID, _RspID));
+                return;
+            }
+
             if (!CanExecute())
             {
                 _OpState = OpState.Fail;
@@ -291,8 +297,7 @@ namespace IxvaZo
                 }
                 else
                 {
-                    // This sets LocalRemoteInconsistency, but the chain below still runs and its
-                    // else branch overwrites it with Unknown.
+                    // This sets LocalRemoteInconsistency; the chain below is skipped for these codes.
                     if (rsp.state == QsError.DataConflict ||
                         rsp.state == QsError.ReplayedAction ||
                         rsp.state == QsError.AlreadyExist)
@@ -305,7 +310,7 @@ namespace IxvaZo
                         _ErrCode.SetError(QsError.LocalRemoteInconsistency);
                     }
 
-                    if (rsp.state == QsError.NotEnoughMoney)
+                    else if (rsp.state == QsError.NotEnoughMoney)
                     {
                         _ErrCode.SetError(QsError.NoEnough);
                     }
@@ -466,6 +471,11 @@ namespace IxvaZo
         {
             // The same instance cannot be listed twice; a second Execute while active only logs a
             // warning.
+            if (PendingRemove.Remove(op))
+            {
+                return;
+            }
+
             if (ActiveList.Contains(op))
             {
                 Debuger.LogWarning(string.Format("Same net operation({0}:{1}:{2}) is executing", op.ModID, op.ReqID, op.RspID));
