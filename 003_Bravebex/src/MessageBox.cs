@@ -132,10 +132,11 @@ public class MessageBox : MonoBehaviour
 		m_Show = true;
 		SetTitleMode(tMode);
 		OnYes = onYes;
+		OnNo = null;
 	}
 	
 	/// <summary>
-	/// This overload sets OnNo after the shared setup; the other one leaves OnNo as it was.
+	/// This overload sets OnNo after the shared setup; the other one clears OnNo.
 	/// </summary>
 	public void ShowYesNo(string msg,string yesText,string noText,EventDelegate onYes,EventDelegate onNo,TitleMode tMode = TitleMode.Notice)
 	{
