@@ -75,6 +75,8 @@ public class MobBloodBar : BloodBar
                 // Energy is on a 0..100 scale.
                 m_EnergyBar.value = si.GetEnergy()/100f;
             }
+            else
+                m_EnergyBar.gameObject.SetActive(false);
             if(m_DistanceBar.activeSelf)
                 m_DistanceBar.SetActive(false);
             base.UpdateBar(mob);
