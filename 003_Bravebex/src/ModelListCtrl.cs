@@ -56,7 +56,7 @@ public class ModelListCtrl : QsElementContainer{
             if (iItem < Counts.Count){
                 IBaseModel model = ModelHub.Ins.GetModel<IBaseModel>(Models[iItem]);
                 // Only Singleton models show their stored count. Every other model shows 1.
-                if (model.Singleton){
+                if (model != null && model.Singleton){
                     itemCtrl.Count = Counts[iItem];
                 }
                 else{
