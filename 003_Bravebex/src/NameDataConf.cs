@@ -14,7 +14,7 @@ public class NameDataConf : MonoBehaviour
     public static NameDataConf Ins = null;
 
     /// <summary>
-    /// Ins is reassigned on every Awake, while the name table loads only on the first.
+    /// Ins is reassigned on every Awake, and each instance loads the name table once.
     /// </summary>
     void Awake()
     {
@@ -24,7 +24,7 @@ public class NameDataConf : MonoBehaviour
 
     public void InitNameAsset()
     {
-        if (Initialized)
+        if (Initialized && m_NameText != null)
         {
             return;
         }
