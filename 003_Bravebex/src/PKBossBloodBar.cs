@@ -40,6 +40,7 @@ public class PKBossBloodBar : MonoBehaviour
 
     List<PKBossInfo> characters = new List<PKBossInfo>();
     protected PKBossInfo m_LastTarget = null;
+    private PKBossInfo m_CurrentTarget = null;
 
     private StringBuilder m_StrBuilder = new StringBuilder();
     private float m_CurrentTransitionValue;
@@ -57,7 +58,7 @@ public class PKBossBloodBar : MonoBehaviour
     void Update()
     {
         UpdateCurrentPortait();
-        UpdateBar(m_LastTarget);
+        UpdateBar(m_CurrentTarget);
     }
 
     void UpdateCurrentPortait()
@@ -77,7 +78,7 @@ public class PKBossBloodBar : MonoBehaviour
             // The last match wins.
             var lastTarget = GetBossInfoByBattleData(PKBossAIMO.Instance.m_BattleData);
             lastTarget.m_BloodBarParams = PKBossAIMO.Instance.m_BloodBarParams;
-            m_LastTarget = lastTarget;
+            m_CurrentTarget = lastTarget;
         }
     }
 
@@ -249,6 +250,7 @@ public class PKBossBloodBar : MonoBehaviour
     public void ResetBar()
     {
         m_LastTarget = null;
+        m_CurrentTarget = null;
         m_LastLife = -1;
         m_Container.SetActive(false);
     }
