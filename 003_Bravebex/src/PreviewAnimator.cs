@@ -85,9 +85,9 @@ class PreviewAnimator : ExpLvAnimator
                 // The bar is held full for whichever level is shown at that moment.
                 AniExp = _EquipModel.GetLvUpExp(AniLv);
 
-                // Control goes back to ExpAni only when the shown level returns to SourceLv, for
-                // example when the preview target is lowered again.
-                if (AniLv == SourceLv)
+                // Control goes back to ExpAni when the shown level returns to SourceLv, for
+                // example when the preview target is lowered again, or reaches TargetLv.
+                if (AniLv == SourceLv || AniLv == TargetLv)
                 {
                     _State = AniState.ExpAni;
                 }
