@@ -110,6 +110,7 @@ public class PropWindowCtrl : QsElementContainer{
                 m_ActiveItems[iData].Dirty = true;
             }
 
+            m_DefaultSelectionItem = null;
             return;
         }
 
