@@ -70,8 +70,9 @@ public class PvpPlayerInfoCtrl : MonoBehaviour
             Reset();
             return;
         }
-        // Refresh does not call Clear before spawning, so calling it twice with a player set
-        // leaves the earlier models in the scene untracked.
+        // Refresh calls Clear before spawning, so calling it twice with a player set
+        // replaces the earlier models in the scene.
+        Clear();
         if (m_Unknown != null) m_Unknown.SetActive(false);
         m_PlayerName.text = PlayerInfo.NickName;
         m_Ability.text = PlayerInfo.Ability.ToString();
