@@ -36,9 +36,9 @@ public class QsElementContainer : QsElementWithTweener
                 foreach(var element in m_Elements)
                 {
                     var scriptElement = element as QsElementWithTweener;
-                    // Assumes every child is a QsElementWithTweener; a plain QsElement child gives
-                    // null here and throws.
-                    scriptElement.TweenNextTrigger = value;
+                    // A plain QsElement child gives null here and is skipped.
+                    if (scriptElement != null)
+                        scriptElement.TweenNextTrigger = value;
                 }
             }
         }
