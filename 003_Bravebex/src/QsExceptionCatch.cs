@@ -25,7 +25,7 @@ class QsExceptionCatch : MonoBehaviour
         if (null != e && null != sender)
         {
             msg += "  error: ";
-            msg += e.ToString();
+            msg += e.ExceptionObject;
         }
 
         ErrorLogger.Instance.LogNet(msg);
