@@ -96,6 +96,8 @@ public class QsHttpNet : QsBaseNet
 
 		// 读取数据
 		if (www.bytes.Length <= 0) {
+			isSending = false;
+			SendRemaining ();
 			return;
 		}
 		readBuffer.WriteBytes(www.bytes, www.bytes.Length);
