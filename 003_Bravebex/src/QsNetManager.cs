@@ -83,12 +83,14 @@ public abstract class QsNetManager : INetOperator {
             net = new QsSocketNet();
 		    config.AliveTime = (int)(config.AliveTime * 1.5);
 			net.Init (this, config );
+			config.AliveTime = (int)heartInterval;
 			break;
 		case ENetModel.eSockeNet2:
             heartInterval = config.AliveTime;
             net = new QsSocketNet2();
 		    config.AliveTime = (int)(config.AliveTime * 1.5);
 			net.Init (this, config);
+			config.AliveTime = (int)heartInterval;
 			break;
 		}
 		// For an unlisted NetModel net stays null and this line throws.
