@@ -69,6 +69,7 @@ public class QsSocketNet : QsBaseNet
 
 			socket = new Socket(hostEndPoint.AddressFamily, 
 			                    SocketType.Stream, ProtocolType.Tcp);
+			readBuffer.ResetBuffer();
 			
 			changeNetState (QsNetState.Reconnecting);
 
@@ -88,9 +89,8 @@ public class QsSocketNet : QsBaseNet
 			bool result = socket.ConnectAsync(connectEventArgs);
 			if (!result) 
 			{
-				// A connect that completes synchronously is treated as a failure here, even when
-				// it succeeded.
-				throw new SocketException((int)connectEventArgs.SocketError);
+				// A connect that completes synchronously is handled here by the same callback.
+				OnConnectCallBack(socket, connectEventArgs);
 			}
 		} 
 		catch (Exception ex) 
