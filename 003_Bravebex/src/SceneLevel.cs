@@ -77,7 +77,7 @@ public class SceneLevel : MonoBehaviour
 		if (m_Mache != null)
 		{
 			// Makes a throwaway copy of the carriage so its assets are loaded before play starts.
-			UnityEngine.Object.Instantiate(m_Mache.gameObject);
+			UnityEngine.Object.Destroy(UnityEngine.Object.Instantiate(m_Mache.gameObject));
 		}
 	}
 
