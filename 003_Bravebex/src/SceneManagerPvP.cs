@@ -67,7 +67,7 @@ public class SceneManagerPvP : SceneManager
         public override void Execute(SceneManagerPvP entity)
         {
             PKDefaultEntryStory story = StoryManager.Instance.m_ActiveStory as PKDefaultEntryStory;
-            if (story != null && story.m_FinishEntryStory)
+            if (!tickRestore && story != null && story.m_FinishEntryStory)
             {
                 tickRestore = true;
                 tickTime = 0.1f;
@@ -75,9 +75,9 @@ public class SceneManagerPvP : SceneManager
 
             if (tickRestore)
             {
-                // While the entry story reports finished, line 72 sets tickTime back to 0.1 s on
-                // every frame. This branch therefore runs only when the current frame's deltaTime
-                // is larger than tickTime.
+                // Once the entry story reports finished, tickTime starts at 0.1 s and counts down
+                // by deltaTime. This branch runs when the current frame's deltaTime is larger
+                // than the remaining tickTime.
                 if (tickTime - Time.deltaTime < 0)
                 {
                     RootCamera cam = RootCamera.Instance();
