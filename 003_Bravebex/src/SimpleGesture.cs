@@ -65,6 +65,7 @@ public class SimpleGesture : MonoBehaviour
 
     Vector2 m_StartPosition;
     Vector2 m_CurPosition;
+    Vector2 m_PressPosition;
 
 	void Update()
 	{
@@ -92,7 +93,7 @@ public class SimpleGesture : MonoBehaviour
 
                     m_SlidStarted = true;
                     m_SlidReallyStarted = false;
-                    m_CurPosition = m_StartPosition = touch.position;
+                    m_PressPosition = m_CurPosition = m_StartPosition = touch.position;
                     if (OnSlid != null)
                         OnSlid(SlidState.Start, 0);
                 }
@@ -107,7 +108,7 @@ public class SimpleGesture : MonoBehaviour
 
                     // A release counts as a click when the finger moved less than m_ClickThreshold
                     // of the screen width, e.g. 0.01 * 1080 = 10.8 pixels.
-                    if (OnClicked != null && Vector2.Distance(m_StartPosition, touch.position) < m_ClickThreshold * Screen.width)
+                    if (OnClicked != null && Vector2.Distance(m_PressPosition, touch.position) < m_ClickThreshold * Screen.width)
                     {
                         OnClicked(touch.position);
                     }
@@ -136,7 +137,7 @@ public class SimpleGesture : MonoBehaviour
 
                 m_SlidStarted = true;
                 m_SlidReallyStarted = false;
-                m_CurPosition = m_StartPosition = Input.mousePosition;
+                m_PressPosition = m_CurPosition = m_StartPosition = Input.mousePosition;
                 if (OnSlid != null)
                     OnSlid(SlidState.Start, 0);
             }
@@ -149,7 +150,7 @@ public class SimpleGesture : MonoBehaviour
                 if (OnSlid != null)
                     OnSlid(SlidState.End, 0);
 
-                if (OnClicked != null && Vector2.Distance(m_StartPosition, Input.mousePosition) < m_ClickThreshold * Screen.width)
+                if (OnClicked != null && Vector2.Distance(m_PressPosition, Input.mousePosition) < m_ClickThreshold * Screen.width)
                 {
                     OnClicked(Input.mousePosition);
                 }
