@@ -174,8 +174,8 @@ public class SoundManager : MonoBehaviour
     {
         for(int i = 0; i < m_ActiveAudioSources.Count; ++i)
         {
-            // Matches by AudioItem reference and fades out only the first match.
-            if(m_ActiveAudioSources[i].item == clip)
+            // Matches by AudioItem reference and fades out only the first match not already fading out.
+            if(m_ActiveAudioSources[i].item == clip && !m_ActiveAudioSources[i].isFadingOut)
             {
                 AudioState state = m_ActiveAudioSources[i];
                 state.isFadingIn = false;
