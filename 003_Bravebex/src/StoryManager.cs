@@ -44,6 +44,7 @@ public class StoryManager : MonoBehaviour
 				// by OnStoryDeSpawn.
 				GameObject go = PoolSpawner.Spawn(item.story.gameObject, m_StoryCamera.transform.position, m_StoryCamera.transform.rotation, m_StoryCamera.transform);
 				item.instance = go.GetComponent<Story>();
+				go.transform.localScale = item.story.transform.localScale;
 				// Item is a struct, so the changed copy must be written back into the list.
 				m_StoryList[0] = item;
 				m_ActiveStory = item.instance;
