@@ -59,6 +59,8 @@ public class SummaryUIInfinite : MonoBehaviour
 
     private OpBattleUpload m_UploadDataOp;
 
+    private int m_ShownCoins;
+
     void Start()
     {
         m_grid = m_Prop.GetComponent<UIGrid>();
@@ -111,8 +113,8 @@ public class SummaryUIInfinite : MonoBehaviour
         }
         else
         {
-            // This band is random, so each call can return a different value; the shown and
-            // uploaded coins come from separate calls.
+            // This band is random, so each call can return a different value; the shown coins
+            // are kept and reused for the upload.
             coins = 3900f + Random.Range(100f, 1000f);
         }
 
@@ -213,7 +215,8 @@ public class SummaryUIInfinite : MonoBehaviour
             }
             
             m_Points.SetNum((int)CalculatePoints());
-            m_Coins.SetNum((int)CalculateCoins());
+            m_ShownCoins = (int)CalculateCoins();
+            m_Coins.SetNum(m_ShownCoins);
             
             // CalculatePoints is called again here; it has no random part, so it matches the
             // displayed score.
@@ -250,7 +253,7 @@ public class SummaryUIInfinite : MonoBehaviour
             m_RankIncNum.text = m_UploadDataOp.RankOffset.ToString();
 
             var incUi = m_RankIncCtrl.GetComponent<UITweener>();
-            var decUi = m_RankIncCtrl.GetComponent<UITweener>();
+            var decUi = m_RankDecCtrl.GetComponent<UITweener>();
             incUi.ResetToBeginning();
             decUi.ResetToBeginning();
             incUi.PlayForward();
@@ -340,7 +343,7 @@ public class SummaryUIInfinite : MonoBehaviour
             
             m_UploadDataOp.Stars = 1;
 
-            m_UploadDataOp.CoinGet = (int)(CalculateCoins());
+            m_UploadDataOp.CoinGet = m_ShownCoins;
             m_UploadDataOp.Score = (int)(CalculatePoints());
             m_UploadDataOp.Distance = (int)SceneManager.Instance.m_TotalDistance;
             m_UploadDataOp.BossKilled = SceneManager.Instance.m_BossAIKillCount;
