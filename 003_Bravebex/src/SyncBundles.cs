@@ -100,7 +100,7 @@ public class SyncBundles : MonoBehaviour
         foreach (FileInfo info in files)
         {
             url = GameMeta.BundleServer + "/" + Utilities.GetRuntimePlatformName() + "/" + IxvaZo.ChannelInfo.Ins.ChannelID + "/Bundles/" + info.name;
-            using (WWW www = WWW.LoadFromCacheOrDownload(url, 0, info.crc))
+            using (WWW www = WWW.LoadFromCacheOrDownload(url, (int)(info.crc & 0x7FFFFFFF), info.crc))
             {
                 while (!www.isDone)
                 {
