@@ -272,8 +272,9 @@ public class TaskPage : TabbedPage
 		
 		grid.Reposition();
 		
-		// This single tip reflects whichever grid was updated last, daily or long-term.
-		m_OutOfDailyTaskTip.SetActive(grid.GetChildList().Count == 0);
+		// This tip reflects the daily grid only, and is set whenever that grid is updated.
+		if(grid == m_DailyGrid)
+			m_OutOfDailyTaskTip.SetActive(grid.GetChildList().Count == 0);
 	}
 
 
