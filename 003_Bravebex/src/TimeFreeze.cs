@@ -38,6 +38,15 @@ public class TimeFreeze : MonoBehaviour {
         // A scale of 0 stops game time. For that reason all timing here uses unscaled delta.
         m_SlowMotionID = SceneManager.Instance.StartSlowMotion(0f);
     }
+
+    void OnEnable()
+    {
+        // Start only runs once, so a reused instance sets its state up again here.
+        if (m_Stopped)
+        {
+            Start();
+        }
+    }
 	
 	// Update is called once per frame
 	void Update () {
