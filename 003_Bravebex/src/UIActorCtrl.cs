@@ -444,7 +444,7 @@ public class UIActorCtrl : MonoBehaviour
 					int totalModels = Player.Ins.Asset.Knights.Count;
 					
 					// Only the select states clamp the index into range, e.g. -1 becomes 0 and
-					// Count becomes Count-1; the stored _ViewIndex keeps the unclamped value.
+					// Count becomes Count-1; the stored _ViewIndex keeps the clamped value.
 					newViewIndex = value < 0 ? 0 : value >= totalModels ? totalModels - 1 : value;
 
 					int curFocusIndex = newViewIndex;
@@ -492,7 +492,7 @@ public class UIActorCtrl : MonoBehaviour
 					EnableActorInteracting(-1, curFocusIndex);
 				}
 
-				_ViewIndex = value;
+				_ViewIndex = newViewIndex;
 			}
 			
 		}
