@@ -56,9 +56,15 @@ public class UICharacterController : MonoBehaviour
 		GameObject go = NGUITools.AddChild(Utilities.FindWithTag("NameCardContainer"), m_NameCardCtrl.gameObject);
 		m_NameCardInst = go.GetComponent<NameCardCtrl>();
 		m_NameCardInst.BindAnchor(m_NameCardAnchor, UIActorCtrl.Ins.m_Camera);
-		// Subscribes to clicks but never unsubscribes, so the handler stays registered after this
-		// object is destroyed.
+		// Subscribes to clicks; the handler is removed again in OnDestroy.
 		SimpleGesture.Ins.OnClicked += new SimpleGesture.ClickEvent(this.ProcessInput);
+	}
+
+	void OnDestroy()
+	{
+		// A scene change may destroy the gesture first.
+		if (SimpleGesture.Ins != null)
+			SimpleGesture.Ins.OnClicked -= new SimpleGesture.ClickEvent(this.ProcessInput);
 	}
 
 	void OnEnable()
