@@ -16,8 +16,13 @@ public class UniquePoolableProxy : MonoBehaviour {
     public string m_KeyName;
     public Poolable m_Poolable;
 
+    bool m_Registered;
+
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
+        if (m_Registered)
+            return;
+        m_Registered = true;
         Hashtable ht = m_UniqueTable;
 
         Value v = ht[m_KeyName] as Value;
@@ -38,6 +43,9 @@ public class UniquePoolableProxy : MonoBehaviour {
 
     void OnDeSpawn()
     {
+        if (!m_Registered)
+            return;
+        m_Registered = false;
         Hashtable ht = m_UniqueTable;
         Value v = ht[m_KeyName] as Value;
         if (v != null)
