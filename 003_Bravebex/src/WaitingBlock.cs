@@ -12,6 +12,7 @@ public class WaitingBlock : MonoBehaviour
 	private float m_EnterTime;
 	private bool m_ShowDimmer;
 	private bool m_ForceShow;
+	private bool m_HasError;
 
 	private struct OpData
 	{
@@ -41,7 +42,7 @@ public class WaitingBlock : MonoBehaviour
 	private void Update()
 	{
 		// 处理运行完毕的操作项
-		bool result = true;
+		bool result = !m_HasError;
 		// The index moves on only when an item stays in the list, because RemoveAt shifts later
 		// items down.
 		for(int i = 0; i < m_WaitingList.Count; )
@@ -60,6 +61,7 @@ public class WaitingBlock : MonoBehaviour
 					if(m_WaitingList[i].NetOp.Result.HasError)
 					{
 						result = false;
+						m_HasError = true;
 					}
 				}
 				
@@ -95,6 +97,10 @@ public class WaitingBlock : MonoBehaviour
 				OnAllOperationSuc.Execute();
 				OnAllOperationSuc = null;
 			}
+		}
+		if(m_WaitingList.Count == 0)
+		{
+			m_HasError = false;
 		}
 
 		// 根据设置，一段时间后显示遮罩,用于引导期间避免意外点击
