@@ -42,6 +42,7 @@ public class DuelTests
         Assert.True(left < 10000 && PKBossAIMO.Instance.m_BattleData.LifeCur <= left, "the opponent comes back with the life it had");
         BattleFlowTests.Play(() => false, 3, "Right/Sweep");
         Assert.Equal(PKBossAIMO.Instance.m_BattleData.LifeCur / 10000f, Program.Find(Hud + "OpponentBlood/Container/Slider").GetComponent<UISlider>().value, 2);
+        Assert.Equal(PKBossAIMO.Instance.m_BloodBarParams.Name, Text(Hud + "OpponentBlood/Container/Name"));
 
         Assert.True(BattleFlowTests.Play(() => Shown(Prompts + "Lose") || Shown(Prompts + "Win"), 120, "Right/Sweep"));
         var beaten = Shown(Prompts + "Lose") ? duel.leftKnights : duel.rightKnights;
