@@ -11,7 +11,7 @@ public class PlayerOptionsConf : MonoBehaviour
         // The static flag limits parsing to the first instance that wakes.
         if (Initialized) return;
         Initialized = true;
-        // Grid is indexed [column, row]: column 2 of rows 1 to 3 holds the three option values.
+        // Grid is indexed [column, row]: row 2 of columns 1 to 3 holds the three option values.
         string[,] grid = CSVReader.SplitCsvGrid(m_OptionsCsv.text, false);
         IxvaZo.PlayerOptions.Ins.Parse(IxvaZo.PlayerOptions.EParseKey.KeyIncMaxLimit, grid[1, 2]);
         IxvaZo.PlayerOptions.Ins.Parse(IxvaZo.PlayerOptions.EParseKey.KeyIncInterval, grid[2, 2]);
