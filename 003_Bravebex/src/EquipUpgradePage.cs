@@ -718,7 +718,7 @@ public class EquipUpgradePage : BasePage
         // 10001 is the item ID passed to the coin cost check and the error.
         if (!Player.Ins.Asset.Exist(10001, EquipToUpgrade.LvUpCoinCost))
         {
-            QsError err = new QsError(1, 10001, 1);
+            QsError err = new QsError(ECode.NOT_ENOUGH, 10001, 1);
             ShowTips(err.Description, false);
             return;
         }

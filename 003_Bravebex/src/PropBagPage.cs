@@ -558,7 +558,7 @@ public class PropBagPage : TabbedPage
         }
         if (equip.IsMaxLevel) {
             // Maximum-level equips show a built error description and never open the upgrade page.
-            QsError err = new QsError(2, equip.ProtoID, 3);
+            QsError err = new QsError(ECode.EXCEED_LIMIT, equip.ProtoID, 3);
             this.ShowTips(err.Description, false);
             return;
         }

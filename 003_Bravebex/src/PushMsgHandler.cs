@@ -22,22 +22,22 @@ public class PushMsgHandler
 		{
 			case PushMsgPack.ForceReLoginType.BanAccount:
 				{
-					error.SetError(21);
+					error.SetError(IxvaZo.ECode.ACCOUNT_BENNED);
 				}
 				break;
 			case PushMsgPack.ForceReLoginType.ForceDisconnect:
 				{
-					error.SetError(23);
+					error.SetError(IxvaZo.ECode.SERVER_REQ_RELOGIN);
 				}
 				break;
 			case PushMsgPack.ForceReLoginType.MultiLogin:
 				{
-					error.SetError(20);
+					error.SetError(IxvaZo.ECode.PLAYER_KICKED_OUT);
 				}
 				break;
 			case PushMsgPack.ForceReLoginType.SNError:
 				{
-					error.SetError(23);
+					error.SetError(IxvaZo.ECode.SERVER_REQ_RELOGIN);
 				}
 				break;
 			default:

@@ -667,7 +667,7 @@ namespace IxvaZo
             {
                 if (!Player.Ins.Asset.Exist(item.SrcProtoID, item.SrcCount))
                 {
-                    return new QsError(1, item.SrcProtoID, 1);
+                    return new QsError(ECode.NOT_ENOUGH, item.SrcProtoID, 1);
                 }
             }
             return new QsError();

@@ -151,7 +151,7 @@ namespace IxvaZo
                 // wait set when the server sends a non-positive interval.
                 if (QsTimeUtil.ServerTimeStamp < _Lot.NextKeyTime)
                 {
-                    Result.SetError((int)ECode.NO_QUALIFICATION, _Lot.QsID, (int)EReason.NOT_IN_COOL_DOWM);
+                    Result.SetError(ECode.NO_QUALIFICATION, _Lot.QsID, (int)EReason.NOT_IN_COOL_DOWM);
                     b = false;
                 }
 
@@ -245,14 +245,14 @@ namespace IxvaZo
                     _IsFreeDraw = false;
                     if (!Player.Ins.Asset.Exist(_Lot.OnceCurrency, _Lot.OnceCost))
                     {
-                        _ErrCode.SetError((int)ECode.NOT_ENOUGH, _Lot.OnceCurrency, (int)EReason.NO_ENOUGH_CHEST);
+                        _ErrCode.SetError(ECode.NOT_ENOUGH, _Lot.OnceCurrency, (int)EReason.NO_ENOUGH_CHEST);
                     }
                 }
                 else if (_Method == LotteryData.LotteryMethod.TenTimes)
                 {
                     if (!Player.Ins.Asset.Exist(_Lot.TenCurrency, _Lot.TenCost))
                     {
-                        _ErrCode.SetError((int)ECode.NOT_ENOUGH, _Lot.TenCurrency, (int)EReason.NO_ENOUGH_CHEST);
+                        _ErrCode.SetError(ECode.NOT_ENOUGH, _Lot.TenCurrency, (int)EReason.NO_ENOUGH_CHEST);
                     }
                 }
 

@@ -139,7 +139,7 @@ namespace IxvaZo
 
                 if (m_Mail.State == MailState.Read)
                 {
-                    Result.SetError((int)ECode.NO_QUALIFICATION, 9010, (int)EReason.MAIL_STATE_CONFLICT);
+                    Result.SetError(ECode.NO_QUALIFICATION, 9010, (int)EReason.MAIL_STATE_CONFLICT);
                     return false;
                 }
 
@@ -149,7 +149,7 @@ namespace IxvaZo
                     // holds 20 or more keys.
                     if (rewardId == (int)ItemId.Asset_Key && Player.Ins.Asset.Key.Number >= 20)
                     {
-                        Result.SetError((int)ECode.EXCEED_LIMIT, (int)ItemId.Asset_Key, (int)EReason.OVER_KEY_NUM_LIMIT);
+                        Result.SetError(ECode.EXCEED_LIMIT, (int)ItemId.Asset_Key, (int)EReason.OVER_KEY_NUM_LIMIT);
                         b = false;
                         break;
                     }

@@ -165,7 +165,7 @@ namespace IxvaZo
                 // 9031 before any request is sent.
                 if (m_GiftData == null || !m_GiftData.CanReceive)
                 {
-                    Result.SetError(3, 9031, (int)E_ERR_ClientStatus_T.CS_FromClient);
+                    Result.SetError(ECode.NO_QUALIFICATION, 9031, (int)E_ERR_ClientStatus_T.CS_FromClient);
                     canExecute = false;
                 }
 

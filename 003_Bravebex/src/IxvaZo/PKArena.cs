@@ -60,14 +60,14 @@ namespace IxvaZo
             {
                 if (!Player.Ins.Asset.Exist(EnterFee.Id, EnterFee.Cnt))
                 {
-                    result.SetError((int)ECode.NOT_ENOUGH, EnterFee.Id, (int)EReason.NO_ENOUGH_FEES);
+                    result.SetError(ECode.NOT_ENOUGH, EnterFee.Id, (int)EReason.NO_ENOUGH_FEES);
                     return result;
                 }
             }
             
             if (!IsTimeValid())
             {
-                result.SetError((int)ECode.NO_QUALIFICATION, QsID, (int)EReason.NOT_OPEN_NOW);
+                result.SetError(ECode.NO_QUALIFICATION, QsID, (int)EReason.NOT_OPEN_NOW);
                 return result;
             }
 

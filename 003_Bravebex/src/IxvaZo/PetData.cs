@@ -414,22 +414,22 @@ namespace IxvaZo
             {
                 if (IsMaxLevel)
                 {
-                    return new QsError(2, this.ProtoID, 3);
+                    return new QsError(ECode.EXCEED_LIMIT, this.ProtoID, 3);
                 }
                 else if (Player.Ins.Asset.Exist(LevelUpCostId, LevelUpCostCnt) == false)
                 {
-                    return new QsError(1, LevelUpCostId, 1);
+                    return new QsError(ECode.NOT_ENOUGH, LevelUpCostId, 1);
                 }
             }
             else
             {
                 if (IsMaxStarLevel)
                 {
-                    return new QsError(2, this.ProtoID, 4);
+                    return new QsError(ECode.EXCEED_LIMIT, this.ProtoID, 4);
                 }
                 else if (Player.Ins.Asset.Exist(StarUpCostId, StarUpCostCnt) == false)
                 {
-                    return new QsError(1, StarUpCostId, 1);
+                    return new QsError(ECode.NOT_ENOUGH, StarUpCostId, 1);
                 }
             }
             // A default QsError signals success; callers test IsAllRight.
@@ -476,7 +476,7 @@ namespace IxvaZo
 
                 if (_Pet.Enabled)
                 {
-                    _ErrCode.SetError(2, _Pet.ProtoID, 5);
+                    _ErrCode.SetError(ECode.EXCEED_LIMIT, _Pet.ProtoID, 5);
                     return false;
                 }
 
@@ -484,7 +484,7 @@ namespace IxvaZo
                 {
                     if (Player.Ins.Asset.Exist(_Pet.CurrencyEnableId, _Pet.CurrencyEnableCost) == false)
                     {
-                        _ErrCode.SetError(1, _Pet.CurrencyEnableId, 1);
+                        _ErrCode.SetError(ECode.NOT_ENOUGH, _Pet.CurrencyEnableId, 1);
                         return false;
                     }
                 }
@@ -495,7 +495,7 @@ namespace IxvaZo
                     {
                         if (Player.Ins.Asset.Exist(_Pet.SoulStoneId, _Pet.SoulStoneEnableCost) == false)
                         {
-                            _ErrCode.SetError(1, _Pet.SoulStoneId, 1);
+                            _ErrCode.SetError(ECode.NOT_ENOUGH, _Pet.SoulStoneId, 1);
                             return false;
                         }
                     }

@@ -56,13 +56,13 @@ namespace IxvaZo
                 // EnterFee must be non-null here; the loader only logs a missing fee.
                 if (!Player.Ins.Asset.Exist(EnterFee.Id, EnterFee.Cnt))
                 {
-                    result.SetError(1, EnterFee.Id, 1);
+                    result.SetError(ECode.NOT_ENOUGH, EnterFee.Id, 1);
                     return result;
                 }
             }
             if (!IsTimeValid())
             {
-                result.SetError(3, QsID, 5);
+                result.SetError(ECode.NO_QUALIFICATION, QsID, 5);
                 return result;
             }
             return result;
@@ -474,7 +474,7 @@ namespace IxvaZo
                 // it.
                 if (PvpData.Ins.Records.Find(x => x.RecordId == RecordId) == null)
                 {
-                    Result.SetError(11);
+                    Result.SetError(ECode.CLIENT_UNKNOWN);
                     return false;
                 }
                 return true;
@@ -517,11 +517,11 @@ namespace IxvaZo
                 PvpRecord p = PvpData.Ins.Records.Find(x => x.RecordId == RecordId);
                 if (p == null)
                 {
-                    Result.SetError(11);
+                    Result.SetError(ECode.CLIENT_UNKNOWN);
                 }
                 else if (p.State != PvpRecord.EState.PendingView)
                 {
-                    Result.SetError(19);
+                    Result.SetError(ECode.BATTLE_RECORD_MISMATCH);
                 }
                 return Result.IsAllRight;
             }

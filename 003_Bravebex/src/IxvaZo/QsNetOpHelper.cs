@@ -98,7 +98,7 @@ namespace IxvaZo
                 {
                     // Error 15 is set when not logged in. It is cleared on the next check, so the
                     // group runs once the player is logged in.
-                    _ErrCode.SetError(15);
+                    _ErrCode.SetError(ECode.NOT_LOGGEDIN);
                 }
                 return _ErrCode.IsAllRight;
             }
@@ -150,7 +150,7 @@ namespace IxvaZo
                 // 3 is cleared by the check that follows it, so the sync runs once that time comes.
                 if (QsTimeUtil.ServerTimeStamp < Player.Ins.DailyRefreshTime)
                 {
-                    this.Result.SetError(3);
+                    this.Result.SetError(ECode.NO_QUALIFICATION);
                     return false;
                 }
 
