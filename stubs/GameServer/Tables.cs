@@ -1,5 +1,5 @@
 // Stands in for the game's server: the data tables it answers from are the client's own
-// (003_Bravebex/Resources/Tables), or the files it serves in their place (the --tables option), read
+// (Bravebex/Resources/Tables), or the files it serves in their place (the --tables option), read
 // as the game's loaders read them: the game's CSV reader, two header rows, then the data rows up to
 // the two trailing ones.
 using System;
@@ -19,10 +19,10 @@ namespace GameServer
             foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                 {
-                    var p = Path.Combine(d.FullName, "003_Bravebex", "Resources", "Tables");
+                    var p = Path.Combine(d.FullName, "Bravebex", "Resources", "Tables");
                     if (Directory.Exists(p)) return p;
                 }
-            throw new DirectoryNotFoundException("003_Bravebex/Resources/Tables not found above the program or the current folder");
+            throw new DirectoryNotFoundException("Bravebex/Resources/Tables not found above the program or the current folder");
         }
 
         // Serves these files (a folder gives each of its files) by name, a later one in place of an

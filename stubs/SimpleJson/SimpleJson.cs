@@ -1,5 +1,5 @@
 // Stand-in for the missing main part of the SimpleJson library, whose interfaces and delegates the tree
-// holds in part (003_Bravebex/src/SimpleJson): the SimpleJson.SimpleJson class, written from the game's
+// holds in part (Bravebex/src/SimpleJson): the SimpleJson.SimpleJson class, written from the game's
 // calls, with the JSON work handed on to Newtonsoft.Json, and the SafeDictionary and CacheResolver
 // types that the tree's MemberMapLoader delegate names.
 using System;

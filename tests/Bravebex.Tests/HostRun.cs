@@ -44,7 +44,7 @@ public static class HostRun
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + s_Server.ProxyPort); // the run's setting for the launcher's addresses
         Scenes.ToolHttpPort = http; Scenes.ToolTcpPort = tcp; // the tools' scenes point at this server
         string data = Path.Combine(Path.GetTempPath(), "bravebex-test-" + Guid.NewGuid().ToString("N"));
-        Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "003_Bravebex", "Resources"));
+        Program.Setup(data, Path.Combine(SourceFolder(), "..", "..", "Bravebex", "Resources"));
     }
 
     // Runs frames until done() or the time is up; the settings file's server is moved to this one.
