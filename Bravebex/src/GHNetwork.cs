@@ -141,6 +141,11 @@ public class GHNetwork : MonoBehaviour
 					this.m_https[i].finish();
 					this.m_https.RemoveAt(i);
 				}
+				else if (this.m_https[i].m_httpState == Http.HttpState.E_HTTP_STATE_FAILED)
+				{
+					this.m_https[i].failed();
+					this.m_https.RemoveAt(i);
+				}
 				else
 				{
 					i++;

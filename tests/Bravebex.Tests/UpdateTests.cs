@@ -119,7 +119,7 @@ public class UpdateTests
         Settle();
     }
 
-    // With the version server stopped the launcher can't connect; it tries again until the server is back.
+    // With the version server or the version check stopped the launcher can't go on; it tries again until the server is back.
     [Fact]
     public void WithTheVersionServerStoppedTheLauncherCannotConnectUntilItIsBack()
     {
@@ -133,6 +133,21 @@ public class UpdateTests
         {
             Server.Down.Clear();
         }
+        Assert.True(Until(Ended, 10));
+
+        // With the version check stopped its failure shows at once, not at the check's 15-second time-out.
+        Server.Down.Add("versioncheck.example");
+        Fresh();
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        try
+        {
+            Launch(() => (Text("logic/Tip") ?? "").StartsWith("更新出错"));
+        }
+        finally
+        {
+            Server.Down.Clear();
+        }
+        Assert.True(clock.Elapsed.TotalSeconds < 10);
         Assert.True(Until(Ended, 10));
         Settle();
     }
