@@ -458,8 +458,8 @@ public class SimpleAI : BaseAI
                     if (m_State != State.eGetWhirling)
                     {
                         m_State = State.eGetWhirling;
-                        m_WhirlingTime = CalculateWhirlingTime();
                         m_WhirlingHeight = UnityEngine.Random.Range(m_WhirlAttack.m_WhirlHeightMin, m_WhirlAttack.m_WhirlHeightMax);
+                        m_WhirlingTime = CalculateWhirlingTime();
                     }
                 }
                 else if (attack.GetType() == typeof(WaveAttack))

@@ -99,5 +99,18 @@ public class DuelTests
         BattleFlowTests.Play(() => false, 0.1f);
         Assert.True(hero.GetCurCountDown(SkillType.Sprint) > 0f);
         Assert.Equal(0f, hero.m_BattleData.PowerCur);
+
+        // A goblin that the special whirls up starts its orbit where it was hit, without a jump sideways.
+        System.Func<SimpleAI[]> goblins = () => EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<SimpleAI>()).Where(g => g.gameObject.activeInHierarchy && g.name.StartsWith("Goblin")).ToArray();
+        Assert.True(BattleFlowTests.Play(() => hero.GetCurCountDown(SkillType.Special) == 0f && goblins().Any(g => g.transform.position.x - hero.transform.position.x > 0.8f && g.transform.position.x - hero.transform.position.x < 2.4f), 20));
+        foreach (var g in goblins()) g.m_BattleData.LifeMax = g.m_BattleData.LifeCur = 100000f; // the hit does not kill it
+        var last = goblins().ToDictionary(g => g, g => g.transform.position);
+        Assert.True(BattleFlowTests.Play(() =>
+        {
+            var lifted = goblins().FirstOrDefault(g => last.ContainsKey(g) && g.transform.position.y > last[g].y + 0.1f);
+            if (lifted != null) Assert.InRange(lifted.transform.position.x, last[lifted].x - 0.1f, last[lifted].x + 0.1f);
+            last = goblins().ToDictionary(g => g, g => g.transform.position);
+            return lifted != null;
+        }, 3, "Right/Special")); // pressed until it goes off
     }
 }
