@@ -81,7 +81,8 @@ public class QsHttpNet : QsBaseNet
 				return;
 			}
 
-			byte[] bytes = new byte[bytesCount];
+			byte[] bytes = null;
+			writeBuffer.AccessBytes (out bytes);
 
 			SendHttp (mono, url, bytes, new WWWDelegate (onSendCallback));
 			isSending = true;
