@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class Suduxian : MonoBehaviour {
-	private enum State { eNormal, eFadingIn, eFadingOut };
+	private enum State { eNormal, eFadingIn, eFadingOut, eHidden };
 
     public float GlobalSpeedFactor = 0f;
     public float Speed = 1f;
@@ -45,11 +45,10 @@ public class Suduxian : MonoBehaviour {
 			}
 			break;
 		case State.eFadingOut:
-			// Once fully faded out, the state goes back to normal, and normal draws at full
-			// opacity on the next frame.
+			// Once fully faded out, the state stays hidden, at zero opacity, until the next FadeIn.
 			opacity = 1f - Mathf.Clamp01((Time.time - time) / fadeTime);
 			if (opacity == 0f) {
-				state = State.eNormal;
+				state = State.eHidden;
 			}
 			break;
 		}
@@ -76,7 +75,7 @@ public class Suduxian : MonoBehaviour {
 	/// Ignored while a fade is already running.
 	/// </summary>
 	public void FadeIn(float t) {
-		if (state == State.eNormal) {
+		if (state == State.eNormal || state == State.eHidden) {
 			state = State.eFadingIn;
 			time = Time.time;
 			fadeTime = Mathf.Max(t, 0.001f);
