@@ -89,11 +89,7 @@ public class QsGUID
     public const int Knight5SoulStone = 21006;
     public const int Knight6SoulStone = 21007;
     public const int Knight7SoulStone = 21008;
-    /// <summary>
-    /// The name says Knight9 but the value follows Knight7's 21008. Go by the value when matching
-    /// it to data.
-    /// </summary>
-    public const int Knight9SoulStone = 21009;
+    public const int Knight8SoulStone = 21009;
 
     /// <summary>
     /// Evolution items are a third band, 22001-22003, apart from knights and soul stones.
