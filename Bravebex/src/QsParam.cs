@@ -106,9 +106,7 @@ public class QsParamModifier
 
     public QsParamModifier(int dimension)
     {
-        // Mul starts at one, so Apply on a default modifier doubles every element, because Apply
-        // adds one to Mul again.
-        Mul = new QsParam(dimension).InitOne(); ;
+        Mul = new QsParam(dimension).InitZero(); ;
         Add = new QsParam(dimension).InitZero(); ;
     }
 
